@@ -1,0 +1,18 @@
+using System.Reflection;
+
+namespace Icon.Elements.Waves.Licensing;
+
+/// <summary>
+/// Has no members, so it carries no setting beyond its own presence.
+/// </summary>
+[Obfuscation( ApplyToMembers = true, Exclude = true )]
+public class EnableWaveRadarRexDriver
+{
+    #region Public functions
+
+    public EnableWaveRadarRexDriver()
+    {
+    }
+
+    #endregion
+}

@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Numerics;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Threading.Tasks.Dataflow;
+using Icon.Elements.Common;
+using Icon.Elements.Waves;
+using Icon.Elements.Waves.MotionCorrection;
+
+namespace Pipeline
+{
+    public partial class WaveMotionCorrector
+    {
+        public TimeSpan Lookback = TimeSpan.FromSeconds(60);
+
+        ActionBlock<Point<SeaSurfaceElevationValue>> elevationBlock;
+        ActionBlock<Point<SpectralSample>> motionBlock;
+
+        BufferBlock<Point<SeaSurfaceElevationValue>> outputBlock;
+
+        public ActionBlock<Point<SeaSurfaceElevationValue>> GetElevationBlock()
+        {
+            return elevationBlock;
+        }
+
+        public ActionBlock<Point<SpectralSample>> GetMotionBlock()
+        {
+            return motionBlock;
+        }
+
+        public BufferBlock<Point<SeaSurfaceElevationValue>> GetOutputBlock()
+        {
+            return outputBlock;
+        }
+
+        /// <summary>
+        /// Counts completed input blocks; the output completes only after both are done.
+        /// </summary>
+        int doComplete = 0;
+        LinkedList<Point<SpectralSample>> inputOrientation = new LinkedList<Point<SpectralSample>>();
+        LinkedList<Point<SeaSurfaceElevationValue>> inputElevations = new LinkedList<Point<SeaSurfaceElevationValue>>();
+        readonly MotionCorrectionConfiguration _mcConfiguration;
+        SemaphoreSlim inputBuffersSync = new SemaphoreSlim(1);
+
+        readonly double _draughtInterpolationIncrementMinutes;
+        readonly double _draughtInterpolationMinutes;
+        LinkedList<Point<double>> _draughtReal = new LinkedList<Point<double>>();
+
+        public WaveMotionCorrector(MotionCorrectionConfiguration mcConfiguration,
+            double draughtInterpolationIncrementMinutes,
+            double draughtInterpolationMinutes)
+        {
+            _mcConfiguration = mcConfiguration;
+            _draughtInterpolationIncrementMinutes = draughtInterpolationIncrementMinutes;
+            _draughtInterpolationMinutes = draughtInterpolationMinutes;
+
+            // Capacity 1 makes senders wait until the previous item is processed, giving back
+            // pressure.
+            elevationBlock = new ActionBlock<Point<SeaSurfaceElevationValue>>(ProcessElevation,
+                new ExecutionDataflowBlockOptions() { BoundedCapacity = 1 });
+
+            motionBlock = new ActionBlock<Point<SpectralSample>>(ProcessMotion,
+                new ExecutionDataflowBlockOptions() { BoundedCapacity = 1 });
+
+            outputBlock = new BufferBlock<Point<SeaSurfaceElevationValue>>(new DataflowBlockOptions() { BoundedCapacity = 1 });
+
+            elevationBlock.Completion.ContinueWith(PreparableTaskComplete);
+            motionBlock.Completion.ContinueWith(PreparableTaskComplete);
+        }
+
+        void PreparableTaskComplete(Task oneOfTwo)
+        {
+            // Interlocked, because the two completion continuations may run concurrently.
+            if (Interlocked.Increment(ref doComplete) == 2)
+            {
+                outputBlock.Complete();
+            }
+        }
+
+        async Task Flush(DateTimeOffset before)
+        {
+            // A MaxValue lookback keeps everything and also avoids overflowing the subtraction.
+            var keepFromTimestamp = this.Lookback == TimeSpan.MaxValue
+                ? DateTimeOffset.MinValue
+                : before - this.Lookback;
+
+            while (this.inputElevations.First != null && this.inputElevations.First.Value.Timestamp <= keepFromTimestamp)
+                this.inputElevations.RemoveFirst();
+
+            // Keeps the last orientation at or before the cutoff, so later elevations still have a
+            // lower bracket.
+            while (this.inputOrientation.First != null && this.inputOrientation.First.Next != null && (this.inputOrientation.First.Next.Value.Timestamp <= keepFromTimestamp))
+                this.inputOrientation.RemoveFirst();
+
+            // Elevations earlier than the oldest orientation can never be bracketed, so they are
+            // discarded.
+            while (this.inputElevations.First != null && this.inputOrientation.First != null && this.inputElevations.First.Value.Timestamp < this.inputOrientation.First.Value.Timestamp)
+                this.inputElevations.RemoveFirst();
+
+
+            while (this.inputElevations.First != null && this.inputOrientation.First != null && this.inputOrientation.First.Next != null)
+            {
+                var previousOrientation = inputOrientation.First.Value;
+                var nextOrientation = inputOrientation.First.Next.Value;
+
+                // The pair does not bracket this elevation; advance. Elevations stay in the queue
+                // until a later orientation arrives.
+                if (nextOrientation.Timestamp <= this.inputElevations.First.Value.Timestamp)
+                {
+                    this.inputOrientation.RemoveFirst();
+                    continue;
+                }
+
+                await this.Correct(inputElevations.First.Value, previousOrientation, nextOrientation);
+
+                this.inputElevations.RemoveFirst();
+            }
+
+            // Emits a timestamp-only point marking where valid data stops. It is suppressed while
+            // the time is still the minimum value, year 1.
+            DateTimeOffset sendMissingFrom = this.inputElevations.First != null
+                ? this.inputElevations.First.Value.Timestamp
+                : (keepFromTimestamp > latestMissingDataSent)
+                    ? keepFromTimestamp
+                    : latestMissingDataSent;
+
+            if (sendMissingFrom.Year != 1)
+            {
+                await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(sendMissingFrom));
+            }
+        }
+
+        async Task Correct(
+            Point<SeaSurfaceElevationValue> datum,
+            Point<SpectralSample> previousOrientation,
+            Point<SpectralSample> nextOrientation)
+        {
+            var interpolatedOrientation = this.InterpolateOrientations(previousOrientation, nextOrientation, datum.Timestamp);
+
+            // Missing heave counts as zero, but missing pitch or roll produces a gap point
+            // instead.
+            if (interpolatedOrientation.GetFirstValue() == null)
+            {
+                interpolatedOrientation.SetFirstValue(0);
+            }
+
+            if (interpolatedOrientation.GetSecondValue() == null || interpolatedOrientation.GetThirdValue() == null)
+            {
+                await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp));
+            }
+            else
+            {
+                var correctedElevation = this.CorrectElevation(datum.Timestamp, datum.Value, interpolatedOrientation);
+                counters?.EmitElevations(1);
+                await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp, correctedElevation));
+            }
+        }
+
+        DateTimeOffset latestMissingDataSent = DateTimeOffset.MinValue;
+
+        SeaSurfaceElevationValue CorrectElevation(DateTimeOffset timestamp, SeaSurfaceElevationValue value, SpectralSample sensorMotion)
+        {
+            var cIvalueCorHeave = sensorMotion.GetFirstValue().Value * (_mcConfiguration.InvertHeave ? -1 : 1);
+            var cIvaluePitch = sensorMotion.GetSecondValue().Value * (_mcConfiguration.InvertPitch ? -1 : 1);
+            var cIvalueRoll = sensorMotion.GetThirdValue().Value * (_mcConfiguration.InvertRoll ? -1 : 1);
+            // Cosine of pitch times cosine of roll. For example, 10 degrees of both gives about
+            // 0.970.
+            var tilt = Math.Cos(cIvaluePitch * Math.PI / 180.0) * Math.Cos(cIvalueRoll * Math.PI / 180.0);
+            // Applied left to right on row vectors: shift to the motion sensor, undo yaw, rotate
+            // by roll and pitch, restore yaw, shift back, then lift by heave.
+            var transformation =
+                //Move to origo
+                Matrix4x4.CreateTranslation(-_mcConfiguration.MotionSensorPosition_m.AsVector3) *
+
+                Matrix4x4.CreateRotationZ((float)(_mcConfiguration.MotionSensorYawOffset_deg * Math.PI / 180.0)) *
+                Matrix4x4.CreateRotationY((float)(cIvalueRoll * Math.PI / 180.0)) *
+                Matrix4x4.CreateRotationX((float)(cIvaluePitch * Math.PI / 180.0)) *
+                Matrix4x4.CreateRotationZ((float)(-_mcConfiguration.MotionSensorYawOffset_deg * Math.PI / 180.0)) *
+
+                Matrix4x4.CreateTranslation(_mcConfiguration.MotionSensorPosition_m.AsVector3) *
+                Matrix4x4.CreateTranslation(0.0f, 0.0f, (float)cIvalueCorHeave);
+
+            var waveSensorCoodinates = Vector3.Transform(_mcConfiguration.WaveSensorPosition_m.AsVector3, transformation);
+
+            Action<StandardWaveParameters> action = value.Augment;
+
+            if (_mcConfiguration.DraughtKeelPosition_m != null)
+            {
+                var draughtKeelCoordinates = Vector3.Transform(_mcConfiguration.DraughtKeelPosition_m.AsVector3, transformation);
+
+                // Keel-to-sensor height plus the tilted elevation, giving the waterline depth
+                // below the sensor.
+                var currentDraught = waveSensorCoodinates.Z - draughtKeelCoordinates.Z + value.SurfaceElevation_m * tilt;
+
+                _draughtReal.AddLast(new Point<double>(timestamp, currentDraught));
+
+                // Keeps the window shorter than the interpolation minutes.
+                while ((_draughtReal.Last.Value.Timestamp - _draughtReal.First.Value.Timestamp) >= TimeSpan.FromMinutes(_draughtInterpolationMinutes))
+                    _draughtReal.RemoveFirst();
+            }
+
+            // The threshold is increment times minutes, unlike the trim above which uses minutes
+            // alone.
+            if (_draughtReal.First != null
+                && (_draughtReal.Last.Value.Timestamp - _draughtReal.First.Value.Timestamp) >= TimeSpan.FromMinutes(_draughtInterpolationIncrementMinutes * _draughtInterpolationMinutes))
+            {
+                var Draught_m = _draughtReal.Average(o => o.Value);
+                // Captured so the draught is added after the original augmentation runs.
+                var previousAugment = action;
+
+                void ProvideDraught(StandardWaveParameters toAugment)
+                {
+                    previousAugment?.Invoke(toAugment);
+                    toAugment.Draught_m = Draught_m;
+                }
+
+                action = ((Action<StandardWaveParameters>)ProvideDraught);
+            }
+
+            var sea_surface_abovewave_sensor_elevation_m = !_mcConfiguration.InvertCompensation
+                ? value.SurfaceElevation_m * tilt + waveSensorCoodinates.Z
+                : (value.SurfaceElevation_m - waveSensorCoodinates.Z) / tilt;
+
+            return new SeaSurfaceElevationValue()
+            {
+                SurfaceElevation_m = sea_surface_abovewave_sensor_elevation_m,
+                North = double.NaN,
+                East = double.NaN,
+                Augment = action
+            };
+        }
+
+        private SpectralSample InterpolateOrientations(Point<SpectralSample> first, Point<SpectralSample> second, DateTimeOffset when)
+        {
+            SpectralSample interpolatedOrientation = new SpectralSample();
+            
+            interpolatedOrientation.SetThirdValue(
+                InterpolateLinear(
+                    first.Timestamp,
+                    first.Value.GetThirdValue(),
+                    second.Timestamp,
+                    second.Value.GetThirdValue(),
+                    when));
+            
+            interpolatedOrientation.SetSecondValue(
+                InterpolateLinear(
+                    first.Timestamp,
+                    first.Value.GetSecondValue(),
+                    second.Timestamp,
+                    second.Value.GetSecondValue(),
+                    when));
+            
+            interpolatedOrientation.SetFirstValue(
+                InterpolateLinear(
+                    first.Timestamp,
+                    first.Value.GetFirstValue(),
+                    second.Timestamp ,
+                    second.Value.GetFirstValue(),
+                    when));
+            
+            return interpolatedOrientation;
+        }
+
+        private double? InterpolateLinear(DateTimeOffset time1, double? value1, DateTimeOffset time2, double? value2, DateTimeOffset requested)
+        {
+            if (value1 == null || value2 == null || double.IsNaN(value1.Value) || double.IsNaN(value2.Value))
+                return null;
+            // Equal timestamps would divide by zero; the first value is used instead.
+            if (time1 == time2)
+                return value1;
+            // The fraction can fall outside 0..1 and then extrapolates. For example, 2 to 4 over
+            // 10 s, asked at 5 s, gives 3.
+            return value1.Value + (value2.Value - value1.Value) * (requested - time1).TotalSeconds / (time2 - time1).TotalSeconds;
+        }
+    }
+}

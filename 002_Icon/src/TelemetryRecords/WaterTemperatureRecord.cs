@@ -1,0 +1,32 @@
+namespace TelemetryRecords;
+
+using System;
+using Pipeline;
+
+internal class WaterTemperatureRecord : TimestampedRecord
+{
+    public new const int RecordType = 0xF81;
+    public new const int MinimumLength = 10;
+
+    public WaterTemperatureRecord(byte[] data) : base(data)
+    {
+
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public double GetRecordVersion()
+    {
+        // Raw hundredths of a kelvin; 29315 gives 293.15 K, which Apply turns into 20 degC.
+        return MessageParser.ScaleLinear((long)ReadUInt16(8), 1.0/100, 0, 16);
+
+    }
+
+    public override void Apply(Icon.Elements.Waves.StandardWaveParameters parameters)
+    {
+        // A NaN no-data value leaves the existing water temperature unchanged.
+        if (!Double.IsNaN(GetRecordVersion()))
+        {
+            parameters.WaterTemperature_degC = (GetRecordVersion() - 273.15); 
+        }
+    }
+}

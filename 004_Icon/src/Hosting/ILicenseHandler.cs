@@ -1,0 +1,30 @@
+using System.Threading.Tasks;
+using Icon.Elements.Licensing.LicenseFile;
+using Icon.Elements.Waves.Licensing;
+
+namespace Hosting
+{
+    /// <summary>
+    /// License handler
+    /// </summary>
+    public interface ILicenseHandler
+    {
+        /// <summary>
+        /// Binding takes an input source, which TryFind can later look up by name.
+        /// </summary>
+        void Bind(IInputSource source);
+
+        IconLicense<LicenseRequest, LicenseGrants> License { get; }
+
+        /// <summary>
+        /// Returns false when no source matches the name; source is then unusable.
+        /// </summary>
+        bool TryFind(string name, out IInputSource source);
+
+        void Dispatch(Task task);
+
+        object Tag { get; }
+
+        void Reset();
+    }
+}

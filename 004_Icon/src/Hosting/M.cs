@@ -1,0 +1,172 @@
+using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks.Dataflow;
+using App.Strings;
+using Icon.Elements.Waves;
+namespace Hosting;
+/// <summary>
+/// A minimal INamed that carries only a name.
+/// </summary>
+public class SourceLabel : INamed
+{
+    public string Name { get; set; }
+}
+public partial class WaveSourcePipeline : IResolver, INamed
+{
+    public ParameterBuffer<StandardWaveParameters> CurrentBatch { get; set; }
+    public ISource Source { get; private set; }
+    public string Text { get; private set; }
+    /// <summary>
+    /// Name is built from the source label, a separator string and the source id, so Source has to
+    /// be set before Name is read.
+    /// </summary>
+    public string Name { get { return this.Source.Label + StringTable.GetString92() + this.Text; } }
+    public Icon.Elements.Waves.RawWaveProcessingService.SourceStatus Status { get; private set; }
+    private readonly Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module;
+    private LinkedList<WaveOutput<Icon.Elements.Waves.StandardWaveParameters>> parameterOutputs = new LinkedList<WaveOutput<Icon.Elements.Waves.StandardWaveParameters>>();
+    private LinkedList<WaveOutput<Icon.Elements.Waves.SeaSurfaceElevationValue>> rawOutputs = new LinkedList<WaveOutput<Icon.Elements.Waves.SeaSurfaceElevationValue>>();
+    /// <summary>
+    /// Status starts with an empty parameter list, so a reader never sees null Parameters.
+    /// </summary>
+    public WaveSourcePipeline(Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module, ISource source, string sourceId)
+    {
+        this.module = module;
+        this.Source = source;
+        this.Text = sourceId;
+        this.Status = new Icon.Elements.Waves.RawWaveProcessingService.SourceStatus
+        {
+            SourceId = sourceId,
+            Parameters = new List<Icon.Elements.Common.StatusParameter>()
+        };
+    }
+    /// <summary>
+    /// The batch buffer is added to the parameter outputs, so it receives every parameter point in
+    /// the same way as the configured outputs do.
+    /// </summary>
+    private void InitializeBatch()
+    {
+        this.CurrentBatch = new ParameterBuffer<Icon.Elements.Waves.StandardWaveParameters>();
+        this.parameterOutputs.AddLast((WaveOutput<StandardWaveParameters>)this.CurrentBatch);
+        this.Source.Handler.Bind(this.CurrentBatch.InputSource());
+    }
+    /// <summary>
+    /// Motion compensation is inserted in front of target and returns the new entry block; when no
+    /// MotionCompensation is configured, target is returned unchanged.
+    /// </summary>
+    private global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> AddMotionCompensation(global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> target)
+    {
+        if (this.module.MotionCompensation == null)
+        {
+            return target;
+        }
+        this.motionCompensator = new MotionCompensator(this.module.MotionCompensation.SensorPositions, this.module.MotionCompensation.DraughtMinDataPortion, this.module.MotionCompensation.DraughtAveragingPeriod_Minutes);
+        this.motionCompensator.Attach(this.Source.Handler.Context(), this.Name);
+        // PropagateCompletion passes completion of the compensator on to the downstream target.
+        this.motionCompensator.Output().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
+        return this.motionCompensator.Input();
+    }
+    /// <summary>
+    /// Resampling is added only when an input frequency is configured. For example, 4 Hz gives a
+    /// step of 10,000,000 / 4 = 2,500,000 ticks, which is 250 ms.
+    /// </summary>
+    private global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> AddResampling(global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> target)
+    {
+        if (this.module.WaveProcessingConfiguration.InputDataFrequency_Hz != null)
+        {
+            // The tick count is computed in double and truncated by the long cast.
+            var resampler = new Resampler<Icon.Elements.Waves.SeaSurfaceElevationValue>(global::System.TimeSpan.FromTicks((long)(global::System.TimeSpan.FromSeconds(1).Ticks / this.module.WaveProcessingConfiguration.InputDataFrequency_Hz.Value)));
+            resampler.Block().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
+            target = resampler.Block();
+        }
+        return target;
+    }
+    /// <summary>
+    /// Only the first configured driver is used; when the list is empty, an exception naming the
+    /// source label is thrown.
+    /// </summary>
+    private IWaveDriver<Icon.Elements.Waves.SeaSurfaceElevationValue> GetDriver(IResolver resolver)
+    {
+        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers.ConfWaveDriver driver in this.module.Drivers)
+        {
+            return driver.GetDriver(resolver);
+        }
+        throw new global::System.Exception(StringTable.GetString117() + resolver.Source.Label);
+    }
+    /// <summary>
+    /// When the sink completes, for any reason including a fault, every parameter output that has a
+    /// target is completed.
+    /// </summary>
+    private global::System.Threading.Tasks.Dataflow.ActionBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters>> CreateParameterSink()
+    {
+        var sink = new ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters>>(this.SendParametersAsync);
+        sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
+        {
+            foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Target() != null))
+            {
+                output.Target().Complete();
+            }
+        });
+        return sink;
+    }
+    /// <summary>
+    /// This mirrors CreateParameterSink for the raw elevation outputs.
+    /// </summary>
+    private global::System.Threading.Tasks.Dataflow.ActionBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> CreateRawSink()
+    {
+        var sink = new global::System.Threading.Tasks.Dataflow.ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>>(this.SendRawAsync);
+        sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
+        {
+            foreach (var output in this.rawOutputs.Where((candidate) => candidate.Target() != null))
+            {
+                output.Target().Complete();
+            }
+        });
+        return sink;
+    }
+    /// <summary>
+    /// Each output is appended to its list and bound to the source handler, so both lists keep the
+    /// configuration order.
+    /// </summary>
+    private void CreateOutputs()
+    {
+        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<Icon.Elements.Waves.StandardWaveParameters> config in this.module.Outputs)
+        {
+            var output = config.GetOutput(this);
+            this.parameterOutputs.AddLast(output);
+            this.Source.Handler.Bind(output.InputSource());
+        }
+        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<Icon.Elements.Waves.SeaSurfaceElevationValue> config in this.module.RawWaveOutputs)
+        {
+            var output = config.GetOutput(this);
+            this.rawOutputs.AddLast(output);
+            this.Source.Handler.Bind(output.InputSource());
+        }
+    }
+    /// <summary>
+    /// The point goes to every output that has a target at the same moment; the sink waits for all
+    /// of them, so one slow output holds back the next point.
+    /// </summary>
+    private async global::System.Threading.Tasks.Task SendParametersAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters> point)
+    {
+        var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
+        foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Target() != null))
+        {
+            sends.Add(output.Target().SendAsync(point));
+        }
+        await global::System.Threading.Tasks.Task.WhenAll(sends);
+    }
+    private async global::System.Threading.Tasks.Task SendRawAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue> point)
+    {
+        var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
+        foreach (var output in this.rawOutputs.Where((candidate) => candidate.Target() != null))
+        {
+            sends.Add(output.Target().SendAsync(point));
+        }
+        await global::System.Threading.Tasks.Task.WhenAll(sends);
+    }
+}
+public class ConfigSource : ISource
+{
+    public ILicenseHandler Handler { get; set; }
+    public string Label { get { return StringTable.GetString59(); } }
+}

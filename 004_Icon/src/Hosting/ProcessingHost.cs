@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Icon.Elements.Common;
+using Icon.Elements.Licensing;
+using Icon.Elements.Licensing.LicenseFile;
+using Icon.Elements.Licensing.Passwords;
+using Icon.Elements.Waves.Licensing;
+using Icon.Elements.Waves.RawWaveProcessingService;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
+using Icon.Elements.Waves.RawWaveProcessingService.WebServer;
+using Icon.Elements.Waves.RawWaveServices;
+
+namespace Hosting
+{
+    public partial class ProcessingHost : ILicenseHandler
+    {
+        private IconLicense<LicenseRequest, LicenseGrants> _iconLicense;
+
+        private ConfWaveProcessingService _config;
+        private SystemStatus _systemStatus;
+
+        private HashSet<IInputSource> _fastCastTransceivers = new HashSet<IInputSource>();
+        internal Dictionary<string, ProcessingModule> Modules;
+        private Timer _lastSourceTimeCheckTimer;
+        internal WebViewHost WebViewHost;
+        private int _numberOfSensors;
+        private Dictionary<string, IInputSource> _sources;
+        private Dictionary<string, Sensor> _sensors;
+        private List<Task> _tasks;
+
+        #region Properties
+
+        public IconLicense<LicenseRequest, LicenseGrants> License
+        {
+            get { return _iconLicense; }
+            private set { _iconLicense = value; }
+        }
+
+        public object Tag
+        {
+            get
+            {
+                return _systemStatus;
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Setup runs in a fixed order: outputs, inputs and sensors are read before modules start,
+        /// so modules can look up sources through TryFind and TryGetStage. The minute timer starts
+        /// last.
+        /// </summary>
+        public void Start()
+        {
+            ReadOutputModules();
+            ReadInputModules();
+            ReadSensorSetups();
+
+            StartModules();
+            StartOutputModules();
+            StartGui();
+
+            StartTimerTasks();
+        }
+
+        private void StartTimerTasks()
+        {
+            // The first check runs one minute after start and then once a minute. StopTimerTasks
+            // waits for a running callback before it returns.
+            _lastSourceTimeCheckTimer = new Timer(
+                CheckLastTimeCallback,
+                null,
+                TimeSpan.FromMinutes(1),
+                TimeSpan.FromMinutes(1));
+        }
+
+        private void StartGui()
+        {
+            // The UI starts only when the licence grants it and the config has a WebViewServer
+            // section. Otherwise WebViewHost stays null.
+            if (License.Grants.EnableGui == null
+                || _config.WebViewServer == null) return;
+
+            Trace.TraceInformation("Starting UI server");
+            WebViewHost = new WebViewHost(_config.WebViewServer, this, _systemStatus);
+            WebViewHost.Start();
+        }
+
+        private void StartModules()
+        {
+            var index = 0;
+            foreach (var moduleConfig in _config.Modules)
+            {
+                // If an id is null or already used, it is replaced in the config object itself, so
+                // the replaced id is what GET api/modules lists.
+                index = FixProcessingModuleIds(index, moduleConfig);
+
+                Modules[moduleConfig.id] = new ProcessingModule(moduleConfig, this);
+                Modules[moduleConfig.id].StartModule();
+
+                _systemStatus.ProcessingModules.Add(Modules[moduleConfig.id].Status);
+            }
+        }
+
+        /// <summary>
+        /// The counter is returned and carried to the next module, so generated ids never repeat.
+        /// For example, two modules with null ids get InvalidId1 and then InvalidId2.
+        /// </summary>
+        private int FixProcessingModuleIds(int index, ConfProcessingModule moduleConfig)
+        {
+            // This loops until the id is free, which also skips an InvalidIdN that a config entry
+            // already uses.
+            while (moduleConfig.id == null || Modules.ContainsKey(moduleConfig.id))
+            {
+                index++;
+                moduleConfig.id = $"InvalidId{index}";
+            }
+
+            return index;
+        }
+
+        private void ReadInputModules()
+        {
+            var inputContext = new ConfigSource();
+            inputContext.Initialize(this);
+            var context = inputContext;
+
+            foreach (var inputConfig in _config.Inputs)
+            {
+                if (inputConfig.id == null)
+                {
+                    // An input without an id stops startup, unlike modules, which get a generated
+                    // id.
+                    throw new Exception("Input module must have id");
+                }
+                var inputModule = inputConfig.GetInput(context);
+
+                // A repeated id overwrites the earlier source in _sources, but Bind still adds
+                // both, so both are started and disposed.
+                _sources[inputConfig.id] = inputModule;
+
+                Bind(inputModule);
+            }
+        }
+
+        /// <summary>
+        /// Each call counts one more sensor. Interlocked keeps the count exact when callers on
+        /// several threads register at once.
+        /// </summary>
+        public void Reset()
+        {
+            var count = Interlocked.Increment(ref _numberOfSensors);
+
+            // The count is over the limit only when it goes strictly past it. With a maximum of 4,
+            // the fifth call throws.
+            if (License.Grants.RequireMaximumSensors != null &&
+                count > License.Grants.RequireMaximumSensors.Count)
+            {
+                throw new Exception("License violation - more than " + License.Grants.RequireMaximumSensors.Count + " sensors detected");
+            }
+        }
+
+        /// <summary>
+        /// Exceptions are swallowed here because an exception leaving a timer callback would end
+        /// the process.
+        /// </summary>
+        private void CheckLastTimeCallback(object state)
+        {
+            try
+            {
+                var warningLogger = new System.IO.StringWriter();
+                var infoLogger = new System.IO.StringWriter();
+                CheckLastSourceTime().Log(warningLogger, infoLogger);
+
+                if (warningLogger.GetStringBuilder().Length != 0)
+                {
+                    Trace.TraceWarning(warningLogger.ToString());
+                }
+                if (infoLogger.GetStringBuilder().Length != 0)
+                {
+                    Trace.TraceInformation(infoLogger.ToString());
+                }
+            }
+            catch
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Icon.Common;
+using Icon.Elements.Waves.MotionCorrection;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
+    /// <summary>
+    /// Motion compensation reuses the Inputs and InputEncoding lists of ConfDecodingInput.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfMotionCompensation : ConfDecodingInput {
+        public List<ConfMotionDriver> Driver { get; set; } = null!;
+        /// <summary>
+        /// This is a fraction, so the default 0.9 means 90%.
+        /// </summary>
+        public double DraughtMinDataPortion { get; set; } = 0.9;
+        public double DraughtAveragingPeriod_Minutes { get; set; } = 30;
+        public double WaveDataLag_Seconds { get; set; } = 0;
+        public MotionCorrectionConfiguration SensorPositions { get; set; } = null!;
+    }
+}

@@ -1,0 +1,16 @@
+using Icon.Common;
+using Icon.Elements.Common.Inputs.Network.Codecs;
+using Icon.Elements.Common.Inputs.Udp.Codecs;
+using Icon.Elements.Serial.Codecs;
+using Icon.Elements.Serial.Codecs.Timestamp;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfIpBufferTimestamp : ConfInputEncoding {
+        /// <summary>
+        /// Given in seconds. It defaults to 0 when the element is omitted.
+        /// </summary>
+        public double Timeout_Seconds { get; set; }
+    }
+}

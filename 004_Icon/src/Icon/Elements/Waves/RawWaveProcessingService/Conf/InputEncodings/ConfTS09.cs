@@ -1,0 +1,14 @@
+using Icon.Common;
+using Icon.Elements.Common.Inputs.Network.Codecs;
+using Icon.Elements.Common.Inputs.Udp.Codecs;
+using Icon.Elements.Serial.Codecs;
+using Icon.Elements.Serial.Codecs.Timestamp;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings {
+    /// <summary>
+    /// Inherits Timeout_Seconds from ConfIpBufferTimestamp and adds nothing else.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfTS09 : ConfIpBufferTimestamp { }
+}

@@ -1,0 +1,17 @@
+using a;
+using Hosting;
+using Icon.Common;
+using Icon.Elements.Common.Inputs.File;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfFile : ConfInput {
+        public FileConfiguration Configuration { get; set; } = null!;
+        /// <summary>
+        /// Each call creates a new file source, passing the handler's license and the context
+        /// label.
+        /// </summary>
+        public override IInputSource GetInput(ISource ctx) => new FileInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+    }
+}

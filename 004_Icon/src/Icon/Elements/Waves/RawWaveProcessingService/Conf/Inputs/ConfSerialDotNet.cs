@@ -1,0 +1,19 @@
+using a;
+using Hosting;
+using Icon.Common;
+using Icon.Elements.Common.Inputs.SerialPort;
+using Icon.Elements.Serial;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfSerialDotNet : ConfInput {
+        public SerialPortConfiguration Configuration { get; set; } = null!;
+        /// <summary>
+        /// Each call creates a new serial source, passing the handler's license and the context
+        /// label.
+        /// </summary>
+        public override IInputSource GetInput(ISource ctx) => new SerialInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+    }
+}

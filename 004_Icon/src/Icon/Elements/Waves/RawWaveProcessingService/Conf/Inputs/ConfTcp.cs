@@ -1,0 +1,19 @@
+using a;
+using Hosting;
+using Icon.Common;
+using Icon.Elements.Common.Inputs.TcpListen;
+using Icon.Elements.Serial;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfTcp : ConfInput {
+        public TcpListenConfiguration Configuration { get; set; } = null!;
+        /// <summary>
+        /// Each call creates a new TCP listening source, passing the handler's license and the
+        /// context label.
+        /// </summary>
+        public override IInputSource GetInput(ISource ctx) => new TcpListenInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+    }
+}

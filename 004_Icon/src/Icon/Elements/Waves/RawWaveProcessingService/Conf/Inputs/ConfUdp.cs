@@ -1,0 +1,18 @@
+using a;
+using Hosting;
+using Icon.Common;
+using Icon.Elements.Common.Inputs.Udp;
+using Icon.Elements.Serial;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfUdp : ConfInput {
+        public UdpConfiguration Configuration { get; set; } = null!;
+        /// <summary>
+        /// Each call creates a new UDP source, passing the handler's license and the context label.
+        /// </summary>
+        public override IInputSource GetInput(ISource ctx) => new UdpInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+    }
+}

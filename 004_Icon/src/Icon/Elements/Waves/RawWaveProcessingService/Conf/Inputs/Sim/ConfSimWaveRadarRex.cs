@@ -1,0 +1,18 @@
+using Icon.Common;
+using Icon.Elements.Common.Inputs.File;
+using Icon.Elements.Serial;
+using Icon.Elements.Waves.WaveConstRptDriver;
+using Icon.Elements.Waves.WaveRadarRexDriver;
+using System.Collections.Concurrent;
+using System.Reflection;
+using System.Threading.Tasks.Dataflow;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.Sim {
+    /// <summary>
+    /// Selected by the SimWaveRadarRex element. It carries no settings beyond the inherited id.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfSimWaveRadarRex : ConfInput {
+    }
+}

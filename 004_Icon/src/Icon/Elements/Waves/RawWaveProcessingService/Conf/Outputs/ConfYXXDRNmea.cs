@@ -1,0 +1,15 @@
+using Icon.Common;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;
+using Icon.Elements.Waves.WaveDataflow;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
+    /// <summary>
+    /// Writes no header bytes. SensorId stays null unless it is given in configuration.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfYXXDRNmea : ConfStreamOutput<StandardWaveParameters> {
+        public string SensorId { get; set; } = null!;
+        protected override byte[] FileHeader => new byte[0];
+    }
+}

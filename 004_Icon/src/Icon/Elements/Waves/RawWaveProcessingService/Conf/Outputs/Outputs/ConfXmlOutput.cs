@@ -1,0 +1,39 @@
+using Hosting;
+using Icon.Common;
+using Icon.Elements.Common;
+using Icon.Elements.Common.InputBackup;
+using Icon.Elements.Common.Inputs;
+using Icon.Elements.Serial;
+using Icon.Elements.Udp;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
+using Icon.Elements.Waves.Serialization;
+using Icon.Elements.Waves.Serialization.Output;
+using Icon.Elements.Waves.Serialization.Output.Outputs;
+using System.Reflection;
+using System.Threading.Tasks.Dataflow;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.Outputs {
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfXmlOutput : ConfStreamOutput<StandardWaveParameters> {
+        public string OutputDir { get; set; } = null!;
+
+        public override DriverSetup<StandardWaveParameters> GetOutput(IResolver ctx) {
+            // With no driver element, a file driver under OutputDir is built, named by the
+            // yyyy-MM-dd_HH-mm-ss pattern and without timing files. This writes into Driver, so
+            // later calls keep that driver.
+            if (Driver == null)
+                Driver = new ConfFileStreamOutputDriver {
+                    Configuration = new InputBackupConfiguration {
+                        BaseDir = OutputDir,
+                        CreateTimingFiles = false,
+                        FileNameFormat = "yyyy-MM-dd_HH-mm-ss"
+                    }
+                };
+            // Driver must be set before the base builds the output.
+            return base.GetOutput(ctx);
+        }
+
+        protected override byte[] FileHeader => new byte[0];
+    }
+}

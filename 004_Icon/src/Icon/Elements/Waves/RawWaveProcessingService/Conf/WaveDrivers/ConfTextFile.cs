@@ -1,0 +1,18 @@
+using Icon.Common;
+using Icon.Elements.Waves.TextFileWaveDriver;
+using Icon.Elements.Waves.WaveDataflow;
+using System.Reflection;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
+    /// <summary>
+    /// Always reports non-directional. Settings come from the nested Configuration element.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfTextFile : ConfWaveDriver {
+        public TextFileWaveDriverConfiguration Configuration { get; set; } = null!;
+
+        public override bool IsDirectional() {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Icon.Common;
+using Icon.Elements.Waves.WaveDataflow;
+using Icon.Elements.Waves.WaveRadarRexDriver;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
+    /// <summary>
+    /// Always reports non-directional. Its settings come from the nested Configuration element.
+    /// </summary>
+    [Obfuscation(ApplyToMembers = true, Exclude = true)]
+    public class ConfWaveRadarRex : ConfWaveDriver {
+        public WaveRadarRexDriverConfiguration Configuration { get; set; } = null!;
+
+        public override bool IsDirectional() {
+            return false;
+        }
+    }
+}

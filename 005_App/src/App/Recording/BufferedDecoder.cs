@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Channels;
+using System.Threading.Tasks;
+using System.Threading.Tasks.Dataflow;
+using Icon.Elements.Common;
+using Icon.Elements.Common.Data;
+using Icon.Elements.Common.Drivers;
+
+namespace App.Recording
+{
+    public abstract partial class BufferedDecoder<T>
+    {
+        public IPropagatorBlock<Point<FileEntry>, Point<T>> Propagator { get; private set; }
+
+        private INotifier entry_log;
+        private INotifier parsing_error_log;
+        private INotifier exit_log;
+        private LinkedList<Point<FileEntry>> pending;
+
+        string last_data;
+
+        protected abstract TimeSpan GetTimeout();
+        protected abstract LineSpan FindFrame(string data);
+        protected abstract Task ParseAsync(LinkedList<Point<T>> target, string data, DateTimeOffset now);
+        protected abstract bool TryParseTimestamp(DateTimeOffset original, out DateTimeOffset decoded);
+
+        public BufferedDecoder()
+        {
+            this.pending = new LinkedList<Point<FileEntry>>();
+            // last_data mirrors the bytes held in pending as one char per byte, so both must
+            // always be trimmed by the same count.
+            this.last_data = Resources2.StringTable.GetText3();
+
+            // BoundedCapacity 1 makes upstream wait while a point is decoded, keeping pending and
+            // last_data consistent.
+            this.Propagator = new TransformManyBlock<Point<FileEntry>, Point<T>>(OnPoint, new ExecutionDataflowBlockOptions
+            {
+                BoundedCapacity = 1,
+            });
+        }
+
+        public void Attach(SourceRegistry host, string portId, string sslId)
+        {
+            // Each Register call gets a predicate on the reported count; skipped bytes and errors
+            // are flagged when non-zero, exit when zero.
+            entry_log = host.Register(sslId, portId, Resources2.StringTable.GetText56(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            parsing_error_log = host.Register(sslId, portId, Resources2.StringTable.GetText57(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            exit_log = host.Register(sslId, portId, Resources2.StringTable.GetText58(), value => value == 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+        }
+
+        /// <summary>
+        /// Drops count chars from last_data and the same number of bytes from the front of pending,
+        /// removing whole entries and trimming a partial one in place.
+        /// </summary>
+        private void Consume(int count)
+        {
+            last_data = last_data.Substring(count);
+            // Relies on pending holding at least count bytes; otherwise First becomes null and
+            // this throws.
+            while (count != 0 && count > pending.First.Value.Value.Content.Length)
+            {
+                count -= pending.First.Value.Value.Content.Length;
+                pending.RemoveFirst();
+            }
+            if (count != 0)
+            {
+                byte[] rest = new byte[pending.First.Value.Value.Content.Length - count];
+                Buffer.BlockCopy(pending.First.Value.Value.Content, count, rest, 0, rest.Length);
+                pending.First.Value.Value.Content = rest;
+            }
+        }
+
+        /// <summary>
+        /// Extracts every complete frame currently buffered; a partial frame is left for the next
+        /// point.
+        /// </summary>
+        private async Task Drain(LinkedList<Point<T>> target)
+        {
+            LineSpan result;
+            while ((result = FindFrame(last_data)) != null)
+            {
+                // Bytes before the frame start are reported and thrown away first, so that
+                // pending.First then holds the frame's own entry.
+                entry_log?.Notify(result.Start);
+                Consume(result.Start);
+
+                // The arrival time of the entry holding the frame's first byte becomes the frame
+                // time.
+                DateTimeOffset now = pending.First.Value.Timestamp;
+                // The frame text is copied before Consume removes it from last_data.
+                string input = last_data.Substring(0, result.Length);
+
+                exit_log?.Notify(result.Length);
+                Consume(result.Length);
+
+                await ParseAsync(target, input, now);
+            }
+        }
+
+        protected void AddPoint(LinkedList<Point<T>> target, DateTimeOffset entry)
+        {
+            target.AddLast(new Point<T>(entry));
+        }
+
+        /// <summary>
+        /// One byte per char, keeping only the low 8 bits; ToText is the inverse for values 0 to
+        /// 255.
+        /// </summary>
+        public static byte[] ToBytes(string data)
+        {
+            return Array.ConvertAll(data.ToCharArray(), c => (byte)c);
+        }
+
+        public static string ToText(byte[] data)
+        {
+            return new string(Array.ConvertAll(data, b => (char)b));
+        }
+    }
+}
