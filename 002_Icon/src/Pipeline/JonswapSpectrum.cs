@@ -1,6 +1,5 @@
 using System;
 using Icon.Elements.Common;
-using Icon.Elements.Geodetics;
 using Icon.Elements.Waves;
 using Newtonsoft.Json ;
 

@@ -1,5 +1,4 @@
 using System;
-using Icon.Elements.Geodetics;
 using Icon.Elements.Waves;
 using Newtonsoft.Json ;
 

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Numerics;
 using Icon.Elements.Common;
-using Icon.Elements.Geodetics;
 using System.Threading.Tasks.Dataflow;
 using System.IO;
 

@@ -1,3 +1,4 @@
+using App.Recording;
 using System.Threading.Tasks;
 using Icon.Elements.Licensing.LicenseFile;
 using Icon.Elements.Waves.Licensing;
@@ -12,14 +13,14 @@ namespace Hosting
         /// <summary>
         /// Binding takes an input source, which TryFind can later look up by name.
         /// </summary>
-        void Bind(IInputSource source);
+        void Bind(ITargetRegistry source);
 
         IconLicense<LicenseRequest, LicenseGrants> License { get; }
 
         /// <summary>
         /// Returns false when no source matches the name; source is then unusable.
         /// </summary>
-        bool TryFind(string name, out IInputSource source);
+        bool TryFind(string name, out ITargetRegistry source);
 
         void Dispatch(Task task);
 

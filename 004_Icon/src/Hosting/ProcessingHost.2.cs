@@ -1,3 +1,4 @@
+using App.Recording;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
@@ -35,7 +36,7 @@ namespace Hosting
         {
             foreach (var ft in _fastCastTransceivers)
             {
-                ft.StartModule();
+                ft.Start();
             }
         }
 
@@ -51,7 +52,7 @@ namespace Hosting
         {
             foreach (var ft in _fastCastTransceivers)
             {
-                ft.Dispose();
+                ft.Stop();
             }
             _fastCastTransceivers.Clear();
         }
@@ -73,11 +74,11 @@ namespace Hosting
                 WebViewHost.Stop();
             }
         }
-        public void Bind(IInputSource ft)
+        public void Bind(ITargetRegistry ft)
         {
             _fastCastTransceivers.Add(ft);
         }
-        public bool TryFind(string id, out IInputSource source)
+        public bool TryFind(string id, out ITargetRegistry source)
         {
             return _sources.TryGetValue(id, out source);
         }

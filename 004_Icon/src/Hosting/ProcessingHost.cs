@@ -1,3 +1,4 @@
+using App.Recording;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,13 +7,11 @@ using System.Threading.Tasks;
 using Icon.Elements.Common;
 using Icon.Elements.Licensing;
 using Icon.Elements.Licensing.LicenseFile;
-using Icon.Elements.Licensing.Passwords;
 using Icon.Elements.Waves.Licensing;
 using Icon.Elements.Waves.RawWaveProcessingService;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using Icon.Elements.Waves.RawWaveProcessingService.WebServer;
-using Icon.Elements.Waves.RawWaveServices;
 
 namespace Hosting
 {
@@ -23,12 +22,12 @@ namespace Hosting
         private ConfWaveProcessingService _config;
         private SystemStatus _systemStatus;
 
-        private HashSet<IInputSource> _fastCastTransceivers = new HashSet<IInputSource>();
+        private HashSet<ITargetRegistry> _fastCastTransceivers = new HashSet<ITargetRegistry>();
         internal Dictionary<string, ProcessingModule> Modules;
         private Timer _lastSourceTimeCheckTimer;
         internal WebViewHost WebViewHost;
         private int _numberOfSensors;
-        private Dictionary<string, IInputSource> _sources;
+        private Dictionary<string, ITargetRegistry> _sources;
         private Dictionary<string, Sensor> _sensors;
         private List<Task> _tasks;
 

@@ -8,13 +8,10 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using App.Strings;
 using Icon.Elements.Common;
-using Icon.Elements.Common.Native;
 using Icon.Elements.Licensing.LicenseFile;
-using Icon.Elements.Licensing.Passwords;
 using Icon.Elements.Waves.Licensing;
 using Icon.Elements.Waves.RawWaveProcessingService;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf;
-using Icon.Elements.Waves.RawWaveServices;
 
 namespace Hosting
 {

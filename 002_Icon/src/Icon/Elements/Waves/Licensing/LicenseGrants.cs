@@ -1,4 +1,4 @@
-using Icon.Elements.Licensing;
+using LicenseFile = Icon.Elements.Licensing.LicenseFile;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.Licensing;

@@ -1,5 +1,5 @@
 using System.Reflection;
-using Icon.Elements.Licensing;
+using LicenseFile = Icon.Elements.Licensing.LicenseFile;
 
 namespace Icon.Elements.Waves.Licensing;
 

@@ -1,3 +1,4 @@
+using Conf = Icon.Elements.Waves.WaveMotionCorrectionService.Conf;
 using System.Reflection;
 using Icon.Elements.Waves.WaveMotionCorrectionService;
 

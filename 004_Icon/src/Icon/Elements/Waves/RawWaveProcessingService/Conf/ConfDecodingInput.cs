@@ -1,25 +1,15 @@
 using Icon.Elements.Common.Inputs;
 using Icon.Elements.Common.Inputs.File;
-using Icon.Elements.Common.Inputs.Network.Codecs;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
-using Icon.Elements.Common.Inputs.Udp.Codecs;
 using System.Collections.Generic;
 using System.Reflection;
-using Icon.Common;
 using Icon.Elements.Common.InputBackup;
-using Icon.Elements.Serial;
-using Icon.Elements.Serial.Codecs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.Sim;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings;
-using Icon.Elements.Waves.Serialization;
-using Icon.Elements.Waves.TextFileWaveDriver;
-using Icon.Elements.Waves.WaveConstRptDriver;
-using Icon.Elements.Waves.WaveDataflow;
-using Icon.Elements.Waves.WaveRadarRexDriver;
 using System.Xml.Serialization;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {

@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Waves.MotionCorrection;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.Outputs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;

@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;

@@ -1,4 +1,3 @@
-using Icon.Common;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {

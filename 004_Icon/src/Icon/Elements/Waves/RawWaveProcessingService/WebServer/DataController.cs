@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Hosting;
 using Icon.Elements.Waves.RawWaveProcessingService;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf;
-using Icon.Elements.Waves.RawWaveServices;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer

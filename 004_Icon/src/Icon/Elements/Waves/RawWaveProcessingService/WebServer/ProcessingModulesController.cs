@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Hosting;
 using Icon.Elements.Common;
-using Icon.Elements.Waves.RawWaveServices;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer

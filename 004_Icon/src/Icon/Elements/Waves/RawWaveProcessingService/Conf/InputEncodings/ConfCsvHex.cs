@@ -1,6 +1,3 @@
-using Icon.Common;
-using Icon.Elements.Common.Inputs.Network.Codecs;
-using Icon.Elements.Common.Inputs.Udp.Codecs;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings {

@@ -1,6 +1,6 @@
-using a;
+using App.Recording;
+using App.Acquisition;
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using System.Reflection;
 
@@ -12,6 +12,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new file source, passing the handler's license and the context
         /// label.
         /// </summary>
-        public override IInputSource GetInput(ISource ctx) => new FileInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new FileInputSource(Configuration, ctx.Handler().License(), ctx.Label());
     }
 }

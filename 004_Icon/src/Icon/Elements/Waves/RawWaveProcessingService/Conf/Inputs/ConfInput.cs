@@ -1,11 +1,10 @@
+using App.Recording;
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
-using Icon.Elements.Serial;
 using System.Reflection;
 using System.Xml.Serialization;
 
@@ -20,6 +19,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// </summary>
         [XmlAttribute]
         public string id { get; set; } = null!;
-        public abstract IInputSource GetInput(ISource ctx);
+        public abstract ITargetRegistry GetInput(ISource ctx);
     }
 }

@@ -1,11 +1,10 @@
+using App.Recording;
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
-using Icon.Elements.Serial;
 using System;
 using System.Reflection;
 using System.Xml.Serialization;
@@ -18,7 +17,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// <summary>
         /// Returns an input already known to the handler instead of creating one.
         /// </summary>
-        public override IInputSource GetInput(ISource ctx) {
+        public override ITargetRegistry GetInput(ISource ctx) {
             // An unknown name throws and stops setup. The message says "Wave driver" even though
             // this looks up an input.
             if (!ctx.Handler().TryFind(to, out var input)) throw new Exception("Wave driver not defined: " + to);

@@ -1,8 +1,7 @@
-using a;
+using App.Recording;
+using App.Acquisition;
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common.Inputs.SerialPort;
-using Icon.Elements.Serial;
 using System.Reflection;
 using System.Xml.Serialization;
 
@@ -14,6 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new serial source, passing the handler's license and the context
         /// label.
         /// </summary>
-        public override IInputSource GetInput(ISource ctx) => new SerialInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new SerialInputSource(Configuration, ctx.Handler().License(), ctx.Label());
     }
 }

@@ -1,14 +1,11 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
-using Icon.Elements.Serial;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
 using System.Reflection;
 using System.Xml.Serialization;
-using Icon.Common.Collections;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     /// <summary>

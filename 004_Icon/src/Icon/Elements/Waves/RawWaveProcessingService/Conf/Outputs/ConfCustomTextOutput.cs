@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Common;
 using System.Globalization;
 using System.Reflection;

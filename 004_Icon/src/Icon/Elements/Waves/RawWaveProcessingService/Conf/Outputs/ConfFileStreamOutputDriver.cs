@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Common.InputBackup;
 using System.Reflection;
 

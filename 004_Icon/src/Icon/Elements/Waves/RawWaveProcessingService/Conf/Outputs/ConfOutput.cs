@@ -1,13 +1,7 @@
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common;
 using Icon.Elements.Common.Inputs;
-using Icon.Elements.Serial;
-using Icon.Elements.Serial.XmlConf;
-using Icon.Elements.Udp;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
-using Icon.Elements.Waves.Serialization;
-using Icon.Elements.Waves.Serialization.Output;
 using System.Reflection;
 using System.Threading.Tasks.Dataflow;
 using System.Xml.Serialization;

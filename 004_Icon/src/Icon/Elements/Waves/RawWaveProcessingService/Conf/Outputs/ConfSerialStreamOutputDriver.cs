@@ -1,6 +1,4 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.SerialPort;
-using Icon.Elements.Serial.XmlConf;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {

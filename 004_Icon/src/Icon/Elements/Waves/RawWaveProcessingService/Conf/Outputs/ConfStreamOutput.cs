@@ -1,10 +1,6 @@
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common;
-using Icon.Elements.Common.Collections;
 using Icon.Elements.Common.Inputs;
-using Icon.Elements.Serial;
-using Icon.Elements.Udp;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using System.IO;
 using System.Reflection;

@@ -1,11 +1,8 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
 using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
-using Icon.Elements.Serial;
-using Icon.Elements.Serial.XmlConf;
 using System.Reflection;
 using System.Xml.Serialization;
 

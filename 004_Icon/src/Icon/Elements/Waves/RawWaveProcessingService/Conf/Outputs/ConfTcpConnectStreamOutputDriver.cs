@@ -1,4 +1,3 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using System.Reflection;
 

@@ -1,6 +1,4 @@
-using Icon.Common;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;
-using Icon.Elements.Waves.WaveDataflow;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {

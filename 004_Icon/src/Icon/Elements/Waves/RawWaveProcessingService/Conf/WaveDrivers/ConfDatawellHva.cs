@@ -1,5 +1,3 @@
-using Icon.Common;
-using Icon.Elements.Waves.WaveDataflow;
 using System.Reflection;
 using System.Xml.Serialization;
 

@@ -1,6 +1,3 @@
-using Icon.Common;
-using Icon.Elements.Waves.TextFileWaveDriver;
-using Icon.Elements.Waves.WaveDataflow;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {

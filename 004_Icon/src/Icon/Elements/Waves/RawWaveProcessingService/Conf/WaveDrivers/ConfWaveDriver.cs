@@ -1,6 +1,4 @@
 using Hosting;
-using Icon.Common;
-using Icon.Elements.Waves.WaveDataflow;
 using System.Reflection;
 using System.Xml.Serialization;
 

@@ -1,6 +1,3 @@
-using Icon.Common;
-using Icon.Elements.Waves.WaveDataflow;
-using Icon.Elements.Waves.WaveRadarRexDriver;
 using System.Reflection;
 using System.Xml.Serialization;
 

@@ -1,8 +1,4 @@
-using Icon.Common;
 using Icon.Elements.Common.Inputs.File;
-using Icon.Elements.Serial;
-using Icon.Elements.Waves.WaveConstRptDriver;
-using Icon.Elements.Waves.WaveRadarRexDriver;
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Threading.Tasks.Dataflow;

@@ -1,14 +1,8 @@
 using Hosting;
-using Icon.Common;
 using Icon.Elements.Common;
 using Icon.Elements.Common.InputBackup;
 using Icon.Elements.Common.Inputs;
-using Icon.Elements.Serial;
-using Icon.Elements.Udp;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
-using Icon.Elements.Waves.Serialization;
-using Icon.Elements.Waves.Serialization.Output;
-using Icon.Elements.Waves.Serialization.Output.Outputs;
 using System.Reflection;
 using System.Threading.Tasks.Dataflow;
 using System.Xml.Serialization;

@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace RawWaveHost.Tests
+{
+    public class DecoderTests
+    {
+        [Fact]
+        public void Placeholder() { Assert.True(true); }
+    }
+}
