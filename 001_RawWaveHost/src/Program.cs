@@ -9,6 +9,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
 using App.Text;
+using Hosting;
 
 using par = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
 
@@ -65,9 +66,9 @@ namespace RawWaveHost
             }
 
             
-            HostConfiguration hostConfig = new HostConfiguration();
-            hostConfig.SetConfigFilePath(clOptions.ConfigFilePath);
-            hostConfig.SetSetupUiPort(clOptions.SetupUiPort);
+            TunnelOptions hostConfig = new TunnelOptions();
+            hostConfig.SetAuthToken(clOptions.ConfigFilePath);
+            hostConfig.SetPort(clOptions.SetupUiPort);
 
             ServiceBase[] servicesToRun = new ServiceBase[] 
             { 
@@ -169,7 +170,7 @@ namespace RawWaveHost
 
 
             // set up the URI to go to that displays the main page of the web GUI
-            if (theService.host.getWebGuiServerPortNum().LocalWebViewServerUrl == null)
+            if (theService.host.GetSystemStatus().LocalWebViewServerUrl == null)
             {
                 Trace.TraceInformation(StringTable.GetString14());
                 uri_base = StringTable.GetString15() + clOptions.SetupUiPort.ToString();
@@ -177,7 +178,7 @@ namespace RawWaveHost
             else
             {
                 Trace.TraceInformation(StringTable.GetString16());
-                uri_base = theService.host.getWebGuiServerPortNum().LocalWebViewServerUrl;
+                uri_base = theService.host.GetSystemStatus().LocalWebViewServerUrl;
             }
 
             // Close is queued on the splash's UI thread; its Application.Run then returns and the

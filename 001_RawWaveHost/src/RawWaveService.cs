@@ -5,13 +5,14 @@ using System.ServiceProcess;
 using System.Reflection;
 using System.Diagnostics;
 using App.Text;
+using Hosting;
 
 namespace RawWaveHost
 {
     internal class RawWaveService : ServiceBase
     {
         #region Fields
-        internal ServiceHost host;
+        internal StartupManager host;
 
         private IContainer components = null;
 
@@ -23,9 +24,9 @@ namespace RawWaveHost
         /// The ServiceHost is created before any start request, so OnStart and console mode both
         /// use the same instance.
         /// </summary>
-        public RawWaveService(HostConfiguration configuration)
+        public RawWaveService(TunnelOptions configuration)
         {
-            host = new ServiceHost(configuration);
+            host = new StartupManager(configuration);
 
             // A call required by the Visual Studio Windows Service Designer
             InitializeComponent();
@@ -50,7 +51,7 @@ namespace RawWaveHost
         {
             Trace.TraceInformation(StringTable.GetString24());
             // Start and end of the stop are each traced, so a stop that hangs shows in the log.
-            host.ServiceStopRequestReceived();
+            host.Stop();
             Trace.TraceInformation(StringTable.GetString25());
         }
 

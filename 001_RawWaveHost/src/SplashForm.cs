@@ -35,6 +35,15 @@ namespace RawWaveHost
             System.Diagnostics.Trace.Listeners.Add(_traceListener = new LabelTraceListener(statusLabel));
         }
 
+        /// <summary>
+        /// Turns image bytes from the resources into an Image; the cast fails if the converter
+        /// returns another type.
+        /// </summary>
+        private static System.Drawing.Image ImageFromBytes(byte[] data)
+        {
+            return (System.Drawing.Image)new System.Drawing.ImageConverter().ConvertFrom(data);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

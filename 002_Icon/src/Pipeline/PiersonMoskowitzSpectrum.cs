@@ -82,3 +82,25 @@ namespace Pipeline
     }
   }
 }
+
+namespace Pipeline
+{
+  /// <summary>
+  /// Base of a parameter output that takes its points through one target block, which the
+  /// derived class sets.
+  /// </summary>
+  public abstract class PiersonMoskowitzSpectrum<T>
+  {
+    private System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> _target;
+
+    public System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> GetPeakPeriod()
+    {
+      return _target;
+    }
+
+    protected void SetPeakPeriod(System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> value)
+    {
+      _target = value;
+    }
+  }
+}

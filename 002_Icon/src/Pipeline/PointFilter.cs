@@ -7,7 +7,7 @@ namespace Pipeline
   /// Passes samples whose second and third values fall inside the two configured ranges; the first
   /// value only counts for repeats.
   /// </summary>
-  public class PointFilter : PointFilterBase<SpectralSample>
+  public class PointFilter : App.Recording.StableValueFilter<SpectralSample>
   {
     private readonly RangeBounds _narrower;
 
@@ -16,7 +16,7 @@ namespace Pipeline
       _narrower = narrower;
     }
 
-    protected override TimeSpan? Parameters
+    protected override TimeSpan? Tolerance
     {
       get
       {
@@ -33,19 +33,19 @@ namespace Pipeline
       }
     }
 
-    protected override Point<SpectralSample> CreatePoint(DateTimeOffset timestamp)
+    protected override Point<SpectralSample> MakePoint(DateTimeOffset timestamp)
     {
       return new Point<SpectralSample>(timestamp);
     }
 
-    protected override bool IsInRange(SpectralSample convertedPoint)
+    protected override bool IsValid(SpectralSample convertedPoint)
     {
       // A null SecondValue or ThirdValue makes every comparison false, so such samples are out of
       // range.
       return convertedPoint.SecondValue >= _narrower.LowerFirst && convertedPoint.SecondValue <= _narrower.UpperFirst && convertedPoint.ThirdValue >= _narrower.LowerSecond && convertedPoint.ThirdValue <= _narrower.UpperSecond;
     }
 
-    protected override bool IsSameValue(SpectralSample convertedPoint, SpectralSample prevConvertedPoint)
+    protected override bool AreEquivalent(SpectralSample convertedPoint, SpectralSample prevConvertedPoint)
     {
       // Two nulls in the same field compare equal, so samples missing the same values count as
       // repeats.

@@ -64,5 +64,52 @@ namespace Pipeline
     {
       return Evaluate(value.Value);
     }
+
+    /// <summary>
+    /// A value whose difference from the mean of the accumulated earlier values lies outside
+    /// LowerLimit..UpperLimit is a spike: it leaves as a timestamp-only point and goes to the log.
+    /// Only values younger than Timeout, at most BufferSize of them, are kept for the mean.
+    /// </summary>
+    private IEnumerable<Point<T>> Expand(Point<T> point)
+    {
+      if (point.Type != App.Recording.Switch.Off)
+        return new[] { point };
+
+      while (_accumulation.First != null && (point.Timestamp - _accumulation.First.Value.Timestamp > Timeout || _accumulation.Count >= BufferSize))
+        _accumulation.RemoveFirst();
+
+      var deviation = _accumulation.Count == 0 ? 0 : Convert(point) - System.Linq.Enumerable.Average(_accumulation, Convert);
+      if (deviation >= LowerLimit && deviation <= UpperLimit)
+      {
+        _accumulation.AddLast(point);
+        return new[] { point };
+      }
+
+      if (_writer == null && !string.IsNullOrEmpty(LogPath))
+        _writer = new StreamWriter(LogPath, true);
+      _writer?.WriteLine($"{point.Timestamp:o},{Convert(point)},{deviation}");
+      _writer?.Flush();
+      return new[] { new Point<T>(point.Timestamp) };
+    }
+  }
+
+  /// <summary>
+  /// The spike filter on sea surface elevations, set by WaveSpikeFilterConfiguration.
+  /// </summary>
+  public class WaveSpikeFilter : PointProcessor<Icon.Elements.Waves.SeaSurfaceElevationValue>
+  {
+    private readonly Icon.Elements.Waves.WaveSpikeFilterConfiguration _configuration;
+
+    public WaveSpikeFilter(Icon.Elements.Waves.WaveSpikeFilterConfiguration configuration)
+    {
+      _configuration = configuration;
+    }
+
+    protected override double Evaluate(Icon.Elements.Waves.SeaSurfaceElevationValue value) => value.SurfaceElevation_m;
+    protected override TimeSpan Timeout => TimeSpan.FromSeconds(_configuration.Timeout_Seconds);
+    protected override int BufferSize => _configuration.BufferSize;
+    protected override double LowerLimit => _configuration.LowerLimit_m;
+    protected override double UpperLimit => _configuration.UpperLimit_m;
+    protected override string LogPath => _configuration.LogFile;
   }
 }

@@ -32,5 +32,17 @@ namespace Pipeline
         private TransformBlock<Point<TParameters>, Point<Record>> block;
 
         private readonly string name;
+
+        /// <summary>
+        /// A parameter set becomes a record with one part named name; a marker stays a marker.
+        /// </summary>
+        private Point<Record> ToRecord(Point<TParameters> point)
+        {
+            if (point.Type != App.Recording.Switch.Off)
+            {
+                return new Point<Record>(point.Timestamp);
+            }
+            return new Point<Record>(point.Timestamp, Record.Wrap(point.Timestamp, point.Value, name, false));
+        }
     }
 }

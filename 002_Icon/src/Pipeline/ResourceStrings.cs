@@ -35,202 +35,202 @@ namespace Pipeline {
             }
         }
         /// <summary>
-        /// Each property takes its resource key from a DeviceInfo method and returns null when no
+        /// Each property takes its own name as resource key and returns null when no
         /// resource of that name exists for the culture or its fallbacks.
         /// </summary>
         internal static string ResourceTextOne {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.q(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextOne), resourceCulture);
             }
         }
         internal static string ResourceTextTwo {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.R(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwo), resourceCulture);
             }
         }
         internal static string ResourceTextThree {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.r(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThree), resourceCulture);
             }
         }
         internal static string ResourceTextFour {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.S(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextFour), resourceCulture);
             }
         }
         internal static string ResourceTextFive {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.s(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextFive), resourceCulture);
             }
         }
         internal static string ResourceTextSix {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.T(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextSix), resourceCulture);
             }
         }
         internal static string ResourceTextSeven {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.t(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextSeven), resourceCulture);
             }
         }
         internal static string ResourceTextEight {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.U(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextEight), resourceCulture);
             }
         }
         internal static string ResourceTextNine {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.u(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextNine), resourceCulture);
             }
         }
         internal static string ResourceTextTen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.V(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTen), resourceCulture);
             }
         }
         internal static string ResourceTextEleven {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.v(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextEleven), resourceCulture);
             }
         }
         internal static string ResourceTextTwelve {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.A(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwelve), resourceCulture);
             }
         }
         internal static string ResourceTextThirteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.W(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirteen), resourceCulture);
             }
         }
         internal static string ResourceTextFourteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.w(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextFourteen), resourceCulture);
             }
         }
         internal static string ResourceTextFifteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.X(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextFifteen), resourceCulture);
             }
         }
         internal static string ResourceTextSixteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.x(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextSixteen), resourceCulture);
             }
         }
         internal static string ResourceTextSeventeen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.Y(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextSeventeen), resourceCulture);
             }
         }
         internal static string ResourceTextEighteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.y(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextEighteen), resourceCulture);
             }
         }
         internal static string ResourceTextNineteen {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.Z(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextNineteen), resourceCulture);
             }
         }
         internal static string ResourceTextTwenty {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.z(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwenty), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyOne {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aA(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyOne), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyTwo {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aa(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyTwo), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyThree {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aB(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyThree), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyFour {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ab(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyFour), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyFive {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aC(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyFive), resourceCulture);
             }
         }
         internal static string ResourceTextTwentySix {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ac(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentySix), resourceCulture);
             }
         }
         internal static string ResourceTextTwentySeven {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aD(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentySeven), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyEight {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ad(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyEight), resourceCulture);
             }
         }
         internal static string ResourceTextTwentyNine {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aE(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextTwentyNine), resourceCulture);
             }
         }
         internal static string ResourceTextThirty {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ae(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirty), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyOne {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aF(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyOne), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyTwo {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.af(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyTwo), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyThree {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aG(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyThree), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyFour {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ag(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyFour), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyFive {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aH(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyFive), resourceCulture);
             }
         }
         internal static string ResourceTextThirtySix {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ah(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtySix), resourceCulture);
             }
         }
         internal static string ResourceTextThirtySeven {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aI(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtySeven), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyEight {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.ai(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyEight), resourceCulture);
             }
         }
         internal static string ResourceTextThirtyNine {
             get {
-                return ResourceManager.GetString(global::DeviceInfo.aJ(), resourceCulture);
+                return ResourceManager.GetString(nameof(ResourceTextThirtyNine), resourceCulture);
             }
         }
     }

@@ -9,7 +9,7 @@ using MathNet.Numerics.IntegralTransforms;
 
 namespace Pipeline
 {
-    public class SeriesProcessor : SeriesProcessor<SeaSurfaceElevationValue, StandardWaveParameters>, SpectralSample<SeriesProcessor.StatusCallbacks2>
+    public class SeriesProcessor : App.Recording.SampledAggregator<SeaSurfaceElevationValue, StandardWaveParameters>, App.Recording.IEventSource<SeriesProcessor.StatusCallbacks2>
     {
         private readonly WaveProcessingConfiguration configuration;
 
@@ -21,13 +21,13 @@ namespace Pipeline
             GetFirstValue = new StatusCallbacks2() { InitStatus = () => StatusValues.SkewnessCriteriaUnknown, RateStatus = () => StatusValues.SufficientDataRequired(configuration.MinDataPortion), CompleteStatus = () => StatusValues.GapsUnknown, SkipStatus = () => StatusValues.DataFrequencyUnknown };
         }
 
-        protected override TimeSpan GetSecondValue { get { return TimeSpan.FromSeconds(configuration.OutputInterval_Seconds); } }
-        protected override TimeSpan GetThirdValue { get { return TimeSpan.FromMinutes(configuration.ProcessingPeriod_Minutes); } }
+        protected override TimeSpan Interval { get { return TimeSpan.FromSeconds(configuration.OutputInterval_Seconds); } }
+        protected override TimeSpan Retention { get { return TimeSpan.FromMinutes(configuration.ProcessingPeriod_Minutes); } }
 
-        protected override bool ShouldSkipBufferedOutput => configuration.SkipBufferedOutput;
+        protected override bool ShouldEmit => configuration.SkipBufferedOutput;
 
 
-        protected override bool TryComputeSampleInterval(IEnumerable<Point<SeaSurfaceElevationValue>> points, out TimeSpan dataPeriod)
+        protected override bool TryDetectInterval(IEnumerable<Point<SeaSurfaceElevationValue>> points, out TimeSpan dataPeriod)
         {
             dataPeriod = TimeSpan.Zero;
             if (configuration.InputDataFrequency_Hz.HasValue)
@@ -52,7 +52,7 @@ namespace Pipeline
             // spacing. Fewer points leave the rate undetected.
             if (intervals.Count < 50)
             {
-                PointsBadlyIdentified?.Count(1);
+                PointsBadlyIdentified?.Notify(1);
                 GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyReason;
                 OnProcessingCompleted(this, EventArgs.Empty);
                 return false;
@@ -81,7 +81,7 @@ namespace Pipeline
                 dataPeriod = TimeSpan.FromSeconds(2);
             else
             {
-                PointsBadlyIdentified?.Count(1);
+                PointsBadlyIdentified?.Notify(1);
                 GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyUnsupported(dataFrequency);
                 OnProcessingCompleted(this, EventArgs.Empty);
                 return false;
@@ -95,9 +95,9 @@ namespace Pipeline
         }
 
         // output quality control eligible and process into a new spectrum packet
-        protected override void ProcessWindow(DateTimeOffset outputPeriodStart, TimeSpan dataPeriod, Point<SeaSurfaceElevationValue>[] points, LinkedList<Point<StandardWaveParameters>> filteredPoints)
+        protected override void Emit(DateTimeOffset outputPeriodStart, TimeSpan dataPeriod, Point<SeaSurfaceElevationValue>[] points, LinkedList<Point<StandardWaveParameters>> filteredPoints)
         {
-            PointVolume?.Count(1);
+            PointVolume?.Notify(1);
 
             // Missing points become NaN. All later steps treat NaN as a gap.
             var preFilterSSE = Array.ConvertAll(points, p => p?.Value.SurfaceElevation_m ?? double.NaN);
@@ -128,12 +128,12 @@ namespace Pipeline
             // holding only Duration_s and anything Augment adds.
             if (!timeSpanSufficient)
             {
-                DataSufficiencyCriteriaNotMet?.Count(1);
+                DataSufficiencyCriteriaNotMet?.Notify(1);
                 if (!configuration.OutputBlankRecords) return;
             }
             else if (!skewnessCriteria)
             {
-                QualityControlCriteriaNotMet?.Count(1);
+                QualityControlCriteriaNotMet?.Notify(1);
                 if (!configuration.OutputBlankRecords) return;
             }
             else
@@ -184,7 +184,7 @@ namespace Pipeline
                 }
                 else
                 {
-                    NonSpectralRecords?.Count(1);
+                    NonSpectralRecords?.Notify(1);
                 }
             }
 
@@ -572,6 +572,25 @@ namespace Pipeline
 
         private StatusCallbacks2 vmStatus;
         public StatusCallbacks2 GetFirstValue { get => vmStatus; private set => vmStatus = value; }
+
+        public StatusCallbacks2 Current => GetFirstValue;
+        public void Subscribe(EventHandler handler) => ProcessingCompleted += handler;
+        public void Unsubscribe(EventHandler handler) => ProcessingCompleted -= handler;
+
+        private App.Recording.INotifier PointVolume, PointsBadlyIdentified, DataSufficiencyCriteriaNotMet, QualityControlCriteriaNotMet, NonSpectralRecords;
+
+        /// <summary>
+        /// Registers the processing counters; the rule flags a nonzero count, except for the
+        /// processed windows, which are flagged at zero.
+        /// </summary>
+        public void Attach(App.Recording.SourceRegistry registry, string name)
+        {
+            PointVolume = registry.Register(name, "Processing", "Windows processed", v => v == 0);
+            PointsBadlyIdentified = registry.Register(name, "Processing", "Data frequency not identified", v => v != 0);
+            DataSufficiencyCriteriaNotMet = registry.Register(name, "Processing", "Data portion too low", v => v != 0);
+            QualityControlCriteriaNotMet = registry.Register(name, "Processing", "Skewness out of range", v => v != 0);
+            NonSpectralRecords = registry.Register(name, "Processing", "Gaps too long for a spectrum", v => v != 0);
+        }
 
 
 

@@ -34,5 +34,21 @@ namespace Pipeline
         private TransformBlock<Point<TValue>, Point<TValue>> block;
 
         private readonly TimeSpan interval;
+
+        private DateTimeOffset? lastPassed;
+
+        /// <summary>
+        /// A value passes when at least interval has gone by since the last value that passed;
+        /// any other point goes on as a marker of its time.
+        /// </summary>
+        private Point<TValue> Throttle(Point<TValue> point)
+        {
+            if (point.Type == App.Recording.Switch.Off && (lastPassed == null || point.Timestamp - lastPassed.Value >= interval))
+            {
+                lastPassed = point.Timestamp;
+                return point;
+            }
+            return new Point<TValue>(point.Timestamp);
+        }
     }
 }

@@ -141,30 +141,73 @@ namespace Pipeline
 
             // Missing heave counts as zero, but missing pitch or roll produces a gap point
             // instead.
-            if (interpolatedOrientation.GetFirstValue() == null)
+            if (interpolatedOrientation.FirstValue == null)
             {
-                interpolatedOrientation.SetFirstValue(0);
+                interpolatedOrientation.FirstValue = 0;
             }
 
-            if (interpolatedOrientation.GetSecondValue() == null || interpolatedOrientation.GetThirdValue() == null)
+            if (interpolatedOrientation.SecondValue == null || interpolatedOrientation.ThirdValue == null)
             {
                 await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp));
             }
             else
             {
                 var correctedElevation = this.CorrectElevation(datum.Timestamp, datum.Value, interpolatedOrientation);
-                counters?.EmitElevations(1);
+                counters?.Notify(1);
                 await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp, correctedElevation));
             }
         }
 
         DateTimeOffset latestMissingDataSent = DateTimeOffset.MinValue;
 
+        App.Recording.INotifier counters;
+
+        /// <summary>
+        /// Registers the counter of corrected elevations, flagged when none are corrected.
+        /// </summary>
+        public void Attach(App.Recording.SourceRegistry registry, string name)
+        {
+            counters = registry.Register(name, "Motion compensation", "Elevations corrected", v => v == 0);
+        }
+
+        /// <summary>
+        /// Each input is queued under the shared lock; a timestamp-only point just moves time on.
+        /// </summary>
+        async Task ProcessElevation(Point<SeaSurfaceElevationValue> point)
+        {
+            await inputBuffersSync.WaitAsync();
+            try
+            {
+                if (point.Type == App.Recording.Switch.Off)
+                    inputElevations.AddLast(point);
+                await Flush(point.Timestamp);
+            }
+            finally
+            {
+                inputBuffersSync.Release();
+            }
+        }
+
+        async Task ProcessMotion(Point<SpectralSample> point)
+        {
+            await inputBuffersSync.WaitAsync();
+            try
+            {
+                if (point.Type == App.Recording.Switch.Off)
+                    inputOrientation.AddLast(point);
+                await Flush(point.Timestamp);
+            }
+            finally
+            {
+                inputBuffersSync.Release();
+            }
+        }
+
         SeaSurfaceElevationValue CorrectElevation(DateTimeOffset timestamp, SeaSurfaceElevationValue value, SpectralSample sensorMotion)
         {
-            var cIvalueCorHeave = sensorMotion.GetFirstValue().Value * (_mcConfiguration.InvertHeave ? -1 : 1);
-            var cIvaluePitch = sensorMotion.GetSecondValue().Value * (_mcConfiguration.InvertPitch ? -1 : 1);
-            var cIvalueRoll = sensorMotion.GetThirdValue().Value * (_mcConfiguration.InvertRoll ? -1 : 1);
+            var cIvalueCorHeave = sensorMotion.FirstValue.Value * (_mcConfiguration.InvertHeave ? -1 : 1);
+            var cIvaluePitch = sensorMotion.SecondValue.Value * (_mcConfiguration.InvertPitch ? -1 : 1);
+            var cIvalueRoll = sensorMotion.ThirdValue.Value * (_mcConfiguration.InvertRoll ? -1 : 1);
             // Cosine of pitch times cosine of roll. For example, 10 degrees of both gives about
             // 0.970.
             var tilt = Math.Cos(cIvaluePitch * Math.PI / 180.0) * Math.Cos(cIvalueRoll * Math.PI / 180.0);
@@ -236,29 +279,29 @@ namespace Pipeline
         {
             SpectralSample interpolatedOrientation = new SpectralSample();
             
-            interpolatedOrientation.SetThirdValue(
+            interpolatedOrientation.ThirdValue =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.GetThirdValue(),
+                    first.Value.ThirdValue,
                     second.Timestamp,
-                    second.Value.GetThirdValue(),
-                    when));
+                    second.Value.ThirdValue,
+                    when);
             
-            interpolatedOrientation.SetSecondValue(
+            interpolatedOrientation.SecondValue =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.GetSecondValue(),
+                    first.Value.SecondValue,
                     second.Timestamp,
-                    second.Value.GetSecondValue(),
-                    when));
+                    second.Value.SecondValue,
+                    when);
             
-            interpolatedOrientation.SetFirstValue(
+            interpolatedOrientation.FirstValue =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.GetFirstValue(),
+                    first.Value.FirstValue,
                     second.Timestamp ,
-                    second.Value.GetFirstValue(),
-                    when));
+                    second.Value.FirstValue,
+                    when);
             
             return interpolatedOrientation;
         }

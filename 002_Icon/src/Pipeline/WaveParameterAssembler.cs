@@ -121,9 +121,9 @@ namespace Pipeline
                 SpectralDensity_M2pHz = spectrum.ReadUInt16( index ) * spectrum.ComputeChecksum(),
                 DirectionFrom_deg = directional?.ReadUInt16( index ).MeanDirection() * 180 / Math.PI,
                 Spread_deg = directional?.ReadUInt16( index ).DirectionalSpread() * 180 / Math.PI,
-                SecondNormalizedMoment = currentProfile?.ReadUInt16( index ).SecondNormalizedMoment(),
-                SecondMoment = currentProfile?.ReadUInt16( index ).SecondMoment(),
-                ShapeFactor = currentProfile?.ReadUInt16( index ).ShapeFactor()
+                SecondNormalizedMoment = currentProfile?.ReadUInt16( index ).GetNorthVelocity(),
+                SecondMoment = currentProfile?.ReadUInt16( index ).GetEastVelocity(),
+                ShapeFactor = currentProfile?.ReadUInt16( index ).GetEchoIntensity()
             };
         }
 

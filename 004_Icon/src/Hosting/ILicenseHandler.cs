@@ -27,5 +27,10 @@ namespace Hosting
         object Tag { get; }
 
         void Reset();
+
+        /// <summary>
+        /// The registry that the inputs of this handler report their sources to.
+        /// </summary>
+        SourceRegistry Context();
     }
 }

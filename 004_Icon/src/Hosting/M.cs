@@ -23,8 +23,8 @@ public partial class WaveSourcePipeline : IResolver, INamed
     public string Name { get { return this.Source.Label + StringTable.GetString92() + this.Text; } }
     public Icon.Elements.Waves.RawWaveProcessingService.SourceStatus Status { get; private set; }
     private readonly Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module;
-    private LinkedList<WaveOutput<Icon.Elements.Waves.StandardWaveParameters>> parameterOutputs = new LinkedList<WaveOutput<Icon.Elements.Waves.StandardWaveParameters>>();
-    private LinkedList<WaveOutput<Icon.Elements.Waves.SeaSurfaceElevationValue>> rawOutputs = new LinkedList<WaveOutput<Icon.Elements.Waves.SeaSurfaceElevationValue>>();
+    private LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>> parameterOutputs = new LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>>();
+    private LinkedList<DriverSetup<Icon.Elements.Waves.SeaSurfaceElevationValue>> rawOutputs = new LinkedList<DriverSetup<Icon.Elements.Waves.SeaSurfaceElevationValue>>();
     /// <summary>
     /// Status starts with an empty parameter list, so a reader never sees null Parameters.
     /// </summary>
@@ -46,7 +46,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
     private void InitializeBatch()
     {
         this.CurrentBatch = new ParameterBuffer<Icon.Elements.Waves.StandardWaveParameters>();
-        this.parameterOutputs.AddLast((WaveOutput<StandardWaveParameters>)this.CurrentBatch);
+        this.parameterOutputs.AddLast((DriverSetup<StandardWaveParameters>)this.CurrentBatch);
         this.Source.Handler.Bind(this.CurrentBatch.InputSource());
     }
     /// <summary>
@@ -59,11 +59,11 @@ public partial class WaveSourcePipeline : IResolver, INamed
         {
             return target;
         }
-        this.motionCompensator = new MotionCompensator(this.module.MotionCompensation.SensorPositions, this.module.MotionCompensation.DraughtMinDataPortion, this.module.MotionCompensation.DraughtAveragingPeriod_Minutes);
+        this.motionCompensator = new Pipeline.WaveMotionCorrector(this.module.MotionCompensation.SensorPositions, this.module.MotionCompensation.DraughtMinDataPortion, this.module.MotionCompensation.DraughtAveragingPeriod_Minutes);
         this.motionCompensator.Attach(this.Source.Handler.Context(), this.Name);
         // PropagateCompletion passes completion of the compensator on to the downstream target.
-        this.motionCompensator.Output().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
-        return this.motionCompensator.Input();
+        this.motionCompensator.GetOutputBlock().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
+        return this.motionCompensator.GetElevationBlock();
     }
     /// <summary>
     /// Resampling is added only when an input frequency is configured. For example, 4 Hz gives a
@@ -74,9 +74,9 @@ public partial class WaveSourcePipeline : IResolver, INamed
         if (this.module.WaveProcessingConfiguration.InputDataFrequency_Hz != null)
         {
             // The tick count is computed in double and truncated by the long cast.
-            var resampler = new Resampler<Icon.Elements.Waves.SeaSurfaceElevationValue>(global::System.TimeSpan.FromTicks((long)(global::System.TimeSpan.FromSeconds(1).Ticks / this.module.WaveProcessingConfiguration.InputDataFrequency_Hz.Value)));
-            resampler.Block().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
-            target = resampler.Block();
+            var resampler = new App.Recording.Resampler<Icon.Elements.Waves.SeaSurfaceElevationValue>(global::System.TimeSpan.FromTicks((long)(global::System.TimeSpan.FromSeconds(1).Ticks / this.module.WaveProcessingConfiguration.InputDataFrequency_Hz.Value)));
+            resampler.Block.LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
+            target = resampler.Block;
         }
         return target;
     }
@@ -101,9 +101,9 @@ public partial class WaveSourcePipeline : IResolver, INamed
         var sink = new ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters>>(this.SendParametersAsync);
         sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
         {
-            foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Target() != null))
+            foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Block != null))
             {
-                output.Target().Complete();
+                output.Block.Complete();
             }
         });
         return sink;
@@ -116,9 +116,9 @@ public partial class WaveSourcePipeline : IResolver, INamed
         var sink = new global::System.Threading.Tasks.Dataflow.ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>>(this.SendRawAsync);
         sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
         {
-            foreach (var output in this.rawOutputs.Where((candidate) => candidate.Target() != null))
+            foreach (var output in this.rawOutputs.Where((candidate) => candidate.Block != null))
             {
-                output.Target().Complete();
+                output.Block.Complete();
             }
         });
         return sink;
@@ -149,18 +149,18 @@ public partial class WaveSourcePipeline : IResolver, INamed
     private async global::System.Threading.Tasks.Task SendParametersAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters> point)
     {
         var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
-        foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Target() != null))
+        foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Block != null))
         {
-            sends.Add(output.Target().SendAsync(point));
+            sends.Add(output.Block.SendAsync(point));
         }
         await global::System.Threading.Tasks.Task.WhenAll(sends);
     }
     private async global::System.Threading.Tasks.Task SendRawAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue> point)
     {
         var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
-        foreach (var output in this.rawOutputs.Where((candidate) => candidate.Target() != null))
+        foreach (var output in this.rawOutputs.Where((candidate) => candidate.Block != null))
         {
-            sends.Add(output.Target().SendAsync(point));
+            sends.Add(output.Block.SendAsync(point));
         }
         await global::System.Threading.Tasks.Task.WhenAll(sends);
     }
@@ -169,4 +169,17 @@ public class ConfigSource : ISource
 {
     public ILicenseHandler Handler { get; set; }
     public string Label { get { return StringTable.GetString59(); } }
+    public void Initialize(ILicenseHandler handler)
+    {
+        this.Handler = handler;
+    }
+}
+/// <summary>
+/// The history buffer as a parameter output; nothing in it needs starting, so its input source
+/// is an empty driver setup.
+/// </summary>
+public class ParameterBuffer<T> : App.Recording.ThrottledHistoryBuffer<T>, DriverSetup<T>
+{
+    public ITargetBlock<Icon.Elements.Common.Point<T>> Block => this.Target;
+    public App.Recording.ITargetRegistry InputSource() => new DriverSetup(new Icon.Elements.Common.InputBackup.InputBackupConfigurationV2(), null, null);
 }

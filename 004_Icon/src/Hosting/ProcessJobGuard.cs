@@ -57,4 +57,15 @@ public static class ProcessJobGuard
             global::System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
         }
     }
+    /// <summary>
+    /// Puts the process into this program's job, so it ends with the program; without a job
+    /// (not Windows 6.2 or later) nothing is done.
+    /// </summary>
+    public static void A(global::System.Diagnostics.Process process)
+    {
+        if (jobHandle != global::System.IntPtr.Zero)
+        {
+            AssignProcessToJobObject(jobHandle, process.Handle);
+        }
+    }
 }

@@ -24,6 +24,19 @@ namespace Hosting
             StopStatusServer();
         }
 
+        /// <summary>
+        /// No status server is started by this program, so there is none to shut down.
+        /// </summary>
+        private interface IStatusServer
+        {
+            void Shutdown();
+        }
+
+        private IStatusServer GetStatusServer()
+        {
+            return null;
+        }
+
         private void StopStatusServer()
         {
             if (GetStatusServer() != null)
@@ -82,7 +95,7 @@ namespace Hosting
         {
             return _sources.TryGetValue(id, out source);
         }
-        public bool TryGetStage(string id, out Sensor source)
+        public bool TryGetStage(string id, out WaveSourcePipeline source)
         {
             return _sensors.TryGetValue(id, out source);
         }

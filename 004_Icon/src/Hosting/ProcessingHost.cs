@@ -11,6 +11,8 @@ using Icon.Elements.Waves.Licensing;
 using Icon.Elements.Waves.RawWaveProcessingService;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
+using Icon.Elements.Common.InputBackup;
 using Icon.Elements.Waves.RawWaveProcessingService.WebServer;
 
 namespace Hosting
@@ -28,8 +30,20 @@ namespace Hosting
         internal WebViewHost WebViewHost;
         private int _numberOfSensors;
         private Dictionary<string, ITargetRegistry> _sources;
-        private Dictionary<string, Sensor> _sensors;
+        private Dictionary<string, WaveSourcePipeline> _sensors;
+        private SourceRegistry _registry = new SourceRegistry();
         private List<Task> _tasks;
+
+        public ProcessingHost(ConfWaveProcessingService config, SystemStatus systemStatus, IconLicense<LicenseRequest, LicenseGrants> license)
+        {
+            _config = config;
+            _systemStatus = systemStatus;
+            _iconLicense = license;
+            Modules = new Dictionary<string, ProcessingModule>();
+            _sources = new Dictionary<string, ITargetRegistry>();
+            _sensors = new Dictionary<string, WaveSourcePipeline>();
+            _tasks = new List<Task>();
+        }
 
         #region Properties
 
@@ -123,6 +137,53 @@ namespace Hosting
             return index;
         }
 
+        /// <summary>
+        /// Each shared output driver is known by its id, so a Ref in an output or an input backup
+        /// finds it through TryFind; it is started and stopped with the inputs.
+        /// </summary>
+        private void ReadOutputModules()
+        {
+            foreach (var outputConfig in _config.Outputs ?? new List<ConfStreamOutputDriver>())
+            {
+                var output = new DriverSetup(new InputBackupConfigurationV2 { Drivers = new List<ConfStreamOutputDriver> { outputConfig } }, null, this);
+                _sources[outputConfig.id] = output;
+                Bind(output);
+            }
+        }
+
+        /// <summary>
+        /// Every input of every module is one sensor; all are counted against the licence before
+        /// any module starts.
+        /// </summary>
+        private void ReadSensorSetups()
+        {
+            foreach (var moduleConfig in _config.Modules)
+            {
+                foreach (var inputConfig in moduleConfig.Inputs)
+                {
+                    Reset();
+                }
+            }
+        }
+
+        internal void AddSensor(string id, WaveSourcePipeline sensor)
+        {
+            _sensors[id] = sensor;
+        }
+
+        /// <summary>
+        /// The counters of all inputs, drivers and processing stages.
+        /// </summary>
+        public SourceRegistry Context()
+        {
+            return _registry;
+        }
+
+        private SourceRegistry CheckLastSourceTime()
+        {
+            return _registry;
+        }
+
         private void ReadInputModules()
         {
             var inputContext = new ConfigSource();
@@ -174,7 +235,7 @@ namespace Hosting
             {
                 var warningLogger = new System.IO.StringWriter();
                 var infoLogger = new System.IO.StringWriter();
-                CheckLastSourceTime().Log(warningLogger, infoLogger);
+                CheckLastSourceTime().Flush(warningLogger, infoLogger);
 
                 if (warningLogger.GetStringBuilder().Length != 0)
                 {

@@ -15,5 +15,9 @@ namespace Hosting
         Stopped = 9,
         Waiting = 5,
         Failed = 11,
+        /// <summary>
+        /// The extended limit information class of a job object; the same value as Stopped.
+        /// </summary>
+        Limited = 9,
     }
 }

@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.IO.Ports;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
+using App.Signing;
 using App.Strings;
 using Icon.Elements.Common;
+using Icon.Elements.Licensing;
 using Icon.Elements.Licensing.LicenseFile;
 using Icon.Elements.Waves.Licensing;
 using Icon.Elements.Waves.RawWaveProcessingService;
@@ -32,6 +37,8 @@ namespace Hosting
         private DateTimeOffset _firstStartTime;
         private CancellationTokenSource _cancellationTokenSource;
         private Task _trialTask;
+        private CancellationTokenSource _usageCancellation;
+        private Task _usageTask;
         private object sourceLock = new object();
 
         internal TunnelOptions GetSettings()
@@ -92,8 +99,92 @@ namespace Hosting
         /// await is false when trial expiry calls this from inside the trial task itself. Waiting
         /// there would block on the running task.
         /// </summary>
+        /// <summary>
+        /// Processing starts only with a licence for this system and a configuration (the new one,
+        /// or else the last one that loaded). Otherwise the status says what is missing.
+        /// </summary>
+        private void StartProcessing()
+        {
+            var status = new SystemStatus
+            {
+                SetupUiUrl = _server?.SetupUiUrl,
+                ProgramDir = Path.GetDirectoryName(typeof(StartupManager).Assembly.Location),
+                SerialPortNames = SerialPort.GetPortNames().ToList(),
+                SystemKey = DeviceInfo.EnumerateDevices().FirstOrDefault()?.VendorId,
+                AllowConfLicenseWrite = true,
+                ProcessingModules = new List<ProcessingModuleStatus>()
+            };
+            SetSystemStatus(status);
+
+            _iconLicense = LoadLicense(status);
+            var config = LoadConfiguration(status) ?? _lastKnownGoodSetup;
+            if (_iconLicense == null || config == null)
+            {
+                return;
+            }
+            _lastKnownGoodSetup = config;
+
+            _processingHost = new ProcessingHost(config, status, _iconLicense);
+            try
+            {
+                _processingHost.Start();
+            }
+            catch (Exception e)
+            {
+                // For example a licence violation (too many sensors): the setup UI keeps running.
+                Trace.TraceError("Processing: " + e.Message);
+                _processingHost = null;
+                return;
+            }
+
+            var tracker = _iconLicense.Grants.RequireUsageTracker;
+            if (tracker != null)
+            {
+                var spool = new UsageSpool(tracker.Key, TimeSpan.FromDays(tracker.MaxBufferDuration_Days));
+                spool.Start();
+                _usageCancellation = new CancellationTokenSource();
+                _usageTask = RecordUsage(spool, tracker.Key, status, _usageCancellation.Token);
+            }
+
+            if (status.TrialLicense)
+            {
+                _trialTask = PollIfTrial(status);
+            }
+        }
+
+        /// <summary>
+        /// Spools one usage record per minute of processing, and the last part-minute when stopped.
+        /// </summary>
+        private async Task RecordUsage(UsageSpool spool, string key, SystemStatus status, CancellationToken token)
+        {
+            var start = DateTimeOffset.UtcNow;
+            while (!token.IsCancellationRequested)
+            {
+                try
+                {
+                    await Task.Delay(TimeSpan.FromMinutes(1), token).ConfigureAwait(false);
+                }
+                catch (TaskCanceledException)
+                {
+                }
+                var end = DateTimeOffset.UtcNow;
+                if (spool.IsSpoolHealthy())
+                {
+                    spool.Record(new UsageRecord { license = key, hash = status.SystemKey, tag = Environment.MachineName, start_time = start, end_time = end });
+                }
+                start = end;
+            }
+            spool.Stop();
+        }
+
         private void StopProcessing(bool await = true)
         {
+            if (_usageTask != null)
+            {
+                _usageCancellation.Cancel();
+                _usageTask.Wait();
+                _usageTask = null;
+            }
             if (_trialTask != null)
             {
                 _cancellationTokenSource.Cancel();
@@ -223,6 +314,46 @@ namespace Hosting
         }
 
         /// <summary>
+        /// The licence file sits beside the setup file.
+        /// </summary>
+        private string LicenseFile => Path.Combine(Path.GetDirectoryName(SetupFile), "License.lic");
+
+        /// <summary>
+        /// Returns null when there is no licence (Negative) or it is unreadable or for another
+        /// system key (Neutral); Positive means processing may start.
+        /// </summary>
+        private IconLicense<LicenseRequest, LicenseGrants> LoadLicense(SystemStatus status)
+        {
+            try
+            {
+                IconLicense<LicenseRequest, LicenseGrants> license;
+                using (var sr = new StreamReader(LicenseFile))
+                {
+                    license = (IconLicense<LicenseRequest, LicenseGrants>)new XmlSerializer(typeof(IconLicense<LicenseRequest, LicenseGrants>)).Deserialize(sr);
+                }
+                if (license.Request?.SystemKey != status.SystemKey)
+                {
+                    throw new Exception("the licence is for system key " + license.Request?.SystemKey + ", not " + status.SystemKey);
+                }
+                status.LicenseFileStatus = Polarity.Positive;
+                status.TrialLicense = license.Grants.RequireExpiryDate != null || license.Grants.RequireMaximumRunTime != null;
+                return license;
+            }
+            catch (FileNotFoundException)
+            {
+                status.LicenseFileStatus = Polarity.Negative;
+                Trace.TraceError("License: no licence file " + LicenseFile + " for system key " + status.SystemKey);
+                return null;
+            }
+            catch (Exception e)
+            {
+                status.LicenseFileStatus = Polarity.Neutral;
+                Trace.TraceError("License: " + e.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
         /// This returns null only when the file is missing. Other IO errors still throw.
         /// </summary>
         public string ReadConfigText()
@@ -251,6 +382,21 @@ namespace Hosting
         }
 
         /// <summary>
+        /// The licence file's counterpart of WriteConfigText: null deletes it.
+        /// </summary>
+        public void A(string licenseXml)
+        {
+            if (licenseXml == null)
+            {
+                File.Delete(LicenseFile);
+            }
+            else
+            {
+                File.WriteAllText(LicenseFile, licenseXml);
+            }
+        }
+
+        /// <summary>
         /// A reload after Stop does nothing, so a late reload request cannot restart a stopped
         /// service.
         /// </summary>
@@ -263,6 +409,18 @@ namespace Hosting
                 StopProcessing();
                 StartProcessing();
             }
+        }
+    }
+
+    public static class TimeSpanText
+    {
+        /// <summary>
+        /// Ticks as days, hours and minutes, largest unit first: "2 d 3 h", "3 h 5 min", "5 min".
+        /// </summary>
+        public static string PrintTimeSpan(this long ticks)
+        {
+            var t = TimeSpan.FromTicks(ticks);
+            return t.Days > 0 ? $"{t.Days} d {t.Hours} h" : t.Hours > 0 ? $"{t.Hours} h {t.Minutes} min" : $"{t.Minutes} min";
         }
     }
 }

@@ -139,7 +139,7 @@ namespace Hosting
 // For more information on how to configure your application, visit https://go.microsoft.com/fwlink/?LinkID=398940
             public void ConfigureServices(IServiceCollection services)
             {
-                services.AddControllers().AddNewtonsoftJson(options => {options.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();});
+                services.AddMvc().AddWebApiConventions().AddJsonOptions(options => {options.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();});
                 services.Configure<GzipCompressionProviderOptions>(options => {options.Level = CompressionLevel.Optimal;});
                 services.AddResponseCompression();
             }
@@ -157,10 +157,9 @@ namespace Hosting
                 {
                     FileProvider = new EmbeddedFileProvider(typeof(WebViewHost).Assembly, StringTable.GetString96())
                 });
-                app.UseRouting();
-                app.Use(PassThroughMiddleware.InvokeAsync);
+                app.Use(RequestLoggingMiddleware.InvokeAsync);
                 app.Use(SecurityHeadersMiddleware.InvokeAsync);
-                app.UseEndpoints(endpoints =>{endpoints.MapControllers();});
+                app.UseMvc();
             }
         }
     }

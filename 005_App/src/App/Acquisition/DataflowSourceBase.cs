@@ -55,7 +55,7 @@ namespace App.Acquisition {
                     // Receiving from a completed, empty buffer throws InvalidOperationException,
                     // which ends the loop below.
                     var point = await this.buffer.ReceiveAsync();
-                    if (point.Type == NotificationType.OnNext && this.notifier != null) {
+                    if (point.Type == Switch.Off && this.notifier != null) {
                         this.notifier.Notify(point.Value.Content.Length);
                     }
 

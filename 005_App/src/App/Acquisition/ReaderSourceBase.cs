@@ -59,13 +59,18 @@ namespace App.Acquisition {
                     int read;
                     try {
                         read = this.stream.Read(chunk, 0, chunk.Length);
+                        // A zero-byte read is the end of the stream (end of file, peer closed).
+                        if (read == 0) {
+                            this.owner.OnReaderStopped(this);
+                            break;
+                        }
                     }
                     catch (Exception ex) {
                         // Timeouts are expected because the sockets use short receive timeouts;
                         // any other failure logs, notifies the owner and ends this reader.
                         if (!(ex is TimeoutException ||
                               (ex.InnerException is SocketException exception &&
-                               exception.SocketErrorCode == SocketError.TimedOut) ||
+                               (exception.SocketErrorCode == SocketError.TimedOut || exception.SocketErrorCode == SocketError.WouldBlock)) ||
                               (ex is SocketException exception2 &&
                                exception2.SocketErrorCode == SocketError.TimedOut) ||
                               ex.Message.Contains(Resources2.StringTable.GetText92()))) {

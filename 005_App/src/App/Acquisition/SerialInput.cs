@@ -19,7 +19,7 @@ namespace App.Acquisition
         /// <summary>
         /// The serial reader sends an empty entry when its stream ends.
         /// </summary>
-        protected override bool SendsEmptyOnEnd() => true;
+        protected override bool SendsEmptyOnEnd => true;
 
         public SerialInput( SerialPortConfiguration configuration, SourceRegistry registry, string hash )
         : base( registry, hash ) => Configuration = configuration;

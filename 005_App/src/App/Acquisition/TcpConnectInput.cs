@@ -33,7 +33,7 @@ namespace App.Acquisition
             task = WorkerTask();
         }
 
-        protected override TimeSpan ReaderTimeout() => TimeSpan.FromSeconds( Configuration.ConnectionTimeout_Seconds );
+        protected override TimeSpan ReaderTimeout => TimeSpan.FromSeconds( Configuration.ConnectionTimeout_Seconds );
 
         public override void Stop()
         {

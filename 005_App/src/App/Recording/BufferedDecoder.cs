@@ -29,7 +29,7 @@ namespace App.Recording
             this.pending = new LinkedList<Point<FileEntry>>();
             // last_data mirrors the bytes held in pending as one char per byte, so both must
             // always be trimmed by the same count.
-            this.last_data = Resources2.StringTable.GetText3();
+            this.last_data = Resources2.StringTable.GetText2();
 
             // BoundedCapacity 1 makes upstream wait while a point is decoded, keeping pending and
             // last_data consistent.
@@ -57,7 +57,7 @@ namespace App.Recording
             last_data = last_data.Substring(count);
             // Relies on pending holding at least count bytes; otherwise First becomes null and
             // this throws.
-            while (count != 0 && count > pending.First.Value.Value.Content.Length)
+            while (count != 0 && count >= pending.First.Value.Value.Content.Length)
             {
                 count -= pending.First.Value.Value.Content.Length;
                 pending.RemoveFirst();
@@ -95,6 +95,38 @@ namespace App.Recording
 
                 await ParseAsync(target, input, now);
             }
+        }
+
+        /// <summary>
+        /// Drops buffered bytes older than GetTimeout (counted as timeout bytes), appends a copy of
+        /// the new bytes and decodes what is complete; a decoding failure is counted on the same
+        /// counter. Every point's time is offered as a marker.
+        /// </summary>
+        private async Task<IEnumerable<Point<T>>> OnPoint(Point<FileEntry> point)
+        {
+            var target = new LinkedList<Point<T>>();
+            while (pending.First != null && point.Timestamp - pending.First.Value.Timestamp > GetTimeout())
+            {
+                parsing_error_log?.Notify(pending.First.Value.Value.Content.Length);
+                last_data = last_data.Substring(pending.First.Value.Value.Content.Length);
+                pending.RemoveFirst();
+            }
+            if (point.Type == Switch.Off && point.Value.Content.Length != 0)
+            {
+                pending.AddLast(new Point<FileEntry>(point.Timestamp, point.Value.Copy()));
+                last_data += ToText(point.Value.Content);
+                try
+                {
+                    await Drain(target);
+                }
+                catch (Exception)
+                {
+                    parsing_error_log?.Notify(1);
+                }
+            }
+            if (TryParseTimestamp(point.Timestamp, out var decoded))
+                AddPoint(target, decoded);
+            return target;
         }
 
         protected void AddPoint(LinkedList<Point<T>> target, DateTimeOffset entry)

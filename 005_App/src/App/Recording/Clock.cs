@@ -7,6 +7,6 @@ namespace App.Recording
     /// </summary>
     public static class Clock
     {
-        public static DateTimeOffset UtcNow => DateTimeOffset.UtcNow;
+        public static DateTimeOffset UtcNow() => DateTimeOffset.UtcNow;
     }
 }

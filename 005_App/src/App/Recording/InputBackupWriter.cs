@@ -16,7 +16,7 @@ namespace App.Recording
     {
         private readonly ActionBlock< Point< FileEntry > > Input;
 
-        public ITargetBlock< Point< FileEntry > > Target() => Input;
+        public ITargetBlock< Point< FileEntry > > Target => Input;
 
         private readonly InputBackupConfiguration Configuration;
         private readonly byte[] Header;
@@ -36,7 +36,7 @@ namespace App.Recording
             this.WithTask( Input.Completion.ContinueWith( CleanUp ) );
         }
 
-        public Task Completion() => Task;
+        public Task Completion => Task;
 
         private void WithTask( Task task ) => Task = task;
 
@@ -44,7 +44,7 @@ namespace App.Recording
         {
             // Non-data points and empty entries, like the reconnect markers, never create or touch
             // a file.
-            if( value.Type != PointType.Data || value.Value.Content.Length == 0 ) return;
+            if( value.Type != Switch.Off || value.Value.Content.Length == 0 ) return;
 
             var fileName = value.Timestamp.ToString( Configuration.FileNameFormat, CultureInfo.InvariantCulture );
             TimeSpan timeout;

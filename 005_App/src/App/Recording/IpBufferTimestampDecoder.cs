@@ -80,7 +80,7 @@ namespace App.Recording
             // The result is a prefix followed by the high and low CRC bytes as two chars, so it
             // can be compared directly with the captured checksum text.
             return string.Concat(new string[] {
-                Resources2.StringTable.GetText3(),
+                Resources2.StringTable.GetText2(),
                 ((char)((0xFF00 & check) >> 8)).ToString(),
                 ((char)(0x00FF & check)).ToString()
             });

@@ -14,11 +14,11 @@ namespace App.Recording
             SetLength( length );
         }
 
-        public int Start() => start;
+        public int Start => start;
 
         public void SetStart( int value ) => start = value;
 
-        public int Length() => length;
+        public int Length => length;
 
         public void SetLength( int value ) => length = value;
     }

@@ -57,7 +57,7 @@ namespace App.Recording
                     return null;
                 // A sentence without a checksum group is accepted as is; with one, it must match
                 // case-insensitively.
-                if (m.Groups[5].Value != Resources2.StringTable.GetText3() && !m.Groups[6].Value.Equals(ComputeChecksum(m.Value), StringComparison.InvariantCultureIgnoreCase))
+                if (m.Groups[5].Value != Resources2.StringTable.GetText2() && !m.Groups[6].Value.Equals(ComputeChecksum(m.Value), StringComparison.InvariantCultureIgnoreCase))
                 {
                     // After a failed checksum the search moves only one character forward, so a
                     // sentence starting inside the bad match is still found.

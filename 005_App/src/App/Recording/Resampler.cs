@@ -53,7 +53,7 @@ namespace App.Recording
                 lastInstant = currentPoint.Timestamp;
             }
             // Only value points are buffered; other types only move the clock.
-            if (currentPoint.Type == Descriptor.POINT_VALUE_TYPE)
+            if (currentPoint.Type == Switch.Off)
                 bucket.AddLast(currentPoint.Value);
             return ret;
         }

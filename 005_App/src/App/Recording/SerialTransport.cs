@@ -17,14 +17,14 @@ public class SerialTransport : IPointTarget<FileEntry>
 
     private Task _completion;
 
-    public ITargetBlock<Point<FileEntry>> Target()
+    public ITargetBlock<Point<FileEntry>> Target
     {
-        return _target;
+        get { return _target; }
     }
 
-    public Task Completion()
+    public Task Completion
     {
-        return _completion;
+        get { return _completion; }
     }
 
     private SerialPortConfiguration _configuration;

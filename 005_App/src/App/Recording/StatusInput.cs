@@ -57,7 +57,7 @@ namespace App.Recording
             return true;
         }
 
-        public virtual StatusParameter[] Statuses() => new[] { status };
+        public virtual StatusParameter[] Statuses => new[] { status };
 
         private string StatusLabel() => Label() + Messages.ResourceManager.GetString( Resources2.StringTable.GetText38(), CultureSelector.CurrentCulture );
     }

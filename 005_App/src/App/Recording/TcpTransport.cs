@@ -13,14 +13,14 @@ public class TcpTransport : IPointTarget<FileEntry>
     private ITargetBlock<Point<FileEntry>> _target;
     private Task _completion;
 
-    public ITargetBlock<Point<FileEntry>> Target()
+    public ITargetBlock<Point<FileEntry>> Target
     {
-        return _target;
+        get { return _target; }
     }
 
-    public Task Completion()
+    public Task Completion
     {
-        return _completion;
+        get { return _completion; }
     }
 
     private TcpConnectConfiguration _configuration;
@@ -66,7 +66,8 @@ public class TcpTransport : IPointTarget<FileEntry>
             using var tcpClient = new TcpClient();
             try
             {
-                await tcpClient.ConnectAsync(_configuration.Host, _configuration.Port, _abortAllAttempts.Token);
+                using (_abortAllAttempts.Token.Register(tcpClient.Close))
+                    await tcpClient.ConnectAsync(_configuration.Host, _configuration.Port);
 
                 // Completion may have arrived while the connect was in flight; the loop stops here
                 // rather than publish a fresh stream.

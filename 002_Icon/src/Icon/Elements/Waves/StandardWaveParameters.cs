@@ -20,6 +20,35 @@ public partial class StandardWaveParameters : ParameterSet
     }
 
 
+    public double? TI_s { get; set; }
+    public double? Qp { get; set; }
+    public double? SSE_Max_m { get; set; }
+    public double? SSE_Mean_m { get; set; }
+    public double? H4rms_m { get; set; }
+    public double? Hmax_m { get; set; }
+    public double? Hcrest_m { get; set; }
+    public double? Skewness { get; set; }
+    public double? Tz_s { get; set; }
+    public double? H4rm0_m { get; set; }
+    public double? T2_s { get; set; }
+    public double? T1_s { get; set; }
+    public double? Tp_s { get; set; }
+    public double? Tc_s { get; set; }
+    public double? PeakDir_deg { get; set; }
+    public double? PeakSpread_deg { get; set; }
+    public double? MeanDir_deg { get; set; }
+    public double? MeanSpread_deg { get; set; }
+    public double? TE_s { get; set; }
+    public double? T3_s { get; set; }
+    public double? SensorLatitude_degN { get; set; }
+    public double? SensorLongitude_degE { get; set; }
+    public double? Battery_OperationalLife_weeks { get; set; }
+    public double? WaterTemperature_degC { get; set; }
+    public double? Draught_m { get; set; }
+    public double? AirGap_Mean_m { get; set; }
+    public double? Current_Dir_degTo { get; set; }
+    public double? Current_Speed_mps { get; set; }
+
     [JsonIgnore]
     public WaveSpectrum Spectrum { get; set; }
     #endregion

@@ -2,6 +2,7 @@ using Icon.Elements.Waves.MotionCorrection;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Xml.Serialization;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
     /// <summary>
@@ -9,6 +10,15 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
     /// </summary>
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfMotionCompensation : ConfDecodingInput {
+        [XmlArrayItem("EMAttitude", typeof(ConfEMAttitudeDriver))]
+        [XmlArrayItem("MRU", typeof(ConfMRUDriver))]
+        [XmlArrayItem("PANZHRPNmea", typeof(ConfPANZHRPNmeaDriver))]
+        [XmlArrayItem("PHTRHNmea", typeof(ConfPHTRHNmeaDriver))]
+        [XmlArrayItem("PRDIDNmea", typeof(ConfPRDIDNmeaDriver))]
+        [XmlArrayItem("PSIMSNSNmea", typeof(ConfPSIMSNSNmeaDriver))]
+        [XmlArrayItem("PSMCC", typeof(ConfPSMCCDriver))]
+        [XmlArrayItem("PSXN", typeof(ConfPSXNDriver))]
+        [XmlArrayItem("TSS1", typeof(ConfTSS1Driver))]
         public List<ConfMotionDriver> Driver { get; set; } = null!;
         /// <summary>
         /// This is a fraction, so the default 0.9 means 90%.

@@ -46,12 +46,12 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Properties
             }
         }
 
-        public static string GetText()
+        public static string AppTitle()
         {
             return Manager.GetString(StringTable.GetString37(), resourceCulture);
         }
 
-        public static string GetMessage()
+        public static string AppTitleSuffix()
         {
             return Manager.GetString(StringTable.GetString38(), resourceCulture);
         }
@@ -61,7 +61,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Properties
             return Manager.GetString(StringTable.GetString39(), resourceCulture);
         }
 
-        public static byte[] GetBinary()
+        public static byte[] AppIcon()
         {
             return ((byte[])(Manager.GetObject(StringTable.GetString40(), resourceCulture)));
         }
@@ -76,17 +76,17 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Properties
             return Manager.GetString(StringTable.GetString42(), resourceCulture);
         }
 
-        public static string GetCaption()
+        public static string ServiceNameBase()
         {
             return Manager.GetString(StringTable.GetString43(), resourceCulture);
         }
 
-        public static string GetNotice()
+        public static string ServiceShownName()
         {
             return Manager.GetString(StringTable.GetString44(), resourceCulture);
         }
 
-        public static byte[] GetPayload()
+        public static byte[] SplashImage()
         {
             return ((byte[])(Manager.GetObject(StringTable.GetString45(), resourceCulture)));
         }

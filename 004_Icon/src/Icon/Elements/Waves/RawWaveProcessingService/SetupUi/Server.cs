@@ -155,7 +155,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.SetupUi
     {
         public void ConfigureServices(IServiceCollection services)
         {
-            services.AddControllers().AddNewtonsoftJson(options => {options.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();});
+            services.AddMvc().AddJsonOptions(options => {options.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();});
             services.Configure<GzipCompressionProviderOptions>(options => {options.Level = CompressionLevel.Optimal;});
             services.AddResponseCompression();
         }
@@ -172,9 +172,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.SetupUi
             {
                 FileProvider = new EmbeddedFileProvider(typeof(Server).Assembly, StringTable.GetString36())
             });
-            app.UseRouting();
-            app.Use(PassThroughMiddleware.InvokeAsync);
-            app.UseEndpoints(endpoints =>{endpoints.MapControllers();});
+            app.Use(RequestLoggingMiddleware.InvokeAsync);
+            app.UseMvc();
         }
     }
 

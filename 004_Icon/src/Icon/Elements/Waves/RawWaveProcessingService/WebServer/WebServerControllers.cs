@@ -30,9 +30,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
             bool directional = this.service.Modules[this.service.Modules.Keys.First()].di.Drivers[0].IsDirectional();
             string webviewConfJsonPath = Path.Combine(Path.GetDirectoryName(typeof(SetupController).Assembly.Location), StringTable.GetString98());
             string webviewConfJson;
-            if (File.Exists(webviewConfJsonPath))
+            if (System.IO.File.Exists(webviewConfJsonPath))
             {
-                webviewConfJson = File.ReadAllText(webviewConfJsonPath);
+                webviewConfJson = System.IO.File.ReadAllText(webviewConfJsonPath);
             }
             else
             {
@@ -89,11 +89,11 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
                 return new HttpResponseMessage(HttpStatusCode.BadRequest){Content = new StringContent(StringTable.GetString103())};
             }
 
-            if (File.Exists(confPath))
+            if (System.IO.File.Exists(confPath))
             {
-                File.Delete(confPath);
+                System.IO.File.Delete(confPath);
             }
-            File.WriteAllText(confPath, contentText);
+            System.IO.File.WriteAllText(confPath, contentText);
             return new HttpResponseMessage(HttpStatusCode.OK);
         }
     }

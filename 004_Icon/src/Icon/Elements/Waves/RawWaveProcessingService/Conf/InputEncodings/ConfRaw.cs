@@ -1,9 +1,14 @@
 using System.Reflection;
+using System.Threading.Tasks.Dataflow;
+using App.Recording;
+using Icon.Elements.Common;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings {
     /// <summary>
     /// Has no settings; the Raw element name alone selects it.
     /// </summary>
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
-    public class ConfRaw : ConfInputEncoding { }
+    public class ConfRaw : ConfInputEncoding {
+        public override IPropagatorBlock<Point<FileEntry>, Point<FileEntry>> GetDecoder(SourceRegistry registry, string name) => null;
+    }
 }

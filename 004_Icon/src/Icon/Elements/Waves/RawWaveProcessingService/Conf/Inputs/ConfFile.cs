@@ -12,6 +12,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new file source, passing the handler's license and the context
         /// label.
         /// </summary>
-        public override ITargetRegistry GetInput(ISource ctx) => new FileInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new FileInput(Configuration, ctx.Handler.Context(), ctx.Label);
     }
 }

@@ -20,7 +20,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         public override ITargetRegistry GetInput(ISource ctx) {
             // An unknown name throws and stops setup. The message says "Wave driver" even though
             // this looks up an input.
-            if (!ctx.Handler().TryFind(to, out var input)) throw new Exception("Wave driver not defined: " + to);
+            if (!ctx.Handler.TryFind(to, out var input)) throw new Exception("Wave driver not defined: " + to);
             return input;
         }
     }

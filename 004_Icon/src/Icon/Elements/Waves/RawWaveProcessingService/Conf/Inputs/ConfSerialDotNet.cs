@@ -13,6 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new serial source, passing the handler's license and the context
         /// label.
         /// </summary>
-        public override ITargetRegistry GetInput(ISource ctx) => new SerialInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new SerialInput(Configuration, ctx.Handler.Context(), ctx.Label);
     }
 }

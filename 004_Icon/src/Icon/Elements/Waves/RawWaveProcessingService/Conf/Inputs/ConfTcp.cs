@@ -13,6 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new TCP listening source, passing the handler's license and the
         /// context label.
         /// </summary>
-        public override ITargetRegistry GetInput(ISource ctx) => new TcpListenInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new TcpListenSource(Configuration, ctx.Handler.Context(), ctx.Label);
     }
 }

@@ -13,6 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// Each call creates a new outgoing TCP connection source, passing the handler's license
         /// and the context label.
         /// </summary>
-        public override ITargetRegistry GetInput(ISource ctx) => new TcpConnectInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new TcpConnectInput(Configuration, ctx.Handler.Context(), ctx.Label);
     }
 }

@@ -12,6 +12,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
         /// <summary>
         /// Each call creates a new UDP source, passing the handler's license and the context label.
         /// </summary>
-        public override ITargetRegistry GetInput(ISource ctx) => new UdpInputSource(Configuration, ctx.Handler().License(), ctx.Label());
+        public override ITargetRegistry GetInput(ISource ctx) => new UdpSource(Configuration, ctx.Handler.Context(), ctx.Label);
     }
 }

@@ -1,4 +1,7 @@
 using System.Reflection;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -18,5 +21,17 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionFrameDriver("EM Attitude", @"[\x00\x90-\xAF]\x90[\x00-\xFF]{8}", d => new SpectralSample
+            {
+                // Roll, pitch and heave follow the two header bytes as little-endian 16-bit
+                // values in 0.01 degree and centimetre steps.
+                ThirdValue = MotionFrameDriver.Int16(d, 2, 0.01),
+                SecondValue = MotionFrameDriver.Int16(d, 4, 0.01),
+                FirstValue = MotionFrameDriver.Int16(d, 6, 0.01)
+            });
+        }
     }
 }

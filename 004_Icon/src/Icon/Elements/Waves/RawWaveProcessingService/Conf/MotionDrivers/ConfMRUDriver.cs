@@ -1,4 +1,9 @@
 using System.Reflection;
+using System;
+using System.Globalization;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -17,5 +22,17 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionFrameDriver("MRU", @"[qQ]\x11[\x00-\xFF]{18}", d => new SpectralSample
+            {
+                // Header, length and token, then roll, pitch, yaw (radians) and heave (metres) as
+                // big-endian floats, then a checksum byte.
+                ThirdValue = MotionFrameDriver.Single(d, 3) * 180 / Math.PI,
+                SecondValue = MotionFrameDriver.Single(d, 7) * 180 / Math.PI,
+                FirstValue = MotionFrameDriver.Single(d, 15)
+            });
+        }
     }
 }

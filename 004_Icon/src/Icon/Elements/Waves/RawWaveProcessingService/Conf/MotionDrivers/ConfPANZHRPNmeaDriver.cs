@@ -1,4 +1,7 @@
 using System.Reflection;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -17,5 +20,16 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionSentenceDriver("PASHR", f => new SpectralSample
+            {
+                // time, heading, T, roll, pitch, heave, ...
+                ThirdValue = MotionSentenceDriver.Number(f[3]),
+                SecondValue = MotionSentenceDriver.Number(f[4]),
+                FirstValue = MotionSentenceDriver.Number(f[5])
+            });
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System.Reflection;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -17,5 +20,15 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionSentenceDriver("PRDID", f => new SpectralSample
+            {
+                // pitch, roll, heading; no heave.
+                SecondValue = MotionSentenceDriver.Number(f[0]),
+                ThirdValue = MotionSentenceDriver.Number(f[1])
+            });
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System.Reflection;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -17,5 +20,16 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionSentenceDriver("PSMCC", f => new SpectralSample
+            {
+                // roll, pitch, heave
+                ThirdValue = MotionSentenceDriver.Number(f[0]),
+                SecondValue = MotionSentenceDriver.Number(f[1]),
+                FirstValue = MotionSentenceDriver.Number(f[2])
+            });
+        }
     }
 }

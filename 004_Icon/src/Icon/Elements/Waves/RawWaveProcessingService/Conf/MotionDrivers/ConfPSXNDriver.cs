@@ -1,4 +1,7 @@
 using System.Reflection;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -17,5 +20,18 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public PSXNDriverConfiguration Configuration { get; set; } = new PSXNDriverConfiguration();
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionSentenceDriver("PSXN", f => new SpectralSample
+            {
+                // Columns count from the sentence name as column 0.
+                ThirdValue = MotionSentenceDriver.Number(f[Configuration.RollColumn - 1]),
+                SecondValue = MotionSentenceDriver.Number(f[Configuration.PitchColumn - 1]),
+                FirstValue = MotionSentenceDriver.Number(f[Configuration.HeaveColumn - 1])
+            });
+        }
     }
 }

@@ -1,4 +1,9 @@
 using System.Reflection;
+using System;
+using System.Globalization;
+using App.Recording;
+using Icon.Elements.Waves.MotionDrivers;
+using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
 {
@@ -18,5 +23,16 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
         {
         }
         #endregion
+
+        public override StatusInput<SpectralSample> GetDriver()
+        {
+            return new MotionFrameDriver("TSS1", @":[0-9A-Fa-f]{6} [ -]\d{4}\w[ -]\d{4} [ -]\d{4}", d => new SpectralSample
+            {
+                // Signed heave in centimetres, roll and pitch in 0.01 degree steps.
+                FirstValue = double.Parse(d.Substring(8, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
+                ThirdValue = double.Parse(d.Substring(14, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
+                SecondValue = double.Parse(d.Substring(20, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100
+            });
+        }
     }
 }

@@ -1,3 +1,6 @@
+using Hosting;
+using Icon.Elements.Common;
+using System.Threading.Tasks.Dataflow;
 using System.Reflection;
 using System.Text;
 
@@ -10,5 +13,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         /// The prefix is encoded as UTF-8, so an empty LinePrefix gives a zero-length header.
         /// </summary>
         protected override byte[] FileHeader => Encoding.UTF8.GetBytes(LinePrefix);
+
+        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) => new Pipeline.FieldFormatter(ctx.Name).GetBlock();
     }
 }

@@ -1,3 +1,4 @@
+using Hosting;
 using Icon.Elements.Common;
 using System.Globalization;
 using System.Reflection;
@@ -17,5 +18,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         /// </summary>
         protected override byte[] FileHeader =>
             Encoding.UTF8.GetBytes(Smart.Format(CultureInfo.InvariantCulture, Header));
+
+        protected override IPropagatorBlock<Point<T>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) => new Pipeline.PropertyMapper<T>(ctx.Name, Format).GetBlock();
     }
 }

@@ -3,6 +3,8 @@ using Icon.Elements.Common;
 using Icon.Elements.Common.Inputs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using System.IO;
+using System.Collections.Generic;
+using Icon.Elements.Common.InputBackup;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
@@ -14,6 +16,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         private class Output<T1> : DriverSetup<T1> {
             public ITargetBlock<Point<T1>> Block { get; set; } = null!;
             public Task Completion { get; set; } = null!;
+            public DriverSetup Setup { get; set; } = null!;
+            public App.Recording.ITargetRegistry InputSource() => Setup;
         }
 
         /// <summary>
@@ -31,5 +35,23 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         /// meaning no header.
         /// </summary>
         protected abstract byte[] FileHeader { get; }
+
+        /// <summary>
+        /// The format's serializer, which turns each point into the bytes the driver sends.
+        /// </summary>
+        protected abstract IPropagatorBlock<Point<T>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx);
+
+        /// <summary>
+        /// Builds the driver (a Ref finds the shared driver by its to name) and puts the format's
+        /// serializer in front of it. Completing the output completes its own driver only.
+        /// </summary>
+        public override DriverSetup<T> GetOutput(IResolver ctx) {
+            var setup = new DriverSetup(new InputBackupConfigurationV2 { Drivers = new List<ConfStreamOutputDriver> { Driver } }, FileHeader, ctx.Source.Handler);
+            var serializer = CreateSerializer(ctx);
+            foreach (var target in setup.Targets)
+                serializer.LinkTo(target);
+            serializer.Completion.ContinueWith(task => setup.Stop());
+            return new Output<T> { Block = serializer, Completion = serializer.Completion, Setup = setup };
+        }
     }
 }

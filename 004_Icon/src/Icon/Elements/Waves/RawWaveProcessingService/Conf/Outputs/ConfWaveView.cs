@@ -1,3 +1,6 @@
+using Hosting;
+using Icon.Elements.Common;
+using System.Threading.Tasks.Dataflow;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;
 using System.Reflection;
 
@@ -10,5 +13,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         /// No header bytes. LineSuffix does not take part in the header.
         /// </summary>
         protected override byte[] FileHeader => new byte[0];
+
+        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) => new Pipeline.SentenceBuilder(ctx.Name, LineSuffix).GetBlock();
     }
 }

@@ -1,3 +1,6 @@
+using Hosting;
+using Icon.Elements.Common;
+using System.Threading.Tasks.Dataflow;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;
 using System.Reflection;
 
@@ -9,5 +12,10 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
     public class ConfYXXDRNmea : ConfStreamOutput<StandardWaveParameters> {
         public string SensorId { get; set; } = null!;
         protected override byte[] FileHeader => new byte[0];
+
+        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) {
+            var sentences = new Pipeline.SentenceBlock(ctx.Name, SensorId);
+            return DataflowBlock.Encapsulate(sentences.GetParameters(), sentences.GetOutput());
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Hosting;
 using System.Reflection;
 using System.Xml.Serialization;
 
@@ -8,6 +9,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfDatawellHva : ConfWaveDriver {
         public string OutputDir { get; set; } = null!;
+
+        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new DatawellWaveDriver();
 
         public override bool IsDirectional() {
             return true;

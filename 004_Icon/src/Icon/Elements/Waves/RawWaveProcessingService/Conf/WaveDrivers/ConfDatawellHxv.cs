@@ -1,3 +1,4 @@
+using Hosting;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
@@ -7,6 +8,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfDatawellHxv : ConfWaveDriver {
         public string OutputDir { get; set; } = null!;
+
+        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new DatawellWaveDriver();
 
         public override bool IsDirectional() {
             return true;

@@ -1,3 +1,4 @@
+using Hosting;
 using System.Reflection;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
@@ -7,6 +8,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfTextFile : ConfWaveDriver {
         public TextFileWaveDriverConfiguration Configuration { get; set; } = null!;
+
+        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new TextFileWaveDriver(Configuration);
 
         public override bool IsDirectional() {
             return false;

@@ -1,3 +1,4 @@
+using Hosting;
 using System.Reflection;
 using System.Xml.Serialization;
 
@@ -8,6 +9,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfWaveRadarRex : ConfWaveDriver {
         public WaveRadarRexDriverConfiguration Configuration { get; set; } = null!;
+
+        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new WaveRadarRexDriver(Configuration);
 
         public override bool IsDirectional() {
             return false;

@@ -1,3 +1,6 @@
+using App.Acquisition;
+using App.Recording;
+using Hosting;
 using Icon.Elements.Common.Inputs.File;
 using System.Collections.Concurrent;
 using System.Reflection;
@@ -10,5 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.Sim {
     /// </summary>
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public class ConfSimWaveRadarRex : ConfInput {
+        public override ITargetRegistry GetInput(ISource ctx) => new SimWaveRadarRexSource(ctx.Handler.Context(), ctx.Label);
     }
 }

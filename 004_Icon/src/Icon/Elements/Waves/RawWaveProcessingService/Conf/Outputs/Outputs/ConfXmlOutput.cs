@@ -29,5 +29,24 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.Outputs {
         }
 
         protected override byte[] FileHeader => new byte[0];
+
+        /// <summary>
+        /// Each parameter set becomes a Record (one part named after the source), written as one
+        /// XML document per line.
+        /// </summary>
+        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) {
+            var records = new Pipeline.RecordTransform<StandardWaveParameters>(ctx.Name).GetRecordBlock();
+            var serializer = new XmlSerializer(typeof(Icon.Elements.Common.Data.Record), new[] { typeof(StandardWaveParameters) });
+            var settings = new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true };
+            var xml = new TransformBlock<Point<Icon.Elements.Common.Data.Record>, Point<App.Recording.FileEntry>>(point => {
+                if (point.Type != App.Recording.Switch.Off) return new Point<App.Recording.FileEntry>(point.Timestamp);
+                var text = new System.IO.StringWriter();
+                using (var writer = System.Xml.XmlWriter.Create(text, settings))
+                    serializer.Serialize(writer, point.Value);
+                return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = ctx.Name, Content = System.Text.Encoding.UTF8.GetBytes(text + "\r\n") });
+            }, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+            records.LinkTo(xml, new DataflowLinkOptions { PropagateCompletion = true });
+            return DataflowBlock.Encapsulate(records, xml);
+        }
     }
 }

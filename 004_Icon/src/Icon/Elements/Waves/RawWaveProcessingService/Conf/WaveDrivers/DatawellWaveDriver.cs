@@ -1,0 +1,66 @@
+using App.Recording;
+using Hosting;
+using Icon.Elements.Common;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Threading.Tasks.Dataflow;
+
+namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
+    /// <summary>
+    /// Reads buoy telemetry, one message in hex digits per line. Wave records are assembled into
+    /// parameter sets, which leave on Parameters with the latest position, battery, temperature
+    /// and current values applied; the buoy sends no elevations.
+    /// </summary>
+    public class DatawellWaveDriver : StatusInput<SeaSurfaceElevationValue>, IWaveDriver<SeaSurfaceElevationValue> {
+        private readonly Pipeline.WaveParameterAssembler assembler = new Pipeline.WaveParameterAssembler();
+        private readonly Dictionary<int, Pipeline.MessageParser> latest = new Dictionary<int, Pipeline.MessageParser>();
+        private readonly BufferBlock<Point<StandardWaveParameters>> parameters = new BufferBlock<Point<StandardWaveParameters>>();
+        private INotifier record_log;
+        private INotifier error_log;
+
+        public DatawellWaveDriver() {
+            Propagator.Completion.ContinueWith(task => parameters.Complete());
+        }
+
+        public ISourceBlock<Point<StandardWaveParameters>> Parameters => parameters;
+
+        /// <summary>
+        /// Messages failing their CRC, of an unknown type or too short are counted as errors.
+        /// </summary>
+        public new void Attach(SourceRegistry host, string portId, string sslId) {
+            base.Attach(host, portId, sslId);
+            record_log = host.Register(sslId, portId, "Telemetry records", value => value == 0);
+            error_log = host.Register(sslId, portId, "Telemetry errors", value => value != 0);
+        }
+
+        protected override string Label() => "Datawell";
+
+        protected override TimeSpan GetTimeout() => TimeSpan.FromSeconds(10d);
+
+        protected override LineSpan FindFrame(string data) {
+            var start = 0;
+            while (start < data.Length && (data[start] == '\r' || data[start] == '\n')) start++;
+            var end = data.IndexOfAny(new[] { '\r', '\n' }, start);
+            return end == -1 ? null : new LineSpan(start, end - start);
+        }
+
+        protected override async Task ParseAsync(LinkedList<Point<SeaSurfaceElevationValue>> target, string data, DateTimeOffset now) {
+            var bytes = new byte[data.Length / 2];
+            for (var i = 0; i < bytes.Length; i++) bytes[i] = Convert.ToByte(data.Substring(2 * i, 2), 16);
+            var record = data.Length % 2 == 0 ? Pipeline.MessageParser.Parse(bytes) : null;
+            if (record == null) {
+                error_log?.Notify(1);
+                return;
+            }
+            record_log?.Notify(1);
+            MarkUpdated(now);
+            latest[record.GetRecordType()] = record;
+            var point = assembler.Accept(record);
+            if (point == null) return;
+            foreach (var other in latest.Values) other.Apply(point.Value);
+            if (point.Value.Spectrum != null) point.Value.ApplyDefaults();
+            await parameters.SendAsync(point);
+        }
+    }
+}

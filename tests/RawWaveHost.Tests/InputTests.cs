@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks.Dataflow;
+using App.Recording;
+using Hosting;
+using Icon.Elements.Common;
+using Icon.Elements.Common.InputBackup;
+using Icon.Elements.Common.Inputs.File;
+using Icon.Elements.Common.Inputs.SerialPort;
+using Icon.Elements.Common.Inputs.TcpConnect;
+using Icon.Elements.Common.Inputs.TcpListen;
+using Icon.Elements.Common.Inputs.Udp;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.Sim;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
+using Xunit;
+
+namespace RawWaveHost.Tests
+{
+    public class InputTests
+    {
+        private readonly ProcessingHost host = new ProcessingHost(null, null, null);
+        private readonly StringBuilder received = new StringBuilder();
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Makes the input from its configuration element and collects the bytes it delivers.</summary>
+        private ITargetRegistry Start(ConfInput conf)
+        {
+            var input = conf.GetInput(new ConfigSource { Handler = host });
+            input.Targets.Add(new ActionBlock<Point<FileEntry>>(p => { if (p.Type == App.Recording.Switch.Off) lock (received) received.Append(Encoding.ASCII.GetString(p.Value.Content)); }));
+            input.Start();
+            return input;
+        }
+
+        private string WaitFor(string text)
+        {
+            for (var i = 0; i < 50 && !Received().Contains(text); i++) Thread.Sleep(100);
+            return Received();
+        }
+
+        private string Received()
+        {
+            lock (received) return received.ToString();
+        }
+
+        [Fact]
+        public void FileInputDeliversFileBytesAndRegistryCountsThem()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "file bytes, more than one fifty-byte chunk of them, end");
+            var input = Start(new ConfFile { Configuration = new FileConfiguration { Path = path } });
+
+            Assert.EndsWith("end", WaitFor("end"));
+            input.Stop();
+            var counts = new StringWriter();
+            host.Context().Flush(new StringWriter(), counts);
+            Assert.EndsWith(" = 55", counts.ToString().Trim());
+        }
+
+        [Fact]
+        public void SerialInputDeliversBytesFromPseudoTerminal()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/a pty,raw,echo=0,link={dir}/b");
+            try
+            {
+                for (var i = 0; i < 50 && !File.Exists(dir + "/b"); i++) Thread.Sleep(100);
+                var input = Start(new ConfSerialDotNet { Configuration = new SerialPortConfiguration { PortName = dir + "/a", BaudRate = 9600, DataBits = 8 } });
+                File.WriteAllText(dir + "/b", "serial bytes");
+
+                Assert.Equal("serial bytes", WaitFor("serial bytes"));
+                input.Stop();
+            }
+            finally { socat.Kill(); }
+        }
+
+        [Fact]
+        public void TcpListenInputDeliversBytesOfAcceptedConnection()
+        {
+            var port = FreePort();
+            var input = Start(new ConfTcp { Configuration = new TcpListenConfiguration { Port = port } });
+            using (var client = new TcpClient("127.0.0.1", port))
+                client.GetStream().Write(Encoding.ASCII.GetBytes("tcp bytes"), 0, 9);
+
+            Assert.Equal("tcp bytes", WaitFor("tcp bytes"));
+            input.Stop();
+        }
+
+        [Fact]
+        public void UdpInputDeliversDatagram()
+        {
+            var port = FreePort();
+            var input = Start(new ConfUdp { Configuration = new UdpConfiguration { Port = port } });
+            using (var client = new UdpClient())
+                client.Send(Encoding.ASCII.GetBytes("udp bytes"), 9, "127.0.0.1", port);
+
+            Assert.Equal("udp bytes", WaitFor("udp bytes"));
+            input.Stop();
+        }
+
+        [Fact]
+        public void TcpConnectInputReconnectsAfterPeerCloses()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var input = Start(new ConfTcpConnect { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port } });
+            using (var first = listener.AcceptTcpClient())
+                first.GetStream().Write(Encoding.ASCII.GetBytes("one,"), 0, 4);
+            using (var second = listener.AcceptTcpClient())
+            {
+                second.GetStream().Write(Encoding.ASCII.GetBytes("two"), 0, 3);
+                Assert.Equal("one,two", WaitFor("two"));
+            }
+            input.Stop();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void TcpConnectInputReconnectsAfterReadTimeout()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var input = Start(new ConfTcpConnect { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, ConnectionTimeout_Seconds = 1 } });
+            using (var idle = listener.AcceptTcpClient())
+            {
+                var watch = Stopwatch.StartNew();
+                using (var second = listener.AcceptTcpClient())
+                {
+                    Assert.InRange(watch.Elapsed.TotalSeconds, 0.5, 5);
+                    second.GetStream().Write(Encoding.ASCII.GetBytes("after timeout"), 0, 13);
+                    Assert.Equal("after timeout", WaitFor("after timeout"));
+                }
+            }
+            input.Stop();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void SimWaveRadarRexDeliversChecksummedSentences()
+        {
+            var input = Start(new ConfSimWaveRadarRex());
+
+            var sentence = NmeaSentence.TryFindSentence(WaitFor("\n"), out var discarded);
+            input.Stop();
+            Assert.NotNull(sentence);
+            Assert.Equal(0, discarded);
+        }
+
+        [Fact]
+        public void InputBackupWritesRawBytesAndTimingAndForwards()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var backup = new DriverSetup(new InputBackupConfigurationV2
+            {
+                BaseDir = dir, FileNameFormat = "yyyy-MM-dd_HH'.raw'", CreateTimingFiles = true,
+                Drivers = new List<ConfStreamOutputDriver> { new ConfTcpConnectStreamOutputDriver { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port } } }
+            }, null, host);
+            var time = new DateTimeOffset(2024, 1, 2, 3, 4, 5, TimeSpan.Zero);
+            using (var forwarded = listener.AcceptTcpClient())
+            {
+                Thread.Sleep(200);
+                foreach (var target in backup.Targets)
+                    target.SendAsync(new Point<FileEntry>(time, new FileEntry { Name = "in", Content = Encoding.ASCII.GetBytes("raw") })).Wait();
+                var buffer = new byte[3];
+                forwarded.ReceiveTimeout = 5000;
+                Assert.Equal(3, forwarded.GetStream().Read(buffer, 0, 3));
+                Assert.Equal("raw", Encoding.ASCII.GetString(buffer));
+            }
+            backup.Stop();
+            Thread.Sleep(200);
+
+            Assert.Equal("raw", File.ReadAllText(Path.Combine(dir, "in", "2024-01-02_03.raw")));
+            var timing = File.ReadAllBytes(Path.Combine(dir, "in", "2024-01-02_03.raw.timing"));
+            Assert.Equal(new byte[] { 0 }.Concat(BitConverter.GetBytes(time.ToUnixTimeMilliseconds())).Concat(new byte[] { 3, 0, 0 }), timing);
+            listener.Stop();
+        }
+    }
+}
