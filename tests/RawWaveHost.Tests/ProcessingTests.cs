@@ -173,9 +173,73 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
+        public void MotionCompensation_LoadsDriversFromXml()
+        {
+            var xml = "<ConfMotionCompensation><Driver><PSXN><Configuration><RollColumn>2</RollColumn></Configuration></PSXN><TSS1 /><EMAttitude /></Driver></ConfMotionCompensation>";
+            var conf = (Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfMotionCompensation)new System.Xml.Serialization.XmlSerializer(typeof(Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfMotionCompensation)).Deserialize(new StringReader(xml));
+            Assert.Equal(new[] { typeof(ConfPSXNDriver), typeof(ConfTSS1Driver), typeof(ConfEMAttitudeDriver) }, conf.Driver.Select(d => d.GetType()).ToArray());
+            Assert.Equal(2, ((ConfPSXNDriver)conf.Driver[0]).Configuration.RollColumn);
+        }
+
+        [Fact]
         public void MotionFilter_PitchOutOfRange_LeavesGap()
         {
             Assert.Empty(Compensate(new ConfPSMCCDriver(), Bytes(Nmea("PSMCC,20.00,10.00,0.50")), new RangeBounds { LowerFirst = -5, UpperFirst = 5 }));
+        }
+
+        private class Inputs : ITargetRegistry, Hosting.ILicenseHandler, Hosting.ISource
+        {
+            public HashSet<ITargetBlock<Point<FileEntry>>> Targets { get; } = new HashSet<ITargetBlock<Point<FileEntry>>>();
+            public readonly Inputs Motion;
+            public Inputs(bool withMotion) { if (withMotion) Motion = new Inputs(false); }
+            public void Start() { }
+            public void Stop() { }
+            public void Bind(ITargetRegistry source) { }
+            public Icon.Elements.Licensing.LicenseFile.IconLicense<Icon.Elements.Waves.Licensing.LicenseRequest, Icon.Elements.Waves.Licensing.LicenseGrants> License => null;
+            public bool TryFind(string name, out ITargetRegistry source) { source = Motion; return true; }
+            public void Dispatch(System.Threading.Tasks.Task task) { }
+            public object Tag => null;
+            public void Reset() { }
+            public SourceRegistry Context() => new SourceRegistry();
+            public string Label => "module";
+            public Hosting.ILicenseHandler Handler => this;
+            public void Send(DateTimeOffset time, string text) { foreach (var target in Targets) target.SendAsync(new Point<FileEntry>(time, new FileEntry { Content = Bytes(text) })).Wait(); }
+        }
+
+        [Fact]
+        public void Module_CompensatesHeaveThenGivesHeightAndPeriod()
+        {
+            // The wave sensor sees half the sine while the vessel heaves the other half, so only
+            // the compensated elevations give the full 2 m wave back.
+            var module = new Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule
+            {
+                id = "module",
+                Drivers = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers.ConfWaveDriver> { new Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers.ConfTextFile { Configuration = new TextFileWaveDriverConfiguration { Regex = @"(?<Timestamp>\S+) (?<SurfaceElevation_m>\S+)", TimestampFormat = "yyyy-MM-ddTHH:mm:ss.fff", Timeout = 10 } } },
+                Outputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<StandardWaveParameters>>(),
+                RawWaveOutputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<SeaSurfaceElevationValue>>(),
+                WaveProcessingConfiguration = new WaveProcessingConfiguration(),
+                MotionCompensation = new Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfMotionCompensation
+                {
+                    Inputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.ConfInput> { new Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.ConfInputRef { to = "motion" } },
+                    Driver = new List<ConfMotionDriver> { new ConfPSXNDriver() },
+                    SensorPositions = new MotionCorrectionConfiguration { MotionSensorPosition_m = new Offset(), WaveSensorPosition_m = new Offset() }
+                }
+            };
+            var inputs = new Inputs(true);
+            var pipeline = new Hosting.WaveSourcePipeline(module, inputs, "in");
+            pipeline.Start(inputs);
+            for (int i = 0; i * 0.5 <= 21 * 60; i++)
+            {
+                var time = Start.AddSeconds(i * 0.5);
+                var half = 0.5 * Math.Sin(2 * Math.PI * i * 0.5 / 10);
+                inputs.Motion.Send(time, Nmea(FormattableString.Invariant($"PSXN,10,0,0.00,0.00,{half:0.0000}")));
+                inputs.Send(time, FormattableString.Invariant($"{time:yyyy-MM-ddTHH:mm:ss.fff} {half:0.0000}\n"));
+            }
+            for (int wait = 0; wait < 100 && pipeline.Latest.Item1?.Timestamp != Start.AddMinutes(20); wait++)
+                System.Threading.Thread.Sleep(100);
+            var last = pipeline.Latest.Item1.Value;
+            Assert.Equal(2 * Math.Sqrt(2), last.H4rm0_m.Value, 2);
+            Assert.Equal(10, last.Tp_s.Value, 1);
         }
 
         [Fact]

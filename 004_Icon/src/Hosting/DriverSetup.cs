@@ -4,6 +4,7 @@ using global::Icon.Elements.Common.InputBackup;
 using global::Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using global::Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 namespace Hosting;
@@ -60,6 +61,13 @@ public class DriverSetup : ITargetRegistry
             default:
                 return new InputBackupWriter(((ConfFileStreamOutputDriver)driver).Configuration, header);
         }
+    }
+    /// <summary>
+    /// Ends when every own driver has finished writing.
+    /// </summary>
+    public Task Completion
+    {
+        get { return Task.WhenAll(this.drivers.Select(driver => driver.Completion).Where(task => task != null)); }
     }
     /// <summary>
     /// Serial ports are opened here; file writers and TCP connections need no start.

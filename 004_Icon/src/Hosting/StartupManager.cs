@@ -96,10 +96,6 @@ namespace Hosting
         }
 
         /// <summary>
-        /// await is false when trial expiry calls this from inside the trial task itself. Waiting
-        /// there would block on the running task.
-        /// </summary>
-        /// <summary>
         /// Processing starts only with a licence for this system and a configuration (the new one,
         /// or else the last one that loaded). Otherwise the status says what is missing.
         /// </summary>
@@ -177,6 +173,10 @@ namespace Hosting
             spool.Stop();
         }
 
+        /// <summary>
+        /// await is false when trial expiry calls this from inside the trial task itself. Waiting
+        /// there would block on the running task.
+        /// </summary>
         private void StopProcessing(bool await = true)
         {
             if (_usageTask != null)

@@ -60,7 +60,16 @@ public partial class WaveSourcePipeline
             fork.Completion.ContinueWith(task => { entry.Complete(); rawSink.Complete(); });
             driver.Propagator.LinkTo(fork, link);
         }
-        input.Targets.Add(driver.Propagator);
+        // The first encoding listed is the first to see the input's bytes.
+        ITargetBlock<Point<FileEntry>> entryBlock = driver.Propagator;
+        foreach (var encoding in Enumerable.Reverse(this.module.InputEncoding ?? new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfInputEncoding>()))
+        {
+            var decoder = encoding.GetDecoder(this.Source.Handler.Context(), this.Name);
+            if (decoder == null) continue;
+            decoder.LinkTo(entryBlock, link);
+            entryBlock = decoder;
+        }
+        input.Targets.Add(entryBlock);
         if (this.module.InputBackup != null)
         {
             var backup = new DriverSetup(this.module.InputBackup, null, this.Source.Handler);

@@ -3,6 +3,8 @@ using Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
+using System.Threading.Tasks.Dataflow;
+using Hosting;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
     /// <summary>
@@ -27,5 +29,24 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
         public double DraughtAveragingPeriod_Minutes { get; set; } = 30;
         public double WaveDataLag_Seconds { get; set; } = 0;
         public MotionCorrectionConfiguration SensorPositions { get; set; } = null!;
+
+        /// <summary>
+        /// Feeds the corrector's motion input: every input passes its data to the first driver,
+        /// whose motion samples are checked by a PointFilter before they reach the corrector.
+        /// </summary>
+        public void LinkMotion(ISource ctx, Pipeline.WaveMotionCorrector corrector, string name) {
+            var driver = Driver[0].GetDriver();
+            driver.Attach(ctx.Handler.Context(), name, ctx.Label);
+            var filter = new Pipeline.PointFilter(new Pipeline.RangeBounds());
+            filter.Bind(ctx.Handler.Context(), name);
+            var link = new DataflowLinkOptions { PropagateCompletion = true };
+            driver.Propagator.LinkTo(filter.Output, link);
+            filter.Output.LinkTo(corrector.GetMotionBlock(), link);
+            foreach (var inputConfig in Inputs) {
+                var input = inputConfig.GetInput(ctx);
+                ctx.Handler.Bind(input);
+                input.Targets.Add(driver.Propagator);
+            }
+        }
     }
 }

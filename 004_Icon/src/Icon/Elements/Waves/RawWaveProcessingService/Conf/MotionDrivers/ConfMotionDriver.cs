@@ -4,7 +4,7 @@ using Pipeline;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers {
     /// <summary>
-    /// Empty base for entries in ConfMotionCompensation.Driver.
+    /// Base for entries in ConfMotionCompensation.Driver; each kind makes its own decoder.
     /// </summary>
     [Obfuscation(ApplyToMembers = true, Exclude = true)]
     public abstract class ConfMotionDriver {

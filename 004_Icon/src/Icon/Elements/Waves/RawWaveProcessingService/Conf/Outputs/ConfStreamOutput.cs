@@ -50,8 +50,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
             var serializer = CreateSerializer(ctx);
             foreach (var target in setup.Targets)
                 serializer.LinkTo(target);
-            serializer.Completion.ContinueWith(task => setup.Stop());
-            return new Output<T> { Block = serializer, Completion = serializer.Completion, Setup = setup };
+            var completion = serializer.Completion.ContinueWith(task => { setup.Stop(); return setup.Completion; }).Unwrap();
+            return new Output<T> { Block = serializer, Completion = completion, Setup = setup };
         }
     }
 }
