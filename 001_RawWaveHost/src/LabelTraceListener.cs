@@ -55,7 +55,10 @@ namespace RawWaveHost
                         // only "b\nc\n" stays.
                         for (int i = 0; lastNewLine != -1 && i < _maxLines; i++)
                         {
-                            lastNewLine = _targetLabel.Text.LastIndexOf(Environment.NewLine, lastNewLine);
+                            // The search ends just before lastNewLine: with a one-character line
+                            // break (Mono on Linux) a search from lastNewLine itself would find the
+                            // same break again.
+                            lastNewLine = _targetLabel.Text.LastIndexOf(Environment.NewLine, Math.Max(0, lastNewLine + Environment.NewLine.Length - 2));
                         }
                         // If fewer than _maxLines breaks exist, the search ends at -1 and the text
                         // is left whole.

@@ -10,7 +10,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     public class ConfDatawellHva : ConfWaveDriver {
         public string OutputDir { get; set; } = null!;
 
-        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new DatawellWaveDriver();
+        public override IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver ctx) => new DatawellWaveDriver(OutputDir);
 
         public override bool IsDirectional() {
             return true;

@@ -1,6 +1,7 @@
 using App.Recording;
 using Hosting;
 using Icon.Elements.Common;
+using Icon.Elements.Common.InputBackup;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -19,8 +20,18 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
         private INotifier record_log;
         private INotifier error_log;
 
-        public DatawellWaveDriver() {
-            Propagator.Completion.ContinueWith(task => parameters.Complete());
+        private readonly InputBackupWriter telemetryFiles;
+
+        /// <summary>
+        /// With an outputDir, every valid message line is also kept in a daily file under it.
+        /// </summary>
+        public DatawellWaveDriver(string outputDir) {
+            if (outputDir != null)
+                telemetryFiles = new InputBackupWriter(new InputBackupConfiguration { BaseDir = outputDir, FileNameFormat = "yyyy-MM-dd'.txt'" });
+            Propagator.Completion.ContinueWith(task => {
+                parameters.Complete();
+                telemetryFiles?.Target.Complete();
+            });
         }
 
         public ISourceBlock<Point<StandardWaveParameters>> Parameters => parameters;
@@ -55,6 +66,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
             }
             record_log?.Notify(1);
             MarkUpdated(now);
+            if (telemetryFiles != null)
+                await telemetryFiles.Target.SendAsync(new Point<FileEntry>(now, new FileEntry { Name = "telemetry", Content = BufferedDecoder<FileEntry>.ToBytes(data + "\r\n") }));
             latest[record.GetRecordType()] = record;
             var point = assembler.Accept(record);
             if (point == null) return;

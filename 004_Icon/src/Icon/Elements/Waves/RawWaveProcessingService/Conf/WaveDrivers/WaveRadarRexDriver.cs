@@ -35,6 +35,16 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
             await base.ParseAsync(target, data, now);
         }
 
+        /// <summary>
+        /// With ValidateChecksum off, any line from a '$' is a sentence, whatever its checksum.
+        /// </summary>
+        protected override LineSpan FindFrame(string data) {
+            if (configuration.ValidateChecksum) return base.FindFrame(data);
+            var start = data.IndexOf('$');
+            var end = start == -1 ? -1 : data.IndexOfAny(new[] { '\r', '\n' }, start);
+            return end == -1 ? null : new LineSpan(start, end - start);
+        }
+
         protected override bool TryParseValue(NmeaSentence sentence, out SeaSurfaceElevationValue value) {
             value = null;
             if (sentence.Fields.Length == 0 || !double.TryParse(sentence.Fields[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var range)) return false;

@@ -1,1 +1,0 @@
-namespace RawWaveHost.Tests { public class InputsTmpProbe { [Xunit.Fact] public void InputsTmpProbeEnv() { throw new System.Exception("ENV[" + System.Environment.GetEnvironmentVariable("LD_PRELOAD") + "|" + System.Environment.CurrentDirectory + "]"); } } }
