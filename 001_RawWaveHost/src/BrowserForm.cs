@@ -143,7 +143,9 @@ namespace RawWaveHost
             // Keeps the web view filling the client area below and right of its location. Mono's
             // auto-scaling resizes the form inside InitializeComponent, before the web view exists.
             if (m_WebView != null)
+            {
                 m_WebView.Size = ClientSize - new Size(m_WebView.Location);
+            }
         }
 
         private void CreateContextMenu()

@@ -60,22 +60,27 @@ public partial class WaveSourcePipeline
             fork.Completion.ContinueWith(task => { entry.Complete(); rawSink.Complete(); });
             driver.Propagator.LinkTo(fork, link);
         }
-        // The first encoding listed is the first to see the input's bytes.
-        ITargetBlock<Point<FileEntry>> entryBlock = driver.Propagator;
-        foreach (var encoding in Enumerable.Reverse(this.module.InputEncoding ?? new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfInputEncoding>()))
-        {
-            var decoder = encoding.GetDecoder(this.Source.Handler.Context(), this.Name);
-            if (decoder == null) continue;
-            decoder.LinkTo(entryBlock, link);
-            entryBlock = decoder;
-        }
-        input.Targets.Add(entryBlock);
+        input.Targets.Add(this.AddDecoders(driver.Propagator, this.module));
         if (this.module.InputBackup != null)
         {
             var backup = new DriverSetup(this.module.InputBackup, null, this.Source.Handler);
             this.Source.Handler.Bind(backup);
             input.Targets.UnionWith(backup.Targets);
         }
+    }
+    /// <summary>
+    /// The first encoding listed is the first to see the input's bytes.
+    /// </summary>
+    private ITargetBlock<Point<FileEntry>> AddDecoders(ITargetBlock<Point<FileEntry>> target, Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfDecodingInput config)
+    {
+        foreach (var encoding in Enumerable.Reverse(config.InputEncoding ?? new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfInputEncoding>()))
+        {
+            var decoder = encoding.GetDecoder(this.Source.Handler.Context(), this.Name);
+            if (decoder == null) continue;
+            decoder.LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
+            target = decoder;
+        }
+        return target;
     }
     private void AddStatus(string label, Func<StatusValue> value)
     {
