@@ -76,6 +76,16 @@ namespace RawWaveHost.Tests
             Assert.Contains("invalid messages = 1", flagged);
         }
 
+        [Fact]
+        public void WaveRadarRexDriverWithoutChecksumValidationKeepsBadChecksums()
+        {
+            var radar = new ConfWaveRadarRex { Configuration = new WaveRadarRexDriverConfiguration { AirGap_Metres = 15, ValidateChecksum = false } };
+
+            var (points, _) = Drive(radar.GetDriver(null), "$RDREX,12.000*00\r\n");
+
+            Assert.Equal(3, Assert.Single(points).Value.SurfaceElevation_m, 6);
+        }
+
         static (List<Point<StandardWaveParameters>> sets, string flagged) DriveDatawell(params string[] lines)
         {
             var driver = new ConfDatawellHxv().GetDriver(null);
@@ -128,14 +138,17 @@ namespace RawWaveHost.Tests
             RawWaveOutputs = new List<ConfOutput<SeaSurfaceElevationValue>>()
         };
 
-        static LinkedList<Point<StandardWaveParameters>> WaitForHistory(ProcessingHost host, string id)
+        /// <summary>
+        /// Waits for the source's latest parameter set with a wave height; returns it and the history.
+        /// </summary>
+        static (Point<StandardWaveParameters> latest, LinkedList<Point<StandardWaveParameters>> history) WaitForParameters(ProcessingHost host, string id)
         {
             for (var i = 0; i < 100; i++)
             {
-                if (host.TryGetStage(id, out var sensor) && sensor.GetAll().Item1.Count != 0) return sensor.GetAll().Item1;
+                if (host.TryGetStage(id, out var sensor) && sensor.Latest.Item1?.Value.H4rm0_m != null) return (sensor.Latest.Item1, sensor.GetAll().Item1);
                 Thread.Sleep(100);
             }
-            return new LinkedList<Point<StandardWaveParameters>>();
+            return (null, null);
         }
 
         [Fact]
@@ -148,10 +161,11 @@ namespace RawWaveHost.Tests
             var status = new SystemStatus { ProcessingModules = new List<ProcessingModuleStatus>() };
             var host = StartHost(Module("text", path, TextFile()), status);
 
-            var history = WaitForHistory(host, "text/in");
+            var (latest, history) = WaitForParameters(host, "text/in");
 
-            Assert.InRange(history.Last.Value.Value.H4rm0_m.Value, 2.7, 2.9);
-            Assert.InRange(history.Last.Value.Value.Tz_s.Value, 7.5, 8.5);
+            Assert.InRange(latest.Value.H4rm0_m.Value, 2.7, 2.9);
+            Assert.InRange(latest.Value.Tz_s.Value, 7.5, 8.5);
+            Assert.NotEmpty(history);
             Assert.Equal("in", Assert.Single(Assert.Single(status.ProcessingModules, m => m.ModuleId == "text").Sources).SourceId);
             host.Stop();
         }
@@ -163,9 +177,10 @@ namespace RawWaveHost.Tests
             File.WriteAllLines(path, new[] { Parametric, Summary, NextParametric });
             var host = StartHost(Module("buoy", path, new ConfDatawellHva()), new SystemStatus { ProcessingModules = new List<ProcessingModuleStatus>() });
 
-            var history = WaitForHistory(host, "buoy/in");
+            var (latest, history) = WaitForParameters(host, "buoy/in");
 
-            Assert.Equal(2.5, Assert.Single(history).Value.H4rm0_m.Value, 6);
+            Assert.Equal(2.5, latest.Value.H4rm0_m.Value, 6);
+            Assert.Same(latest, Assert.Single(history));
             host.Stop();
         }
     }

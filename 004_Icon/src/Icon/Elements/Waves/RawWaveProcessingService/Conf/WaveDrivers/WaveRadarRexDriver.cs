@@ -36,13 +36,14 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
         }
 
         /// <summary>
-        /// With ValidateChecksum off, any line from a '$' is a sentence, whatever its checksum.
+        /// With ValidateChecksum off, any line from a '$' up to its line feed is a sentence,
+        /// whatever its checksum.
         /// </summary>
         protected override LineSpan FindFrame(string data) {
             if (configuration.ValidateChecksum) return base.FindFrame(data);
             var start = data.IndexOf('$');
-            var end = start == -1 ? -1 : data.IndexOfAny(new[] { '\r', '\n' }, start);
-            return end == -1 ? null : new LineSpan(start, end - start);
+            var end = start == -1 ? -1 : data.IndexOf('\n', start);
+            return end == -1 ? null : new LineSpan(start, end - start + 1);
         }
 
         protected override bool TryParseValue(NmeaSentence sentence, out SeaSurfaceElevationValue value) {
