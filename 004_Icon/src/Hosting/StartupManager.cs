@@ -106,7 +106,7 @@ namespace Hosting
                 SetupUiUrl = _server?.SetupUiUrl,
                 ProgramDir = Path.GetDirectoryName(typeof(StartupManager).Assembly.Location),
                 SerialPortNames = SerialPort.GetPortNames().ToList(),
-                SystemKey = DeviceInfo.EnumerateDevices().FirstOrDefault()?.VendorId,
+                SystemKey = App.Signing.DeviceInfo.EnumerateDevices().FirstOrDefault()?.VendorId,
                 AllowConfLicenseWrite = true,
                 ProcessingModules = new List<ProcessingModuleStatus>()
             };
