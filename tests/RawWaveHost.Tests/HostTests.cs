@@ -130,7 +130,7 @@ namespace RawWaveHost.Tests
             // One Datawell parameter set (Hm0 2.50 m) in a file, processed behind a licence that
             // grants the GUI.
             var path = Path.GetTempFileName();
-            File.WriteAllLines(path, new[] { "F4256933C3400000000FA0000000000000000000003E8000000000", "FE266933C34000001900000000000002BC0000000000000000", "FA256933CA480000000FA0000000000000000000003E8000000000" });
+            File.WriteAllLines(path, new[] { "F4256933C3400000000FA0000000000000000000003E8000000000", "FE266933C34000001900000000000002BC0000000000000000", "FA256933CA480000000FA0000000000000000000003E8000000000" }.Select(hex => "06/12/2025 05:46:40.000," + hex));
             var port = FreePort();
             var config = new ConfWaveProcessingService
             {
@@ -140,7 +140,7 @@ namespace RawWaveHost.Tests
                 {
                     id = "buoy",
                     Inputs = new List<ConfInput> { new ConfFile { id = "in", Configuration = new FileConfiguration { Path = path } } },
-                    InputEncoding = new List<ConfInputEncoding>(),
+                    InputEncoding = new List<ConfInputEncoding> { new ConfCsvHex() },
                     Drivers = new List<ConfWaveDriver> { new ConfDatawellHva() },
                     WaveProcessingConfiguration = new WaveProcessingConfiguration { InputDataFrequency_Hz = 4, OutputInterval_Seconds = 30, ProcessingPeriod_Minutes = 1 },
                     Outputs = new List<ConfOutput<StandardWaveParameters>>(),

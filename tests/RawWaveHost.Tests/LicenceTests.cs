@@ -50,7 +50,7 @@ namespace RawWaveHost.Tests
             var status = manager.GetSystemStatus();
             Assert.Equal(Polarity.Negative, status.LicenseFileStatus);
             Assert.Equal(Stage.Finished, status.ConfFileStatus);
-            Assert.Equal(DeviceInfo.EnumerateDevices().First().VendorId, status.SystemKey);
+            Assert.Equal(App.Signing.DeviceInfo.EnumerateDevices().First().VendorId, status.SystemKey);
             Assert.Null(Field(manager, "_processingHost"));
             manager.Stop();
         }
@@ -61,7 +61,7 @@ namespace RawWaveHost.Tests
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
             Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs", "TokenTool") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-            var device = DeviceInfo.EnumerateDevices().First();
+            var device = App.Signing.DeviceInfo.EnumerateDevices().First();
             var transcript = new StringBuilder();
 
             device.ReportBasic(text => { lock (transcript) transcript.Append(text); });
@@ -73,9 +73,11 @@ namespace RawWaveHost.Tests
         [Fact]
         public void SensorsBeyondTheGrantAreRefused()
         {
-            var host = new ProcessingHost(EmptyConfig(), NewStatus(), License(new LicenseGrants { RequireMaximumSensors = new RequireMaximumSensors { Count = 1 } }));
-            host.Reset();
-            Assert.Throws<Exception>(() => host.Reset());
+            var config = EmptyConfig();
+            config.Modules.Add(new ConfProcessingModule { id = "m", Inputs = new List<ConfInput> { new ConfInputRef(), new ConfInputRef() } });
+            var host = new ProcessingHost(config, NewStatus(), License(new LicenseGrants { RequireMaximumSensors = new RequireMaximumSensors { Count = 1 } }));
+
+            Assert.StartsWith("License violation", Assert.Throws<Exception>(() => host.Start()).Message);
         }
 
         [Fact]
@@ -110,19 +112,19 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
-        public async Task UsageRecordsReachTheUsageServer()
+        public void UsageRecordsReachTheUsageServer()
         {
             var store = Path.GetTempFileName();
             var server = new UsageServer(AppStrings.Endpoint(), store);
             server.Start();
             try
             {
-                var now = DateTimeOffset.UtcNow;
-                await new UsageSpool("LicenceTests", TimeSpan.FromDays(60)).SendRecordsAsync(new[]
-                {
-                    new UsageRecord { license = "LicenceTests", hash = "h1", tag = "t", start_time = now.AddMinutes(-1), end_time = now }
-                });
-                Assert.Contains("\"hash\":\"h1\"", File.ReadAllText(store));
+                var status = NewStatus();
+                status.SystemKey = "K1";
+                var host = new ProcessingHost(EmptyConfig(), status, License(new LicenseGrants { RequireUsageTracker = new RequireUsageTracker { Key = "LicenceTests" } }));
+                host.Start();
+                host.Stop();
+                Assert.Contains("\"license\":\"LicenceTests\",\"hash\":\"K1\"", File.ReadAllText(store));
             }
             finally
             {

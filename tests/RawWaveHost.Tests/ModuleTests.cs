@@ -32,15 +32,16 @@ namespace RawWaveHost.Tests
         const string UnknownType = "F1996933C340000000000000000000000000000000000000000000";
 
         /// <summary>
-        /// Sends the text through the driver; returns its value points and the flagged counters.
+        /// Sends each text as one entry through the driver; returns its value points and the
+        /// flagged counters.
         /// </summary>
-        static (List<Point<SeaSurfaceElevationValue>> points, string flagged) Drive(IWaveDriver<SeaSurfaceElevationValue> driver, string text)
+        static (List<Point<SeaSurfaceElevationValue>> points, string flagged) Drive(IWaveDriver<SeaSurfaceElevationValue> driver, params string[] texts)
         {
             var registry = new SourceRegistry();
             driver.Attach(registry, "in", "in");
             var output = new BufferBlock<Point<SeaSurfaceElevationValue>>();
             driver.Propagator.LinkTo(output);
-            driver.Propagator.SendAsync(new Point<FileEntry>(DateTimeOffset.UtcNow, new FileEntry { Content = text.Select(c => (byte)c).ToArray() })).Wait();
+            foreach (var text in texts) driver.Propagator.SendAsync(new Point<FileEntry>(DateTimeOffset.UtcNow, new FileEntry { Content = text.Select(c => (byte)c).ToArray() })).Wait();
             driver.Propagator.Complete();
             driver.Propagator.Completion.Wait();
             output.TryReceiveAll(out var points);
@@ -86,13 +87,16 @@ namespace RawWaveHost.Tests
             Assert.Equal(3, Assert.Single(points).Value.SurfaceElevation_m, 6);
         }
 
-        static (List<Point<StandardWaveParameters>> sets, string flagged) DriveDatawell(params string[] lines)
+        /// <summary>
+        /// Sends each message as the bytes of one entry, as the CsvHex encoding hands them over.
+        /// </summary>
+        static (List<Point<StandardWaveParameters>> sets, string flagged) DriveDatawell(params string[] messages)
         {
             var driver = new ConfDatawellHxv().GetDriver(null);
             var sets = new List<Point<StandardWaveParameters>>();
             var sink = new ActionBlock<Point<StandardWaveParameters>>(p => sets.Add(p));
             driver.Parameters.LinkTo(sink, new DataflowLinkOptions { PropagateCompletion = true });
-            var (_, flagged) = Drive(driver, string.Join("\r\n", lines) + "\r\n");
+            var (_, flagged) = Drive(driver, messages.Select(hex => new string(Enumerable.Range(0, hex.Length / 2).Select(i => (char)Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray())).ToArray());
             sink.Completion.Wait();
             return (sets, flagged);
         }
@@ -174,8 +178,10 @@ namespace RawWaveHost.Tests
         public void DatawellModuleProcessesAFileIntoHistory()
         {
             var path = Path.GetTempFileName();
-            File.WriteAllLines(path, new[] { Parametric, Summary, NextParametric });
-            var host = StartHost(Module("buoy", path, new ConfDatawellHva()), new SystemStatus { ProcessingModules = new List<ProcessingModuleStatus>() });
+            File.WriteAllLines(path, new[] { Parametric, Summary, NextParametric }.Select(hex => "06/12/2025 05:46:40.000," + hex));
+            var module = Module("buoy", path, new ConfDatawellHva());
+            module.InputEncoding.Add(new ConfCsvHex());
+            var host = StartHost(module, new SystemStatus { ProcessingModules = new List<ProcessingModuleStatus>() });
 
             var (latest, history) = WaitForParameters(host, "buoy/in");
 

@@ -61,7 +61,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
         }
         this.motionCompensator = new Pipeline.WaveMotionCorrector(this.module.MotionCompensation.SensorPositions, this.module.MotionCompensation.DraughtMinDataPortion, this.module.MotionCompensation.DraughtAveragingPeriod_Minutes);
         this.motionCompensator.Attach(this.Source.Handler.Context(), this.Name);
-        this.module.MotionCompensation.LinkMotion(this.Source, this.motionCompensator, this.Name);
+        this.module.MotionCompensation.LinkMotion(this, this.motionCompensator);
         // PropagateCompletion passes completion of the compensator on to the downstream target.
         this.motionCompensator.GetOutputBlock().LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
         return this.motionCompensator.GetElevationBlock();

@@ -18,6 +18,7 @@ namespace Hosting
 
             StopUi();
             StopTimerTasks();
+            StopUsageTracker();
             StopOutputModules();
             StopInputModuleWebServers();
             WaitForTasks();

@@ -1,4 +1,5 @@
 using App.Recording;
+using App.Signing;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -33,6 +34,9 @@ namespace Hosting
         private Dictionary<string, WaveSourcePipeline> _sensors;
         private SourceRegistry _registry = new SourceRegistry();
         private List<Task> _tasks;
+        private UsageSpool _usageSpool;
+        private Timer _usageTimer;
+        private DateTimeOffset _usageStart;
 
         public ProcessingHost(ConfWaveProcessingService config, SystemStatus systemStatus, IconLicense<LicenseRequest, LicenseGrants> license)
         {
@@ -79,6 +83,43 @@ namespace Hosting
             StartGui();
 
             StartTimerTasks();
+            StartUsageTracker();
+        }
+
+        /// <summary>
+        /// With a usage tracker grant, each minute of processing, and the last part-minute at stop,
+        /// is sent to the usage server; the spool keeps what cannot be sent.
+        /// </summary>
+        private void StartUsageTracker()
+        {
+            var tracker = License.Grants.RequireUsageTracker;
+            if (tracker == null) return;
+            _usageSpool = new UsageSpool(tracker.Key, TimeSpan.FromDays(tracker.MaxBufferDuration_Days));
+            _usageSpool.Start();
+            _usageStart = DateTimeOffset.UtcNow;
+            _usageTimer = new Timer(_ => RecordUsage(), null, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
+        }
+
+        private void RecordUsage()
+        {
+            lock (_usageSpool)
+            {
+                var end = DateTimeOffset.UtcNow;
+                if (_usageSpool.IsSpoolHealthy())
+                {
+                    _usageSpool.SendRecordsAsync(new[] { new UsageRecord { license = License.Grants.RequireUsageTracker.Key,
+                        hash = _systemStatus.SystemKey, tag = Environment.MachineName, start_time = _usageStart, end_time = end } }).Wait();
+                }
+                _usageStart = end;
+            }
+        }
+
+        private void StopUsageTracker()
+        {
+            if (_usageSpool == null) return;
+            _usageTimer.Dispose();
+            RecordUsage();
+            _usageSpool.Stop();
         }
 
         private void StartTimerTasks()

@@ -9,10 +9,8 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using App.Signing;
 using App.Strings;
 using Icon.Elements.Common;
-using Icon.Elements.Licensing;
 using Icon.Elements.Licensing.LicenseFile;
 using Icon.Elements.Waves.Licensing;
 using Icon.Elements.Waves.RawWaveProcessingService;
@@ -37,8 +35,6 @@ namespace Hosting
         private DateTimeOffset _firstStartTime;
         private CancellationTokenSource _cancellationTokenSource;
         private Task _trialTask;
-        private CancellationTokenSource _usageCancellation;
-        private Task _usageTask;
         private object sourceLock = new object();
 
         internal TunnelOptions GetSettings()
@@ -133,44 +129,10 @@ namespace Hosting
                 return;
             }
 
-            var tracker = _iconLicense.Grants.RequireUsageTracker;
-            if (tracker != null)
-            {
-                var spool = new UsageSpool(tracker.Key, TimeSpan.FromDays(tracker.MaxBufferDuration_Days));
-                spool.Start();
-                _usageCancellation = new CancellationTokenSource();
-                _usageTask = RecordUsage(spool, tracker.Key, status, _usageCancellation.Token);
-            }
-
             if (status.TrialLicense)
             {
                 _trialTask = PollIfTrial(status);
             }
-        }
-
-        /// <summary>
-        /// Spools one usage record per minute of processing, and the last part-minute when stopped.
-        /// </summary>
-        private async Task RecordUsage(UsageSpool spool, string key, SystemStatus status, CancellationToken token)
-        {
-            var start = DateTimeOffset.UtcNow;
-            while (!token.IsCancellationRequested)
-            {
-                try
-                {
-                    await Task.Delay(TimeSpan.FromMinutes(1), token).ConfigureAwait(false);
-                }
-                catch (TaskCanceledException)
-                {
-                }
-                var end = DateTimeOffset.UtcNow;
-                if (spool.IsSpoolHealthy())
-                {
-                    spool.Record(new UsageRecord { license = key, hash = status.SystemKey, tag = Environment.MachineName, start_time = start, end_time = end });
-                }
-                start = end;
-            }
-            spool.Stop();
         }
 
         /// <summary>
@@ -179,12 +141,6 @@ namespace Hosting
         /// </summary>
         private void StopProcessing(bool await = true)
         {
-            if (_usageTask != null)
-            {
-                _usageCancellation.Cancel();
-                _usageTask.Wait();
-                _usageTask = null;
-            }
             if (_trialTask != null)
             {
                 _cancellationTokenSource.Cancel();
@@ -326,11 +282,8 @@ namespace Hosting
         {
             try
             {
-                IconLicense<LicenseRequest, LicenseGrants> license;
-                using (var sr = new StreamReader(LicenseFile))
-                {
-                    license = (IconLicense<LicenseRequest, LicenseGrants>)new XmlSerializer(typeof(IconLicense<LicenseRequest, LicenseGrants>)).Deserialize(sr);
-                }
+                var license = (IconLicense<LicenseRequest, LicenseGrants>)new XmlSerializer(typeof(IconLicense<LicenseRequest, LicenseGrants>))
+                    .Deserialize(new StringReader(File.ReadAllText(LicenseFile)));
                 if (license.Request?.SystemKey != status.SystemKey)
                 {
                     throw new Exception("the licence is for system key " + license.Request?.SystemKey + ", not " + status.SystemKey);

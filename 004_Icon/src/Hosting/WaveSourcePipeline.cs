@@ -50,7 +50,14 @@ public partial class WaveSourcePipeline
             this.AddStatus("Gaps", () => processor.Current.CompleteStatus());
             this.AddStatus("Data frequency", () => processor.Current.SkipStatus());
             processor.Output.LinkTo(parameterSink, link);
-            var entry = this.AddMotionCompensation(this.AddResampling(processor.Output));
+            ITargetBlock<Point<SeaSurfaceElevationValue>> target = processor.Output;
+            if (this.module.SpikeFilter != null)
+            {
+                var spikes = new Pipeline.WaveSpikeFilter(this.module.SpikeFilter);
+                spikes.Block.LinkTo(target, link);
+                target = spikes.Block;
+            }
+            var entry = this.AddMotionCompensation(this.AddResampling(target));
             // Each elevation goes to processing and to the raw outputs, waiting for both.
             var fork = new ActionBlock<Point<SeaSurfaceElevationValue>>(async point =>
             {
@@ -71,7 +78,7 @@ public partial class WaveSourcePipeline
     /// <summary>
     /// The first encoding listed is the first to see the input's bytes.
     /// </summary>
-    private ITargetBlock<Point<FileEntry>> AddDecoders(ITargetBlock<Point<FileEntry>> target, Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfDecodingInput config)
+    public ITargetBlock<Point<FileEntry>> AddDecoders(ITargetBlock<Point<FileEntry>> target, Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfDecodingInput config)
     {
         foreach (var encoding in Enumerable.Reverse(config.InputEncoding ?? new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfInputEncoding>()))
         {

@@ -40,7 +40,9 @@ namespace App.Recording
         /// Skips leading CR and LF characters and returns the first non-empty line, or null when no
         /// line end follows, so a line without its end waits for more data.
         /// </summary>
-        protected override LineSpan FindFrame( string lines )
+        protected override LineSpan FindFrame( string lines ) => FindLine( lines );
+
+        public static LineSpan FindLine( string lines )
         {
             var start = -1;
             int carrigeReturnOrLineFeedIndex;

@@ -31,10 +31,13 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
         public MotionCorrectionConfiguration SensorPositions { get; set; } = null!;
 
         /// <summary>
-        /// Feeds the corrector's motion input: every input passes its data to the first driver,
-        /// whose motion samples are checked by a PointFilter before they reach the corrector.
+        /// Feeds the corrector's motion input: every input passes its data through this section's
+        /// decoders to the first driver, whose motion samples are checked by a PointFilter before
+        /// they reach the corrector.
         /// </summary>
-        public void LinkMotion(ISource ctx, Pipeline.WaveMotionCorrector corrector, string name) {
+        public void LinkMotion(WaveSourcePipeline pipeline, Pipeline.WaveMotionCorrector corrector) {
+            var ctx = pipeline.Source;
+            var name = pipeline.Name;
             var driver = Driver[0].GetDriver();
             driver.Attach(ctx.Handler.Context(), name, ctx.Label);
             var filter = new Pipeline.PointFilter(new Pipeline.RangeBounds());
@@ -42,10 +45,11 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
             var link = new DataflowLinkOptions { PropagateCompletion = true };
             driver.Propagator.LinkTo(filter.Output, link);
             filter.Output.LinkTo(corrector.GetMotionBlock(), link);
+            var entry = pipeline.AddDecoders(driver.Propagator, this);
             foreach (var inputConfig in Inputs) {
                 var input = inputConfig.GetInput(ctx);
                 ctx.Handler.Bind(input);
-                input.Targets.Add(driver.Propagator);
+                input.Targets.Add(entry);
             }
         }
     }

@@ -9,9 +9,9 @@ using System.Threading.Tasks.Dataflow;
 
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     /// <summary>
-    /// Reads buoy telemetry, one message in hex digits per line. Wave records are assembled into
-    /// parameter sets, which leave on Parameters with the latest position, battery, temperature
-    /// and current values applied; the buoy sends no elevations.
+    /// Reads buoy telemetry, one message per entry as the input encoding (CsvHex) hands it over.
+    /// Wave records are assembled into parameter sets, which leave on Parameters with the latest
+    /// position, battery, temperature and current values applied; the buoy sends no elevations.
     /// </summary>
     public class DatawellWaveDriver : StatusInput<SeaSurfaceElevationValue>, IWaveDriver<SeaSurfaceElevationValue> {
         private readonly Pipeline.WaveParameterAssembler assembler = new Pipeline.WaveParameterAssembler();
@@ -23,11 +23,11 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
         private readonly InputBackupWriter telemetryFiles;
 
         /// <summary>
-        /// With an outputDir, every valid message line is also kept in a daily file under it.
+        /// With an outputDir, every valid message is also kept, as received, in a daily file under it.
         /// </summary>
         public DatawellWaveDriver(string outputDir) {
             if (outputDir != null)
-                telemetryFiles = new InputBackupWriter(new InputBackupConfiguration { BaseDir = outputDir, FileNameFormat = "yyyy-MM-dd'.txt'" });
+                telemetryFiles = new InputBackupWriter(new InputBackupConfiguration { BaseDir = outputDir, FileNameFormat = "yyyy-MM-dd" });
             Propagator.Completion.ContinueWith(task => {
                 parameters.Complete();
                 telemetryFiles?.Target.Complete();
@@ -49,17 +49,15 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
 
         protected override TimeSpan GetTimeout() => TimeSpan.FromSeconds(10d);
 
-        protected override LineSpan FindFrame(string data) {
-            var start = 0;
-            while (start < data.Length && (data[start] == '\r' || data[start] == '\n')) start++;
-            var end = data.IndexOfAny(new[] { '\r', '\n' }, start);
-            return end == -1 ? null : new LineSpan(start, end - start);
-        }
+        /// <summary>
+        /// The messages carry no framing of their own: each entry is decoded as it arrives, so
+        /// everything buffered is one whole message.
+        /// </summary>
+        protected override LineSpan FindFrame(string data) => data.Length == 0 ? null : new LineSpan(0, data.Length);
 
         protected override async Task ParseAsync(LinkedList<Point<SeaSurfaceElevationValue>> target, string data, DateTimeOffset now) {
-            var bytes = new byte[data.Length / 2];
-            for (var i = 0; i < bytes.Length; i++) bytes[i] = Convert.ToByte(data.Substring(2 * i, 2), 16);
-            var record = data.Length % 2 == 0 ? Pipeline.MessageParser.Parse(bytes) : null;
+            var bytes = ToBytes(data);
+            var record = Pipeline.MessageParser.Parse(bytes);
             if (record == null) {
                 error_log?.Notify(1);
                 return;
@@ -67,7 +65,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
             record_log?.Notify(1);
             MarkUpdated(now);
             if (telemetryFiles != null)
-                await telemetryFiles.Target.SendAsync(new Point<FileEntry>(now, new FileEntry { Name = "telemetry", Content = BufferedDecoder<FileEntry>.ToBytes(data + "\r\n") }));
+                await telemetryFiles.Target.SendAsync(new Point<FileEntry>(now, new FileEntry { Name = "telemetry", Content = bytes }));
             latest[record.GetRecordType()] = record;
             var point = assembler.Accept(record);
             if (point == null) return;

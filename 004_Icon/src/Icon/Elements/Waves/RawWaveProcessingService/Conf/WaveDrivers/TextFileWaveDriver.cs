@@ -11,8 +11,8 @@ using System.Threading.Tasks.Dataflow;
 namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
     /// <summary>
     /// Reads one elevation per text line. The regex names its fields: SurfaceElevation_m, and
-    /// optionally Timestamp (read with TimestampFormat; without it the arrival time is used),
-    /// North and East. Timeout is in seconds.
+    /// optionally Timestamp (read with TimestampFormat; without it the arrival time is used).
+    /// Timeout is in seconds.
     /// </summary>
     public class TextFileWaveDriver : StatusInput<SeaSurfaceElevationValue>, IWaveDriver<SeaSurfaceElevationValue> {
         private readonly TextFileWaveDriverConfiguration configuration;
@@ -44,14 +44,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
         protected override TimeSpan GetTimeout() => TimeSpan.FromSeconds(configuration.Timeout);
 
         /// <summary>
-        /// The first non-empty line ending in CR or LF.
+        /// The first non-empty line ending in CR or LF, framed as the CsvHex lines are.
         /// </summary>
-        protected override LineSpan FindFrame(string data) {
-            var start = 0;
-            while (start < data.Length && (data[start] == '\r' || data[start] == '\n')) start++;
-            var end = data.IndexOfAny(new[] { '\r', '\n' }, start);
-            return end == -1 ? null : new LineSpan(start, end - start);
-        }
+        protected override LineSpan FindFrame(string data) => CsvHexDecoder.FindLine(data);
 
         protected override async Task ParseAsync(LinkedList<Point<SeaSurfaceElevationValue>> target, string data, DateTimeOffset now) {
             var match = regex.Match(data);
@@ -62,11 +57,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers {
                 error_log?.Notify(1);
                 return;
             }
-            var value = new SeaSurfaceElevationValue { SurfaceElevation_m = elevation, North = double.NaN, East = double.NaN };
-            if (match.Groups["North"].Success) value.North = double.Parse(match.Groups["North"].Value, CultureInfo.InvariantCulture);
-            if (match.Groups["East"].Success) value.East = double.Parse(match.Groups["East"].Value, CultureInfo.InvariantCulture);
             MarkUpdated(now);
-            target.AddLast(new Point<SeaSurfaceElevationValue>(timestamp, value));
+            target.AddLast(new Point<SeaSurfaceElevationValue>(timestamp, new SeaSurfaceElevationValue { SurfaceElevation_m = elevation, North = double.NaN, East = double.NaN }));
         }
     }
 }
