@@ -135,13 +135,13 @@ namespace RawWaveHost.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
+            var watch = Stopwatch.StartNew();
             var input = Start(new ConfTcpConnect { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, ConnectionTimeout_Seconds = 1 } });
             using (var idle = listener.AcceptTcpClient())
             {
-                var watch = Stopwatch.StartNew();
                 using (var second = listener.AcceptTcpClient())
                 {
-                    Assert.InRange(watch.Elapsed.TotalSeconds, 0.5, 5);
+                    Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 10);
                     second.GetStream().Write(Encoding.ASCII.GetBytes("after timeout"), 0, 13);
                     Assert.Equal("after timeout", WaitFor("after timeout"));
                 }
@@ -184,7 +184,7 @@ namespace RawWaveHost.Tests
                 Assert.Equal("raw", Encoding.ASCII.GetString(buffer));
             }
             backup.Stop();
-            Thread.Sleep(200);
+            Assert.True(backup.Completion.Wait(5000));
 
             Assert.Equal("raw", File.ReadAllText(Path.Combine(dir, "in", "2024-01-02_03.raw")));
             var timing = File.ReadAllBytes(Path.Combine(dir, "in", "2024-01-02_03.raw.timing"));

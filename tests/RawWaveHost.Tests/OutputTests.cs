@@ -159,7 +159,6 @@ namespace RawWaveHost.Tests
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             var output = new ConfCsvOutput { Driver = new ConfTcpConnectStreamOutputDriver { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = port, ReconnectInterval_Seconds = 0.2 } } }.GetOutput(resolver);
-            Thread.Sleep(500);
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
 
@@ -167,9 +166,11 @@ namespace RawWaveHost.Tests
             Assert.True(accept.Wait(5000));
             using (var client = accept.Result)
             {
-                Thread.Sleep(300);
-                output.Block.SendAsync(Parameters).Wait();
-                Assert.StartsWith("2025-06-01T12:00:00Z,", ReadLine(client.GetStream()));
+                // Points are dropped until the transport has its connection: send until one arrives.
+                var stream = client.GetStream();
+                client.ReceiveTimeout = 5000;
+                for (var i = 0; i < 50 && !stream.DataAvailable; i++) { output.Block.SendAsync(Parameters).Wait(); Thread.Sleep(100); }
+                Assert.StartsWith("2025-06-01T12:00:00Z,", ReadLine(stream));
             }
             output.Block.Complete();
             listener.Stop();

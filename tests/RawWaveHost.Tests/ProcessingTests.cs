@@ -210,7 +210,8 @@ namespace RawWaveHost.Tests
         public void Module_CompensatesHeaveThenGivesHeightAndPeriod()
         {
             // The wave sensor sees half the sine while the vessel heaves the other half, so only
-            // the compensated elevations give the full 2 m wave back.
+            // the compensated elevations give the full 2 m wave back; the motion comes CSV hex
+            // encoded, and the spike filter removes a 50 m spike.
             var module = new Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule
             {
                 id = "module",
@@ -218,8 +219,10 @@ namespace RawWaveHost.Tests
                 Outputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<StandardWaveParameters>>(),
                 RawWaveOutputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<SeaSurfaceElevationValue>>(),
                 WaveProcessingConfiguration = new WaveProcessingConfiguration(),
+                SpikeFilter = new WaveSpikeFilterConfiguration(),
                 MotionCompensation = new Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfMotionCompensation
                 {
+                    InputEncoding = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfInputEncoding> { new Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings.ConfCsvHex() },
                     Inputs = new List<Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.ConfInput> { new Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.ConfInputRef { to = "motion" } },
                     Driver = new List<ConfMotionDriver> { new ConfPSXNDriver() },
                     SensorPositions = new MotionCorrectionConfiguration { MotionSensorPosition_m = new Offset(), WaveSensorPosition_m = new Offset() }
@@ -232,8 +235,9 @@ namespace RawWaveHost.Tests
             {
                 var time = Start.AddSeconds(i * 0.5);
                 var half = 0.5 * Math.Sin(2 * Math.PI * i * 0.5 / 10);
-                inputs.Motion.Send(time, Nmea(FormattableString.Invariant($"PSXN,10,0,0.00,0.00,{half:0.0000}")));
-                inputs.Send(time, FormattableString.Invariant($"{time:yyyy-MM-ddTHH:mm:ss.fff} {half:0.0000}\n"));
+                var motion = string.Concat(Nmea(FormattableString.Invariant($"PSXN,10,0,0.00,0.00,{half:0.0000}")).Select(c => ((int)c).ToString("X2")));
+                inputs.Motion.Send(time, FormattableString.Invariant($"{time:dd/MM/yyyy HH:mm:ss.fff},{motion}\r\n"));
+                inputs.Send(time, FormattableString.Invariant($"{time:yyyy-MM-ddTHH:mm:ss.fff} {(i == 1000 ? 50 : half):0.0000}\n"));
             }
             for (int wait = 0; wait < 100 && pipeline.Latest.Item1?.Timestamp != Start.AddMinutes(20); wait++)
                 System.Threading.Thread.Sleep(100);

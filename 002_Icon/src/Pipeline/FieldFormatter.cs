@@ -9,7 +9,6 @@ public class FieldFormatter
 {
     private string formatName;
     private string version;
-    private readonly string name;
     private readonly TransformBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> block;
 
     private static readonly System.Reflection.PropertyInfo[] Fields = System.Array.FindAll(typeof(StandardWaveParameters).GetProperties(), property => property.PropertyType == typeof(double?));
@@ -19,8 +18,7 @@ public class FieldFormatter
     /// </summary>
     public FieldFormatter(string name)
     {
-        this.name = name;
-        this.block = new TransformBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>>(ToLine, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+        this.block = FileEntryBlock.Create<StandardWaveParameters>(name, ToLine);
     }
 
     public IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> GetBlock()
@@ -29,18 +27,13 @@ public class FieldFormatter
     }
 
     /// <summary>
-    /// One CSV line: the UTC time, then every double? parameter in declaration order; a marker
-    /// stays a marker.
+    /// One CSV line: the UTC time, then every double? parameter in declaration order.
     /// </summary>
-    private Point<App.Recording.FileEntry> ToLine(Point<StandardWaveParameters> point)
+    private byte[] ToLine(Point<StandardWaveParameters> point)
     {
-        if (point.Type != App.Recording.Switch.Off)
-        {
-            return new Point<App.Recording.FileEntry>(point.Timestamp);
-        }
         var fields = System.Linq.Enumerable.Select(Fields, field => FormatValue((double?)field.GetValue(point.Value), "0.######"));
         var line = point.Timestamp.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + "," + string.Join(",", fields) + "\r\n";
-        return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = name, Content = System.Text.Encoding.UTF8.GetBytes(line) });
+        return System.Text.Encoding.UTF8.GetBytes(line);
     }
     private string FormatValue(double? value, string format)
     {

@@ -11,15 +11,13 @@ public class PropertyMapper<TValue>
 {
     private string formatName;
     private string version;
-    private readonly string name;
     private readonly string format;
     private readonly TransformBlock<Point<TValue>, Point<App.Recording.FileEntry>> block;
 
     public PropertyMapper(string name, string format)
     {
-        this.name = name;
         this.format = format;
-        this.block = new TransformBlock<Point<TValue>, Point<App.Recording.FileEntry>>(ToText, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+        this.block = FileEntryBlock.Create<TValue>(name, ToText);
     }
 
     public IPropagatorBlock<Point<TValue>, Point<App.Recording.FileEntry>> GetBlock()
@@ -29,16 +27,12 @@ public class PropertyMapper<TValue>
 
     /// <summary>
     /// The format runs through SmartFormat with the point as argument, so "{Timestamp}" and
-    /// "{Value.H4rm0_m}" can be used; a marker stays a marker.
+    /// "{Value.H4rm0_m}" can be used.
     /// </summary>
-    private Point<App.Recording.FileEntry> ToText(Point<TValue> point)
+    private byte[] ToText(Point<TValue> point)
     {
-        if (point.Type != App.Recording.Switch.Off)
-        {
-            return new Point<App.Recording.FileEntry>(point.Timestamp);
-        }
         var text = SmartFormat.Smart.Format(System.Globalization.CultureInfo.InvariantCulture, format, point);
-        return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = name, Content = System.Text.Encoding.UTF8.GetBytes(text) });
+        return System.Text.Encoding.UTF8.GetBytes(text);
     }
 
 }

@@ -11,7 +11,6 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
 {
     string header;   
     string label;
-    private readonly string name;
     private readonly TransformBlock<Point<Icon.Elements.Waves.StandardWaveParameters>, Point<App.Recording.FileEntry>> block;
 
     /// <summary>
@@ -21,26 +20,21 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
     {
         this.header = "$YXXDR";
         this.label = label;
-        this.name = name;
-        this.block = new TransformBlock<Point<Icon.Elements.Waves.StandardWaveParameters>, Point<App.Recording.FileEntry>>(ToSentence, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+        this.block = FileEntryBlock.Create<Icon.Elements.Waves.StandardWaveParameters>(name, ToSentence);
         this.SetPeakPeriod(this.block);
     }
 
-    public ISourceBlock<Point<App.Recording.FileEntry>> GetOutput()
+    public IPropagatorBlock<Point<Icon.Elements.Waves.StandardWaveParameters>, Point<App.Recording.FileEntry>> GetBlock()
     {
         return this.block;
     }
 
     /// <summary>
     /// One XDR sentence with Hm0 and Hmax (D, metres), Tp and Tz (G, seconds) and the peak
-    /// direction (A, degrees), checksum and CR LF; a marker stays a marker.
+    /// direction (A, degrees), checksum and CR LF.
     /// </summary>
-    private Point<App.Recording.FileEntry> ToSentence(Point<Icon.Elements.Waves.StandardWaveParameters> point)
+    private byte[] ToSentence(Point<Icon.Elements.Waves.StandardWaveParameters> point)
     {
-        if (point.Type != App.Recording.Switch.Off)
-        {
-            return new Point<App.Recording.FileEntry>(point.Timestamp);
-        }
         var builder = new StringBuilder(header);
         AppendField(builder, point.Value.H4rm0_m, 'D', 'M', "HM0");
         AppendField(builder, point.Value.Hmax_m, 'D', 'M', "HMAX");
@@ -49,7 +43,7 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
         AppendField(builder, point.Value.PeakDir_deg, 'A', 'D', "PDIR");
         AppendChecksum(builder, 1);
         builder.Append("\r\n");
-        return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = name, Content = Encoding.ASCII.GetBytes(builder.ToString()) });
+        return Encoding.ASCII.GetBytes(builder.ToString());
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -10,15 +10,13 @@ public class SentenceBuilder
 {
     private string formatName = "WAVEVIEW";
     private string version = "1";
-    private readonly string name;
     private readonly string lineSuffix;
     private readonly TransformBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> block;
 
     public SentenceBuilder(string name, string lineSuffix)
     {
-        this.name = name;
         this.lineSuffix = lineSuffix;
-        this.block = new TransformBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>>(ToSentence, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+        this.block = FileEntryBlock.Create<StandardWaveParameters>(name, ToSentence);
     }
 
     public IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> GetBlock()
@@ -27,19 +25,14 @@ public class SentenceBuilder
     }
 
     /// <summary>
-    /// Format name, version, UTC time, Hm0, Hmax, Tp, Tz and peak direction, then the line suffix;
-    /// a marker stays a marker.
+    /// Format name, version, UTC time, Hm0, Hmax, Tp, Tz and peak direction, then the line suffix.
     /// </summary>
-    private Point<App.Recording.FileEntry> ToSentence(Point<StandardWaveParameters> point)
+    private byte[] ToSentence(Point<StandardWaveParameters> point)
     {
-        if (point.Type != App.Recording.Switch.Off)
-        {
-            return new Point<App.Recording.FileEntry>(point.Timestamp);
-        }
         var value = point.Value;
         var sentence = string.Join(",", formatName, version, point.Timestamp.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
             FormatValue(value.H4rm0_m, "0.00"), FormatValue(value.Hmax_m, "0.00"), FormatValue(value.Tp_s, "0.0"), FormatValue(value.Tz_s, "0.0"), FormatValue(value.PeakDir_deg, "0")) + lineSuffix;
-        return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = name, Content = EncodeSentence(sentence) });
+        return EncodeSentence(sentence);
     }
     public static byte[] EncodeSentence(string sentence)
     {

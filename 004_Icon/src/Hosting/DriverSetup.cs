@@ -36,7 +36,7 @@ public class DriverSetup : ITargetRegistry
         {
             if (driver is ConfStreamOutputDriverRef reference)
             {
-                if (!handler.TryFind(reference.to, out var shared)) throw new System.Exception("Wave driver not defined: " + reference.to);
+                if (!handler.TryFind(reference.to, out var shared)) throw new System.Exception("Output driver not defined: " + reference.to);
                 this.Targets.UnionWith(shared.Targets);
             }
             else

@@ -284,7 +284,7 @@ namespace Hosting
             {
                 var license = (IconLicense<LicenseRequest, LicenseGrants>)new XmlSerializer(typeof(IconLicense<LicenseRequest, LicenseGrants>))
                     .Deserialize(new StringReader(File.ReadAllText(LicenseFile)));
-                if (license.Request?.SystemKey != status.SystemKey)
+                if (status.SystemKey == null || license.Request?.SystemKey != status.SystemKey)
                 {
                     throw new Exception("the licence is for system key " + license.Request?.SystemKey + ", not " + status.SystemKey);
                 }
@@ -335,18 +335,11 @@ namespace Hosting
         }
 
         /// <summary>
-        /// The licence file's counterpart of WriteConfigText: null deletes it.
+        /// The licence file's counterpart of WriteConfigText.
         /// </summary>
         public void A(string licenseXml)
         {
-            if (licenseXml == null)
-            {
-                File.Delete(LicenseFile);
-            }
-            else
-            {
-                File.WriteAllText(LicenseFile, licenseXml);
-            }
+            File.WriteAllText(LicenseFile, licenseXml);
         }
 
         /// <summary>

@@ -13,9 +13,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs {
         public string SensorId { get; set; } = null!;
         protected override byte[] FileHeader => new byte[0];
 
-        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) {
-            var sentences = new Pipeline.SentenceBlock(ctx.Name, SensorId);
-            return DataflowBlock.Encapsulate(sentences.GetParameters(), sentences.GetOutput());
-        }
+        protected override IPropagatorBlock<Point<StandardWaveParameters>, Point<App.Recording.FileEntry>> CreateSerializer(IResolver ctx) => new Pipeline.SentenceBlock(ctx.Name, SensorId).GetBlock();
     }
 }

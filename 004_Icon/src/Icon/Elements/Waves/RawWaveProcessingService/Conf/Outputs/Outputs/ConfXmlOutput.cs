@@ -38,13 +38,12 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.Outputs {
             var records = new Pipeline.RecordTransform<StandardWaveParameters>(ctx.Name).GetRecordBlock();
             var serializer = new XmlSerializer(typeof(Icon.Elements.Common.Data.Record), new[] { typeof(StandardWaveParameters) });
             var settings = new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true };
-            var xml = new TransformBlock<Point<Icon.Elements.Common.Data.Record>, Point<App.Recording.FileEntry>>(point => {
-                if (point.Type != App.Recording.Switch.Off) return new Point<App.Recording.FileEntry>(point.Timestamp);
+            var xml = Pipeline.FileEntryBlock.Create<Icon.Elements.Common.Data.Record>(ctx.Name, point => {
                 var text = new System.IO.StringWriter();
                 using (var writer = System.Xml.XmlWriter.Create(text, settings))
                     serializer.Serialize(writer, point.Value);
-                return new Point<App.Recording.FileEntry>(point.Timestamp, new App.Recording.FileEntry { Name = ctx.Name, Content = System.Text.Encoding.UTF8.GetBytes(text + "\r\n") });
-            }, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+                return System.Text.Encoding.UTF8.GetBytes(text + "\r\n");
+            });
             records.LinkTo(xml, new DataflowLinkOptions { PropagateCompletion = true });
             return DataflowBlock.Encapsulate(records, xml);
         }
