@@ -17,6 +17,10 @@ using Icon.Elements.Common.Inputs.SerialPort;
 using Icon.Elements.Common.Inputs.TcpConnect;
 using Icon.Elements.Common.Inputs.TcpListen;
 using Icon.Elements.Common.Inputs.Udp;
+using Icon.Elements.Licensing.LicenseFile;
+using Icon.Elements.Waves.Licensing;
+using Icon.Elements.Waves.RawWaveProcessingService;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs.Sim;
 using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
@@ -70,6 +74,20 @@ namespace RawWaveHost.Tests
             var counts = new StringWriter();
             host.Context().Flush(new StringWriter(), counts);
             Assert.EndsWith(" = 55", counts.ToString().Trim());
+        }
+
+        [Fact]
+        public void RefInputHandsOnTheInputDefinedUnderItsIdAndRefusesAnUnknownOne()
+        {
+            var config = new ConfWaveProcessingService { Inputs = new List<ConfInput> { new ConfFile { id = "shared", Configuration = new FileConfiguration { Path = Path.GetTempFileName() } } }, Outputs = new List<ConfStreamOutputDriver>(), Modules = new List<ConfProcessingModule>() };
+            var started = new ProcessingHost(config, new SystemStatus { ProcessingModules = new List<ProcessingModuleStatus>() }, new IconLicense<LicenseRequest, LicenseGrants> { Request = new LicenseRequest(), Grants = new LicenseGrants() });
+            started.Start();
+            var context = new ConfigSource { Handler = started };
+
+            Assert.True(started.TryFind("shared", out var defined));
+            Assert.Same(defined, new ConfInputRef { to = "shared" }.GetInput(context));
+            Assert.Throws<Exception>(() => new ConfInputRef { to = "nowhere" }.GetInput(context));
+            started.Stop();
         }
 
         [Fact]
