@@ -29,7 +29,7 @@ namespace RawWaveHost.Tests
     {
         static readonly HttpClient http = new HttpClient();
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -50,7 +50,7 @@ namespace RawWaveHost.Tests
             return manager;
         }
 
-        static string TempDir() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        internal static string TempDir() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
 
         [Fact]
         public void OptionsAreParsedWithTheSetupPortDefault()

@@ -33,15 +33,6 @@ namespace RawWaveHost.Tests
         private readonly ProcessingHost host = new ProcessingHost(null, null, null);
         private readonly StringBuilder received = new StringBuilder();
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>Makes the input from its configuration element and collects the bytes it delivers.</summary>
         private ITargetRegistry Start(ConfInput conf)
         {
@@ -93,7 +84,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void SerialInputDeliversBytesFromPseudoTerminal()
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            var dir = HostTests.TempDir();
             var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/a pty,raw,echo=0,link={dir}/b");
             try
             {
@@ -110,7 +101,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void TcpListenInputDeliversBytesOfAcceptedConnection()
         {
-            var port = FreePort();
+            var port = HostTests.FreePort();
             var input = Start(new ConfTcp { Configuration = new TcpListenConfiguration { Port = port } });
             using (var client = new TcpClient("127.0.0.1", port))
                 client.GetStream().Write(Encoding.ASCII.GetBytes("tcp bytes"), 0, 9);
@@ -122,7 +113,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void UdpInputDeliversDatagram()
         {
-            var port = FreePort();
+            var port = HostTests.FreePort();
             var input = Start(new ConfUdp { Configuration = new UdpConfiguration { Port = port } });
             using (var client = new UdpClient())
                 client.Send(Encoding.ASCII.GetBytes("udp bytes"), 9, "127.0.0.1", port);

@@ -38,7 +38,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void WithoutLicenceProcessingDoesNotStart()
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            var dir = HostTests.TempDir();
             File.WriteAllText(Path.Combine(dir, "Setup.xml"), "<WaveProcessingService><Inputs /><Outputs /><Modules /></WaveProcessingService>");
             var options = new TunnelOptions();
             options.SetPort(0);

@@ -30,7 +30,7 @@ namespace RawWaveHost.Tests
         static readonly Point<StandardWaveParameters> Parameters = new Point<StandardWaveParameters>(new DateTimeOffset(2025, 6, 1, 12, 0, 0, TimeSpan.Zero),
             new StandardWaveParameters { H4rm0_m = 2.5, Hmax_m = 4, Tp_s = 10, Tz_s = 7, PeakDir_deg = 180 });
 
-        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        readonly string dir = HostTests.TempDir();
         readonly ProcessingHost host;
         readonly WaveSourcePipeline resolver;
 
@@ -154,10 +154,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void TcpConnectWaitsForAPeerThatIsNotListeningYet()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = HostTests.FreePort();
             var output = new ConfCsvOutput { Driver = new ConfTcpConnectStreamOutputDriver { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = port, ReconnectInterval_Seconds = 0.2 } } }.GetOutput(resolver);
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();

@@ -173,28 +173,17 @@ namespace Pipeline
         /// <summary>
         /// Each input is queued under the shared lock; a timestamp-only point just moves time on.
         /// </summary>
-        async Task ProcessElevation(Point<SeaSurfaceElevationValue> point)
-        {
-            await inputBuffersSync.WaitAsync();
-            try
-            {
-                if (point.Type == App.Recording.Switch.Off)
-                    inputElevations.AddLast(point);
-                await Flush(point.Timestamp);
-            }
-            finally
-            {
-                inputBuffersSync.Release();
-            }
-        }
+        Task ProcessElevation(Point<SeaSurfaceElevationValue> point) => Enqueue(inputElevations, point);
 
-        async Task ProcessMotion(Point<SpectralSample> point)
+        Task ProcessMotion(Point<SpectralSample> point) => Enqueue(inputOrientation, point);
+
+        async Task Enqueue<T>(LinkedList<Point<T>> queue, Point<T> point)
         {
             await inputBuffersSync.WaitAsync();
             try
             {
                 if (point.Type == App.Recording.Switch.Off)
-                    inputOrientation.AddLast(point);
+                    queue.AddLast(point);
                 await Flush(point.Timestamp);
             }
             finally
