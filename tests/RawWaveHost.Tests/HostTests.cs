@@ -23,6 +23,10 @@ using Icon.Elements.Common.Inputs.File;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+// The tests open loopback ports and servers: run one class at a time, so that a port taken as free
+// by one test is not taken meanwhile by another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RawWaveHost.Tests
 {
     public class HostTests
