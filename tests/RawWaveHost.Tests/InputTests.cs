@@ -134,9 +134,42 @@ namespace RawWaveHost.Tests
             {
                 second.GetStream().Write(Encoding.ASCII.GetBytes("two"), 0, 3);
                 Assert.Equal("one,two", WaitFor("two"));
-                // Stopped while connected: no reconnect is pending when the client is disposed.
-                input.Stop();
             }
+            input.Stop();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void TcpConnectInputReconnectsAfterReadTimeout()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var watch = Stopwatch.StartNew();
+            var input = Start(new ConfTcpConnect { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, ConnectionTimeout_Seconds = 1 } });
+            using (var idle = listener.AcceptTcpClient())
+            using (var second = listener.AcceptTcpClient())
+            {
+                Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 10);
+                second.GetStream().Write(Encoding.ASCII.GetBytes("after timeout"), 0, 13);
+                Assert.Equal("after timeout", WaitFor("after timeout"));
+            }
+            input.Stop();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void TcpConnectInputStopsWhileConnectIsPending()
+        {
+            // A backlog of one already taken leaves the input's connect pending.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start(0);
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            using (new TcpClient("127.0.0.1", port))
+                for (var i = 0; i < 5; i++)
+                {
+                    var input = Start(new ConfTcpConnect { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = port, ReconnectInterval_Seconds = 0.1 } });
+                    Assert.True(System.Threading.Tasks.Task.Run(() => input.Stop()).Wait(5000));
+                }
             listener.Stop();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -78,7 +79,10 @@ namespace App.Acquisition
 
                     // ConnectAsync() may get stuck when network problems occur.
                     // When that is going on, just wait until it eventually throws an exception.
-                    await tcpClient.ConnectAsync( Configuration.Host, Configuration.Port ).ConfigureAwait( false );
+                    // The host is resolved first: on Mono a connect by host name never completes
+                    // once Stop has disposed the client, while a connect by address throws.
+                    var addresses = await Dns.GetHostAddressesAsync( Configuration.Host ).ConfigureAwait( false );
+                    await tcpClient.ConnectAsync( addresses, Configuration.Port ).ConfigureAwait( false );
 
                     lock( tcpClientLock )
                     {
