@@ -65,6 +65,15 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
+        public void CsvHexCountsLineWithoutDataAndDropsLineWithBadTimestamp()
+        {
+            var (points, flagged) = Decode(new ConfCsvHex(), Chunk("01/02/2024 03:04:05.678\r\n13/45/2024 03:04:05.678,41\r\n"), Chunk("01/02/2024 03:04:05.678,43\r\n"));
+
+            Assert.Equal(new[] { "C" }, points.Select(Text));
+            Assert.Contains(" = 1" + Environment.NewLine, flagged);
+        }
+
+        [Fact]
         public void IpBufferTimestampDecodesFrameWithItsOwnTime()
         {
             var (points, _) = Decode(new ConfIpBufferTimestamp { Timeout_Seconds = 5 }, Chunk(Ts09("PAYLOAD", 1700000000)));
