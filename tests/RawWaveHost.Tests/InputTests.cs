@@ -111,12 +111,15 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
-        public void UdpInputDeliversDatagram()
+        public void UdpInputDeliversDatagramAfterAnEmptyOne()
         {
             var port = HostTests.FreePort();
             var input = Start(new ConfUdp { Configuration = new UdpConfiguration { Port = port } });
             using (var client = new UdpClient())
+            {
+                client.Send(new byte[0], 0, "127.0.0.1", port);
                 client.Send(Encoding.ASCII.GetBytes("udp bytes"), 9, "127.0.0.1", port);
+            }
 
             Assert.Equal("udp bytes", WaitFor("udp bytes"));
             input.Stop();

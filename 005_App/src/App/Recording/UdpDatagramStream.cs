@@ -45,8 +45,13 @@ namespace App.Recording {
             }
 
             var remoteEP = new IPEndPoint(IPAddress.Any, 0);
-            // Blocks until a datagram arrives or the receive timeout throws.
-            this.pending.AddLast(new ArraySegment<byte>(this.client.Receive(ref remoteEP)));
+            // Blocks until a datagram arrives or the receive timeout throws. An empty datagram is
+            // skipped, since a zero-byte read ends the reader.
+            byte[] datagram;
+            while ((datagram = this.client.Receive(ref remoteEP)).Length == 0) {
+            }
+
+            this.pending.AddLast(new ArraySegment<byte>(datagram));
             return this.Dequeue(buffer, offset, count);
         }
 
