@@ -90,6 +90,7 @@ namespace RawWaveHost.Tests
             {
                 for (var i = 0; i < 50 && !File.Exists(dir + "/b"); i++) Thread.Sleep(100);
                 var input = Start(new ConfSerialDotNet { Configuration = new SerialPortConfiguration { PortName = dir + "/a", BaudRate = 9600, DataBits = 8 } });
+                Thread.Sleep(500); // past a few read timeouts, which must not end the reader
                 File.WriteAllText(dir + "/b", "serial bytes");
 
                 Assert.Equal("serial bytes", WaitFor("serial bytes"));
