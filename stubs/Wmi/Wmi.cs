@@ -1,7 +1,10 @@
-// Stand-in for WMI (System.Management), which throws under Mono. It knows one machine: a processor
-// and, behind it, the licence token device, and answers "SELECT * FROM <Class> [WHERE <Property>='<value>']".
+// Stand-in for WMI (System.Management), which throws under Mono. It knows one machine: this one's
+// processor, read from /proc/cpuinfo, and, behind it, a plain stand-in for the licence token device,
+// and answers "SELECT * FROM <Class> [WHERE <Property>='<value>']".
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -35,14 +38,30 @@ namespace System.Management
 
     public class ManagementObjectSearcher
     {
-        // The described machine: its processor, and the token device found through it.
+        // This machine: its processor, and the token device found through it.
         static readonly ManagementObject[] Machine =
         {
-            new ManagementObject("Win32_Processor", "DeviceID", "CPU0", "ProcessorId", "BFEBFBFF000906EA",
+            new ManagementObject("Win32_Processor", "DeviceID", "CPU0", "ProcessorId", ProcessorId(),
                 "SocketDesignation", "U3E1", "UniqueId", "CPU0"),
             new ManagementObject("Win32_PnPEntity", "ProcessorUniqueId", "CPU0", "UniqueId", "USB-TOKEN-0",
                 "ProcessorId", "TOKEN-5F2A-0001"),
         };
+
+        // The identifying fields of the first processor in /proc/cpuinfo (x86 or Arm), each as hex.
+        static string ProcessorId()
+        {
+            var identifying = new[] { "vendor_id", "cpu family", "model", "stepping", "CPU implementer", "CPU variant", "CPU part", "CPU revision" };
+            var fields = File.ReadLines("/proc/cpuinfo").TakeWhile(line => line.Trim().Length != 0)
+                .Select(line => line.Split(new[] { ':' }, 2)).Where(pair => pair.Length == 2)
+                .GroupBy(pair => pair[0].Trim()).ToDictionary(group => group.Key, group => group.First()[1].Trim());
+            return string.Concat(identifying.Where(fields.ContainsKey).Select(name => Hex(fields[name])));
+        }
+
+        // "0x41" and "6" are numbers; other text, such as "GenuineIntel", gives its characters' codes.
+        static string Hex(string value) =>
+            value.StartsWith("0x") ? long.Parse(value.Substring(2), NumberStyles.HexNumber).ToString("X2")
+            : long.TryParse(value, out var number) ? number.ToString("X2")
+            : string.Concat(value.Select(c => ((int)c).ToString("X2")));
 
         static readonly Regex Query = new Regex(@"^SELECT \* FROM (\w+)(?: WHERE (\w+)\s*=\s*'([^']*)')?$", RegexOptions.IgnoreCase);
 

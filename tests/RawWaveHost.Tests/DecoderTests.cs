@@ -57,11 +57,11 @@ namespace RawWaveHost.Tests
         [Fact]
         public void CsvHexDecodesLineSplitOverChunksWithItsOwnTime()
         {
-            var (points, _) = Decode(new ConfCsvHex(), Chunk("\r\n01/02/2024 03:04:05.678,41"), Chunk("42\r\n"));
+            var (points, _) = Decode(new ConfCsvHex(), Chunk("\r\n01/02/2024 03:04:05.678,41"), Chunk("6a\r\n"));
 
             var point = Assert.Single(points);
             Assert.Equal(new DateTimeOffset(2024, 2, 1, 3, 4, 5, 678, TimeSpan.Zero), point.Timestamp);
-            Assert.Equal("AB", Text(point));
+            Assert.Equal("Aj", Text(point));
         }
 
         [Fact]
@@ -104,9 +104,9 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
-        public void Ts18RefusesBadTimestampAndCountsIt()
+        public void Ts18RefusesBadTimestampAndCountsItWithoutHoldingUpTheNextFrame()
         {
-            var (points, flagged) = Decode(new ConfTS18 { Timeout_Seconds = 5 }, Chunk("BADTS\x18" + "2024-13-02T03:04:05+0100"), Chunk("OKTS\x18" + "2024-01-02T03:04:06+0000"));
+            var (points, flagged) = Decode(new ConfTS18 { Timeout_Seconds = 5 }, Chunk("BADTS\x18" + "2024-13-02T03:04:05+0100" + "OKTS\x18" + "2024-01-02T03:04:06+0000"));
 
             Assert.Equal(new[] { "OK" }, points.Select(Text));
             Assert.EndsWith(" = 1", flagged.Trim());

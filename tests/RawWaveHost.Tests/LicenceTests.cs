@@ -53,6 +53,13 @@ namespace RawWaveHost.Tests
             Assert.Equal(App.Signing.DeviceInfo.EnumerateDevices().First().VendorId, status.SystemKey);
             Assert.Null(Field(manager, "_processingHost"));
             manager.Stop();
+
+            // A setup file in a folder that does not exist has no licence beside it either.
+            options.SetAuthToken(Path.Combine(dir, "missing", "Setup.xml"));
+            manager = new StartupManager(options);
+            manager.Start();
+            Assert.Equal(Polarity.Negative, manager.GetSystemStatus().LicenseFileStatus);
+            manager.Stop();
         }
 
         [Fact]

@@ -52,8 +52,9 @@ namespace RawWaveHost.Tests
         [Fact]
         public void SineWave_GivesHeightPeriodAndDirection()
         {
-            var (records, _) = Process(new WaveProcessingConfiguration(), fromDeg: 225);
+            var (records, processor) = Process(new WaveProcessingConfiguration(), fromDeg: 225);
             var last = records.Last();
+            Assert.StartsWith("100.00% valid values", processor.Current.RateStatus().Value);
             // A sine of height H has Hm0 = 4·sqrt(H²/8) = 2.83 m for H = 2 m.
             Assert.Equal(2 * Math.Sqrt(2), last.H4rm0_m.Value, 2);
             Assert.Equal(10, last.Tp_s.Value, 1);
@@ -103,9 +104,10 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
-        public void SpikeFilter_ReplacesSpikeByGap()
+        public void SpikeFilter_ReplacesSpikeByGapAndLogsIt()
         {
-            var filter = new WaveSpikeFilter(new WaveSpikeFilterConfiguration { BufferSize = 5, Timeout_Seconds = 10, LowerLimit_m = -1, UpperLimit_m = 1 });
+            var log = Path.Combine(HostTests.TempDir(), "new", "spikes.log");
+            var filter = new WaveSpikeFilter(new WaveSpikeFilterConfiguration { BufferSize = 5, Timeout_Seconds = 10, LowerLimit_m = -1, UpperLimit_m = 1, LogFile = log });
             var output = new List<Point<SeaSurfaceElevationValue>>();
             var sink = new ActionBlock<Point<SeaSurfaceElevationValue>>(p => output.Add(p));
             filter.Block.LinkTo(sink, new DataflowLinkOptions { PropagateCompletion = true });
@@ -115,6 +117,7 @@ namespace RawWaveHost.Tests
             filter.Block.Complete();
             sink.Completion.Wait();
             Assert.Equal(new[] { Switch.Off, Switch.Off, Switch.Off, Switch.On, Switch.Off, Switch.Off }, output.Select(p => p.Type).ToArray());
+            Assert.StartsWith(Start.AddSeconds(3).ToString("o") + ",5,", Assert.Single(File.ReadAllLines(log)));
         }
 
         private static string Nmea(string body) => "$" + body + "*" + NmeaSentence.ComputeChecksum("$" + body) + "\r\n";
@@ -200,7 +203,8 @@ namespace RawWaveHost.Tests
             public void Dispatch(System.Threading.Tasks.Task task) { }
             public object Tag => null;
             public void Reset() { }
-            public SourceRegistry Context() => new SourceRegistry();
+            public readonly SourceRegistry Registry = new SourceRegistry();
+            public SourceRegistry Context() => Registry;
             public string Label => "module";
             public Hosting.ILicenseHandler Handler => this;
             public void Send(DateTimeOffset time, string text) { foreach (var target in Targets) target.SendAsync(new Point<FileEntry>(time, new FileEntry { Content = Bytes(text) })).Wait(); }
@@ -244,6 +248,9 @@ namespace RawWaveHost.Tests
             var last = pipeline.Latest.Item1.Value;
             Assert.Equal(2 * Math.Sqrt(2), last.H4rm0_m.Value, 2);
             Assert.Equal(10, last.Tp_s.Value, 1);
+            var counters = new StringWriter();
+            inputs.Registry.Flush(counters, counters);
+            Assert.Contains("valid messages", counters.ToString()); // the motion driver's own counters
         }
 
         [Fact]

@@ -86,7 +86,10 @@ namespace Pipeline
       }
 
       if (_writer == null && !string.IsNullOrEmpty(LogPath))
+      {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(LogPath)));
         _writer = new StreamWriter(LogPath, true);
+      }
       _writer?.WriteLine($"{point.Timestamp:o},{Convert(point)},{deviation}");
       _writer?.Flush();
       return new[] { new Point<T>(point.Timestamp) };

@@ -292,7 +292,7 @@ namespace Hosting
                 status.TrialLicense = license.Grants.RequireExpiryDate != null || license.Grants.RequireMaximumRunTime != null;
                 return license;
             }
-            catch (FileNotFoundException)
+            catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
             {
                 status.LicenseFileStatus = Polarity.Negative;
                 Trace.TraceError("License: no licence file " + LicenseFile + " for system key " + status.SystemKey);

@@ -93,7 +93,15 @@ namespace App.Recording
                 exit_log?.Notify(result.Length);
                 Consume(result.Length);
 
-                await ParseAsync(target, input, now);
+                try
+                {
+                    await ParseAsync(target, input, now);
+                }
+                catch (Exception)
+                {
+                    // The bad frame is already consumed, so the frames after it still decode.
+                    parsing_error_log?.Notify(1);
+                }
             }
         }
 

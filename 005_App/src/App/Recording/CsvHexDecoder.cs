@@ -70,9 +70,9 @@ namespace App.Recording
         }
 
         /// <summary>
-        /// Digits map by subtracting 48 and uppercase letters by 55, so A gives 10; lowercase
-        /// letters and other characters give wrong values.
+        /// Digits map by subtracting 48, uppercase letters by 55 and lowercase letters by 87, so A
+        /// and a give 10; other characters give wrong values.
         /// </summary>
-        public static int HexDigitValue( char digit ) => digit - ( digit < ':' ? 48 : 55 );
+        public static int HexDigitValue( char digit ) => digit - ( digit < ':' ? 48 : digit < 'a' ? 55 : 87 );
     }
 }
