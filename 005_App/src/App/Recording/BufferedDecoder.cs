@@ -107,8 +107,8 @@ namespace App.Recording
 
         /// <summary>
         /// Drops buffered bytes older than GetTimeout (counted as timeout bytes), appends a copy of
-        /// the new bytes and decodes what is complete; a decoding failure is counted on the same
-        /// counter. Every point's time is offered as a marker.
+        /// the new bytes and decodes what is complete; Drain counts a frame that fails to decode on
+        /// the same counter. Every point's time is offered as a marker.
         /// </summary>
         private async Task<IEnumerable<Point<T>>> OnPoint(Point<FileEntry> point)
         {
@@ -123,14 +123,7 @@ namespace App.Recording
             {
                 pending.AddLast(new Point<FileEntry>(point.Timestamp, point.Value.Copy()));
                 last_data += ToText(point.Value.Content);
-                try
-                {
-                    await Drain(target);
-                }
-                catch (Exception)
-                {
-                    parsing_error_log?.Notify(1);
-                }
+                await Drain(target);
             }
             if (TryParseTimestamp(point.Timestamp, out var decoded))
                 AddPoint(target, decoded);
