@@ -30,6 +30,8 @@ namespace RawWaveHost.Tests
         const string Summary = "FE266933C34000001900000000000002BC0000000000000000";
         const string NextParametric = "FA256933CA480000000FA0000000000000000000003E8000000000";
         const string UnknownType = "F1996933C340000000000000000000000000000000000000000000";
+        // Position record at 1765000000: latitude raw -8388608 (no data), longitude 120°E.
+        const string Position = "F5806933C3400000800000555555";
 
         /// <summary>
         /// Sends each text as one entry through the driver; returns its value points and the
@@ -104,7 +106,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void DatawellDriverAssemblesOneParameterSetPerTimestamp()
         {
-            var (sets, _) = DriveDatawell(Parametric, Summary, NextParametric);
+            var (sets, _) = DriveDatawell(Parametric, Summary, Position, NextParametric);
 
             var set = Assert.Single(sets);
             Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1765000000), set.Timestamp);
@@ -112,6 +114,8 @@ namespace RawWaveHost.Tests
             Assert.Equal(10, set.Value.Tp_s.Value, 6);
             Assert.Equal(4, set.Value.Hmax_m.Value, 6);
             Assert.Equal(7, set.Value.Tz_s.Value, 6);
+            Assert.Null(set.Value.SensorLatitude_degN);
+            Assert.Equal(120, set.Value.SensorLongitude_degE.Value, 6);
         }
 
         [Fact]

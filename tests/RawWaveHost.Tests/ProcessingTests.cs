@@ -264,6 +264,7 @@ namespace RawWaveHost.Tests
             Assert.Equal(2, 4 * Math.Sqrt(pm.ComputeMoment(0, 1)), 2);
             Assert.Equal(2, 4 * Math.Sqrt(gauss.ComputeMoment(0, 1)), 2);
             Assert.Equal(0.1, pm.MaxComponent.CentralFrequency_Hz, 3);
+            Assert.Equal(10, PiersonMoskowitzSpectrum.FromFrequencyAndHeight(2, 10).PeakPeriod, 6);
             Assert.Equal(0.1, jonswap.MaxComponent.CentralFrequency_Hz, 3);
         }
 
@@ -282,7 +283,15 @@ namespace RawWaveHost.Tests
         {
             var text = "ANO = 2025 MES = 6 DIA = 1 HORA = 12 LATITUD = 43.5 LONGITUD = -8.2\n0 90 180 270\n0.1 1 2 3 4\n0.11 5 6 7 8\nFIN\n";
             var reader = new StringReader(text);
-            Assert.True(DirectionalWaveSpectrum.ReadHeader(reader, out var date, out var longitude, out var latitude));
+            // Read where the decimal separator is a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            bool header;
+            DateTime date;
+            double longitude, latitude;
+            try { header = DirectionalWaveSpectrum.ReadHeader(reader, out date, out longitude, out latitude); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.True(header);
             var spectrum = DirectionalWaveSpectrum.ReadSpectrum(reader);
             Assert.Equal((new DateTime(2025, 6, 1, 12, 0, 0), -8.2, 43.5), (date, longitude, latitude));
             Assert.Equal(new[] { 0.1, 0.11 }, spectrum.Values);

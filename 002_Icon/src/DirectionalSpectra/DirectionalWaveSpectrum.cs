@@ -42,9 +42,9 @@ namespace DirectionalSpectra
                     // are ignored.
                     for (int i = 0; i < match.Groups[2].Captures.Count && i < match.Groups[4].Captures.Count; i++)
                     {
-                        // Parses with the current culture, unlike ReadSpectrum, and throws on
-                        // malformed numbers. A repeated name keeps its last value.
-                        dic[match.Groups[2].Captures[i].Value] = double.Parse(match.Groups[4].Captures[i].Value);
+                        // Parses with the invariant culture and throws on malformed numbers. A
+                        // repeated name keeps its last value.
+                        dic[match.Groups[2].Captures[i].Value] = double.Parse(match.Groups[4].Captures[i].Value, CultureInfo.InvariantCulture);
                     }
 
                     if (dic.ContainsKey(Strings.HDG_FORMAT_YEAR) && dic.ContainsKey(Strings.HDG_FORMAT_MONTH) && dic.ContainsKey(Strings.HDG_FORMAT_DAY) && dic.ContainsKey(Strings.HDG_FORMAT_HOUR))

@@ -283,8 +283,8 @@ internal class MessageParser(byte[] data)
 
     public static double ScaleWithSentinel(long value, double scale, double offset, int bits)
     {
-        // For signed fields the most negative value, 1 << (bits-1), is the no-data marker.
-        if (value != (1L << (bits-1)))
+        // For signed fields the most negative value, -(1 << (bits-1)), is the no-data marker.
+        if (value != -(1L << (bits-1)))
         {
             return value * scale + offset;
         }
@@ -293,7 +293,7 @@ internal class MessageParser(byte[] data)
 
     public static double ScaleSinh(long value, double scale, double offset, int bits)
     {
-        if (value != (1L << (bits - 1)))
+        if (value != -(1L << (bits - 1)))
         {
             // Scale and offset must be nonzero or the result is NaN or 0; small raw values come
             // out near-linear (value*scale) and large ones grow like sinh.

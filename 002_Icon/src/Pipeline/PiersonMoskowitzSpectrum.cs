@@ -56,9 +56,8 @@ namespace Pipeline
 
     public static PiersonMoskowitzSpectrum FromFrequencyAndHeight(double Hmo, double Tp)
     {
-      // Beta from period under this constant; the sibling factory uses 20π⁴ instead, so both give
-      // different spectra for equal Tp.
-      double hmofted = 16 * Math.Pow(Math.PI, 3)/Math.Pow(Tp, 4);
+      // Beta = 1.25·(2π/Tp)⁴ = 20π⁴/Tp⁴, so the spectrum peaks at the Tp passed in.
+      double hmofted = 20 * Math.Pow(Math.PI, 4)/Math.Pow(Tp, 4);
       return FromFrequencyAndBeta(Hmo, hmofted);
     }
 

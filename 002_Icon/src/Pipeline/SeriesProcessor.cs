@@ -114,7 +114,7 @@ namespace Pipeline
             var dataPortion = (double)countSSE / points.Length;
             var timeSpanSufficient = dataPortion >= configuration.MinDataPortion;
             GetFirstValue.RateStatus = () =>
-                StatusValues.SufficientDataNow(timeSpanSufficient, $"{dataPortion * 100:N}% valid values, {(configuration.MinDataPortion - dataPortion) * 100:N}% missing");
+                StatusValues.SufficientDataNow(timeSpanSufficient, $"{dataPortion * 100:N}% valid values, {(1 - dataPortion) * 100:N}% missing");
             OnProcessingCompleted(this, EventArgs.Empty);
 
             // Skewness is taken on the raw, un-detrended elevations. This happens before any

@@ -46,8 +46,7 @@ internal class IdentityRecord(byte[] data) : TimestampedRecord(data)
     [System.Runtime.CompilerServices.SpecialName]
     public double GetPeakPeriod()
     {
-        // Reads the same bits, 272 to 303, as GetSignificantPeriod.
-        return MessageParser.ScaleLinear(ReadBits(272, 32, false), 1, 0, 32); 
+        return MessageParser.ScaleLinear(ReadBits(304, 32, false), 1, 0, 32); 
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -67,7 +67,8 @@ internal class SensorRecord(byte[] data) : TimestampedRecord(data)
     [System.Runtime.CompilerServices.SpecialName]
     public double GetLongitude()
     {
-        return MessageParser.ScaleWithSentinel(ReadInt24(21), Math.PI / 16777216, 0, 24);
+        // Twice the latitude's step, so the raw range spans ±pi.
+        return MessageParser.ScaleWithSentinel(ReadInt24(21), Math.PI / 8388608, 0, 24);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -30,7 +30,7 @@ namespace TelemetryRecords
         {
             return MessageParser.ScaleWithSentinel(
                 ReadInt24( 11 ),
-                1.8725352530737628E-07,
+                3.7450705061475256E-07,
                 0,
                 24 );
         }

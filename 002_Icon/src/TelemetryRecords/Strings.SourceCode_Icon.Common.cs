@@ -93,7 +93,7 @@ namespace TelemetryRecords
                 ReadBits( 192, 16, false ),
                 0.01,
                 0,
-                24 );
+                16 );
         }
 
         /// <summary>

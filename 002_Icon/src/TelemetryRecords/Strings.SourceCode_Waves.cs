@@ -65,8 +65,7 @@ namespace TelemetryRecords
 
         public double GetErrorCount()
         {
-            // A scale of 0 maps every raw value to 0.
-            return MessageParser.ScaleLinear( ReadBits( 472, 16, false ), 0, 0, 16 );
+            return MessageParser.ScaleLinear( ReadBits( 472, 16, false ), 1, 0, 16 );
         }
 
         public double GetRecordingHours()
