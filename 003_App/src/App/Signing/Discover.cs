@@ -97,6 +97,7 @@ namespace App.Signing
             // This blocks until the utility closes stdout. If the quit command does not end it,
             // Dispose never returns.
             _stdout.WaitForCompletion();
+            sm.Dispose();
         }
         /// <summary>
         /// Each prompt is consumed once. The next search starts where this match ended, so a prompt
