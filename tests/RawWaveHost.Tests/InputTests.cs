@@ -65,6 +65,14 @@ namespace RawWaveHost.Tests
             var counts = new StringWriter();
             host.Context().Flush(new StringWriter(), counts);
             Assert.EndsWith(" = 55", counts.ToString().Trim());
+
+            // A file that cannot be opened fails the start; the stop still ends the input.
+            var missing = new ConfFile { Configuration = new FileConfiguration { Path = path + ".missing" } }.GetInput(new ConfigSource { Handler = host });
+            var target = new BufferBlock<Point<FileEntry>>();
+            missing.Targets.Add(target);
+            Assert.Throws<FileNotFoundException>(() => missing.Start());
+            missing.Stop();
+            Assert.True(target.Completion.Wait(5000));
         }
 
         [Fact]

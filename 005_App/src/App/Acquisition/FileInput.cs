@@ -12,6 +12,7 @@ namespace App.Acquisition
     {
         private FileConfiguration Configuration;
         private StreamReaderWorker workerStream;
+        private FileStream fileStream;
 
         public FileInput( FileConfiguration configuration, SourceRegistry registry, string deviceHash )
         : base( registry, deviceHash ) => Configuration = configuration;
@@ -20,15 +21,16 @@ namespace App.Acquisition
         {
             base.Start();
 
-            // Throws if the file cannot be opened, and then no reader exists for Stop.
-            var fileStream = File.OpenRead( Configuration.Path );
+            // Throws if the file cannot be opened, and then Stop has no reader to stop.
+            fileStream = File.OpenRead( Configuration.Path );
 
             workerStream = CreateReader( Path.GetFileName( Configuration.Path ), fileStream );
         }
 
         public override void Stop()
         {
-            workerStream.Stop();
+            workerStream?.Stop();
+            fileStream?.Dispose();
             base.Stop();
         }
     }

@@ -74,6 +74,7 @@ namespace App.Acquisition
                         // Checked under the lock so a client is never created after Stop has
                         // disposed the previous one.
                         if( stop ) return;
+                        tcpClient?.Dispose();
                         tcpClient = new TcpClient( ) { ReceiveTimeout = 100 };
                     }
 

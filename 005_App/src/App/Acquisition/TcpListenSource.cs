@@ -58,9 +58,8 @@ namespace App.Acquisition {
                     // Short read timeout so reader threads can notice a stop request.
                     client.ReceiveTimeout = 100;
                     lock (this.connections) {
-                        // The check is Count > 50, so a new client is refused only once 51
-                        // connections exist; up to 51 can be open at once.
-                        if (this.connections.Count > 50) {
+                        // A new client is refused once 50 connections are open.
+                        if (this.connections.Count >= 50) {
                             Trace.TraceWarning(Resources2.StringTable.GetText109() +
                                                client.Client.RemoteEndPoint + Resources2.StringTable.GetText103() + listener.LocalEndpoint +
                                                Resources2.StringTable.GetText110());

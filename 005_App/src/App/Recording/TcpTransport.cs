@@ -35,7 +35,7 @@ public class TcpTransport : IPointTarget<FileEntry>
     {
         _configuration = subscriberFarmConfiguration;
 
-        var sendFailedTransmission = new ActionBlock<Point<FileEntry>>(ManageSubscriberFarm);
+        var sendFailedTransmission = new ActionBlock<Point<FileEntry>>(ManageSubscriberFarm, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
 
         // Once the sender completes, the reconnect loop is stopped: the flag ends the loop, cancel
         // aborts a pending connect, and Release wakes any wait.
