@@ -172,7 +172,7 @@ namespace RawWaveHost.Tests
                 Assert.Single(JObject.Parse(Get(source + "/data/since/2000-01-01T00:00:00Z"))["points"]);
                 Assert.Empty(JObject.Parse(Get(source + "/data/since/2100-01-01T00:00:00Z"))["points"]);
                 Assert.Equal(HttpStatusCode.NoContent, http.GetAsync(url + "/api/modules/buoy/sources/nosuch/data/latest").Result.StatusCode);
-                Assert.Equal(HttpStatusCode.InternalServerError, http.GetAsync(url + "/api/modules/nosuch/sources").Result.StatusCode);
+                Assert.Equal(HttpStatusCode.NoContent, http.GetAsync(url + "/api/modules/nosuch/sources").Result.StatusCode);
                 Assert.Equal(HttpStatusCode.BadRequest, http.PostAsync(url + "/api/setup/setWebViewConf", new StringContent("")).Result.StatusCode);
                 for (var i = 0; i < 100 && status.InternetWebViewServerUrl == null; i++) Thread.Sleep(100);
                 Assert.Equal("http://localhost:" + port, status.InternetWebViewServerUrl);

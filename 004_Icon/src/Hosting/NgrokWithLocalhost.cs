@@ -80,6 +80,7 @@ namespace Hosting
             {
 
             }
+            this.process.Dispose();
         }
 
         private void OnOutputData(object sender, DataReceivedEventArgs args)

@@ -9,7 +9,7 @@ public static class ProcessJobGuard
 {
     [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "CreateJobObject", CharSet=global::System.Runtime.InteropServices.CharSet.Unicode)]
     private static extern global::System.IntPtr CreateJobObject(global::System.IntPtr attributes, string name);
-    [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "SetInformationJobObject")]
+    [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "SetInformationJobObject", SetLastError = true)]
     private static extern bool SetInformationJobObject(global::System.IntPtr job, RunState infoClass, global::System.IntPtr info, uint length);
     [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "AssignProcessToJobObject", SetLastError = true)]
     private static extern bool AssignProcessToJobObject(global::System.IntPtr job, global::System.IntPtr process);

@@ -78,6 +78,7 @@ namespace Hosting
             var evt = new ManualResetEvent(false);
             _lastSourceTimeCheckTimer.Dispose(evt);
             evt.WaitOne();
+            evt.Dispose();
         }
 
         private void StopUi()

@@ -10,11 +10,11 @@ namespace Hosting
         public static async Task InvokeAsync(HttpContext context,
             System.Func<Task> next)
         {
-            // This is logged before and after the rest of the pipeline. Both lines log the request
-            // object.
+            // This is logged before and after the rest of the pipeline: the request, then the
+            // response's status.
             Trace.TraceInformation("Web request: {0}", context.Request);
             await next();
-            Trace.TraceInformation("Web response: {0}", context.Request);
+            Trace.TraceInformation("Web response: {0}", context.Response.StatusCode);
         }
     }
 }

@@ -51,6 +51,7 @@ namespace Hosting
             catch (Exception e)
             {
                 Trace.TraceError(StringTable.GetString24() + e.Message);
+                this.host?.Dispose();
                 this.host = null;
                 return;
             }

@@ -125,6 +125,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.SetupUi
             catch (Exception e)
             {
                 Trace.TraceError(StringTable.GetString33() + e.Message);
+                this.host?.Dispose();
+                this.host = null;
             }
         }
 

@@ -113,6 +113,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         public async Task<GetSourcesResponse> Get(string moduleId)
         {
             GetSourcesResponse response;
+            if (!this.service.Modules.ContainsKey(moduleId)) return null;
             lock (this.service.Modules[moduleId].b())
             {
                 response = new GetSourcesResponse
