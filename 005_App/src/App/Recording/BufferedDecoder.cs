@@ -39,7 +39,7 @@ namespace App.Recording
             });
         }
 
-        public void Attach(SourceRegistry host, string portId, string sslId)
+        public virtual void Attach(SourceRegistry host, string portId, string sslId)
         {
             // Each Register call gets a predicate on the reported count; skipped bytes and errors
             // are flagged when non-zero, exit when zero.

@@ -59,10 +59,10 @@ namespace App.Recording
         }
 
         /// <summary>
-        /// Hides the base Attach so the three extra counters are registered along with the base
-        /// ones.
+        /// Overrides the base Attach so the three extra counters are registered along with the base
+        /// ones, also where the decoder is held as its base type.
         /// </summary>
-        public new void Attach(SourceRegistry host, string portId, string sslId)
+        public override void Attach(SourceRegistry host, string portId, string sslId)
         {
             base.Attach(host, portId, sslId);
             discard_log = host.Register(sslId, portId, Resources2.StringTable.GetText59(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());

@@ -39,8 +39,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf {
             var ctx = pipeline.Source;
             var name = pipeline.Name;
             var driver = Driver[0].GetDriver();
-            if (driver is App.Recording.ParsedRecordDecoder<Pipeline.SpectralSample> sentences) sentences.Attach(ctx.Handler.Context(), name, ctx.Label);
-            else driver.Attach(ctx.Handler.Context(), name, ctx.Label);
+            driver.Attach(ctx.Handler.Context(), name, ctx.Label);
             var filter = new Pipeline.PointFilter(new Pipeline.RangeBounds());
             filter.Bind(ctx.Handler.Context(), name);
             var link = new DataflowLinkOptions { PropagateCompletion = true };
