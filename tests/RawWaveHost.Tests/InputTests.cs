@@ -208,22 +208,24 @@ namespace RawWaveHost.Tests
                 Drivers = new List<ConfStreamOutputDriver> { new ConfTcpConnectStreamOutputDriver { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port } } }
             }, null, host);
             var time = new DateTimeOffset(2024, 1, 2, 3, 4, 5, TimeSpan.Zero);
+            // Chunks sent back to back, as an input hands on what it reads, all reach the peer in order.
+            var chunks = Enumerable.Range(0, 40).Select(i => Encoding.ASCII.GetBytes("raw" + i + ";")).ToArray();
+            var sent = string.Concat(chunks.Select(Encoding.ASCII.GetString));
             using (var forwarded = listener.AcceptTcpClient())
             {
                 Thread.Sleep(200);
-                foreach (var target in backup.Targets)
-                    target.SendAsync(new Point<FileEntry>(time, new FileEntry { Name = "in", Content = Encoding.ASCII.GetBytes("raw") })).Wait();
-                var buffer = new byte[3];
+                foreach (var chunk in chunks)
+                    foreach (var target in backup.Targets)
+                        target.SendAsync(new Point<FileEntry>(time, new FileEntry { Name = "in", Content = chunk })).Wait();
+                backup.Stop();
+                Assert.True(backup.Completion.Wait(5000));
                 forwarded.ReceiveTimeout = 5000;
-                Assert.Equal(3, forwarded.GetStream().Read(buffer, 0, 3));
-                Assert.Equal("raw", Encoding.ASCII.GetString(buffer));
+                Assert.Equal(sent, new StreamReader(forwarded.GetStream(), Encoding.ASCII).ReadToEnd());
             }
-            backup.Stop();
-            Assert.True(backup.Completion.Wait(5000));
 
-            Assert.Equal("raw", File.ReadAllText(Path.Combine(dir, "in", "2024-01-02_03.raw")));
+            Assert.Equal(sent, File.ReadAllText(Path.Combine(dir, "in", "2024-01-02_03.raw")));
             var timing = File.ReadAllBytes(Path.Combine(dir, "in", "2024-01-02_03.raw.timing"));
-            Assert.Equal(new byte[] { 0 }.Concat(BitConverter.GetBytes(time.ToUnixTimeMilliseconds())).Concat(new byte[] { 3, 0, 0 }), timing);
+            Assert.Equal(new byte[] { 0 }.Concat(BitConverter.GetBytes(time.ToUnixTimeMilliseconds())).Concat(chunks.SelectMany(chunk => new byte[] { (byte)chunk.Length, 0, 0 })), timing);
             listener.Stop();
         }
     }

@@ -174,30 +174,6 @@ namespace RawWaveHost.Tests
         }
 
         [Fact]
-        public void TcpConnectSkipsFramesThatWaitWhileAPeerIsSlow()
-        {
-            var port = HostTests.FreePort();
-            var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            var driver = new DriverSetup(new InputBackupConfigurationV2 { Drivers = new List<ConfStreamOutputDriver> { new ConfTcpConnectStreamOutputDriver { Configuration = new TcpConnectConfiguration { Host = "127.0.0.1", Port = port, ReconnectInterval_Seconds = 0.2 } } } }, new byte[0], host);
-            var target = driver.Targets.Single();
-            using (var client = listener.AcceptTcpClient())
-            {
-                var stream = client.GetStream();
-                for (var i = 0; i < 50 && !stream.DataAvailable; i++) { target.SendAsync(new Point<App.Recording.FileEntry>(DateTimeOffset.UtcNow, new App.Recording.FileEntry { Content = new byte[1] })).Wait(); Thread.Sleep(100); }
-                // Forty 1 MB frames while the peer reads nothing: the ones that wait behind a
-                // blocked write give way to the newest.
-                for (var i = 0; i < 40; i++) target.SendAsync(new Point<App.Recording.FileEntry>(DateTimeOffset.UtcNow, new App.Recording.FileEntry { Content = new byte[1 << 20] })).Wait();
-                target.Complete();
-                var received = 0L;
-                var buffer = new byte[1 << 16];
-                for (int read; (read = stream.Read(buffer, 0, buffer.Length)) > 0;) received += read;
-                Assert.InRange(received >> 20, 1, 20);
-            }
-            listener.Stop();
-        }
-
-        [Fact]
         public void SerialWritesToAPseudoTerminal()
         {
             var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/a pty,raw,echo=0,link={dir}/b");

@@ -35,7 +35,7 @@ public class TcpTransport : IPointTarget<FileEntry>
     {
         _configuration = subscriberFarmConfiguration;
 
-        var sendFailedTransmission = new ActionBlock<Point<FileEntry>>(ManageSubscriberFarm, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 });
+        var sendFailedTransmission = new ActionBlock<Point<FileEntry>>(ManageSubscriberFarm);
 
         // Once the sender completes, the reconnect loop is stopped: the flag ends the loop, cancel
         // aborts a pending connect, and Release wakes any wait.
@@ -45,8 +45,8 @@ public class TcpTransport : IPointTarget<FileEntry>
             _abortAllAttempts.Cancel();
             _publisherSemaphore.Release();
         });
-        // A broadcast block with capacity 1 overwrites a frame still waiting while the sender is
-        // busy, so producers never block and only the newest frame waits.
+        // The broadcast block hands each frame straight on to the sender, which queues every frame
+        // and writes them in order, so producers never wait for a slow peer.
         var frameBroadcastBlock = new BroadcastBlock<Point<FileEntry>>(p => p, new DataflowBlockOptions
         {
             BoundedCapacity = 1,
