@@ -122,13 +122,13 @@ namespace RawWaveHost
             SplashForm splashForm = null;
             string uri_base = null;
 
-            var ui_thread = new Thread((ThreadStart)(() =>
+            var ui_thread = new Thread(() =>
             {
                 // The trace window must be created in the thread where it will be used and where it needs to receive window messages.
-                TraceLogForm w = new TraceLogForm();
+                TraceLogForm traceWindow = new TraceLogForm();
                 // Reading Handle forces window creation on this thread, so its later Invoke calls
                 // run here.
-                _ = w.Handle;
+                _ = traceWindow.Handle;
 
                 splashForm = new SplashForm();
                 // Signals the main thread once the splash window exists, so its label can take
@@ -139,11 +139,11 @@ namespace RawWaveHost
 
                 // Runs only after the splash closes; uri_base is set by then because the close is
                 // queued after it is assigned.
-                BrowserForm web_gui_form = new BrowserForm() { TraceWindow = w };
+                BrowserForm web_gui_form = new BrowserForm() { TraceWindow = traceWindow };
                 web_gui_form.SetStartUrl(new Uri(uri_base));
 
                 Application.Run(web_gui_form);
-            }));
+            });
             // WinForms and WebView2 need a single-threaded apartment thread.
             ui_thread.SetApartmentState(ApartmentState.STA);
             ui_thread.Start();
