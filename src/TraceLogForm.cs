@@ -16,7 +16,7 @@ namespace RawWaveHost
         /// <summary>
         /// Listener removed in Dispose; it writes into this form's text box.
         /// </summary>
-        private TextBoxTraceListener _logController;
+        private TextBoxTraceListener _traceListener;
 
         #region Windows Form Designer generated code
 
@@ -38,7 +38,7 @@ namespace RawWaveHost
             this.InitializeComponent();
             
             // Add this window's TextBox output to the list for traced messages to be flushed to.
-            System.Diagnostics.Trace.Listeners.Add(_logController = new TextBoxTraceListener(Form_Debug_textBox_debugTextbox));
+            System.Diagnostics.Trace.Listeners.Add(_traceListener = new TextBoxTraceListener(Form_Debug_textBox_debugTextbox));
             
         }
         #endregion
@@ -67,7 +67,7 @@ namespace RawWaveHost
             {
                 // Removing the listener stops later trace writes from calling BeginInvoke on a
                 // disposed text box.
-                Trace.Listeners.Remove(_logController);
+                Trace.Listeners.Remove(_traceListener);
             }
             base.Dispose(disposing);
         }
