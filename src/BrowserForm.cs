@@ -10,7 +10,7 @@ using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
 
-using par = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
+using Resources = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
 
 namespace RawWaveHost
 {
@@ -41,8 +41,8 @@ namespace RawWaveHost
         public BrowserForm()
         {
             this.InitializeComponent();
-            this.Text = par.AppTitle() + StringTable.GetString0() + par.AppTitleSuffix();
-            this.Icon = IconFromBytes(par.AppIcon());
+            this.Text = Resources.AppTitle() + StringTable.GetString0() + Resources.AppTitleSuffix();
+            this.Icon = IconFromBytes(Resources.AppIcon());
             this.CreateContextMenu();
             this.CreateWebView();
         }

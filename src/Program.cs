@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using App.Text;
 using Hosting;
 
-using par = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
+using Resources = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
 
 namespace RawWaveHost
 {
@@ -46,7 +46,7 @@ namespace RawWaveHost
 
             // The service ID is part of the name, so each instance installs and runs under its own
             // service name.
-            string ServiceName = par.ServiceNameBase()
+            string ServiceName = Resources.ServiceNameBase()
                 + ((clOptions.ServiceId != null) ? (StringTable.GetString12() + clOptions.ServiceId)
                         : StringTable.GetString11());
 

@@ -7,7 +7,7 @@ using System.Diagnostics;
 using System.Reflection;
 using App.Text;
 
-using par = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
+using Resources = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
 
 namespace RawWaveHost
 {
@@ -29,7 +29,7 @@ namespace RawWaveHost
         {
             this.InitializeComponent();
             this.versionLabel.Text = StringTable.GetString28() + Assembly.GetExecutingAssembly().GetName().Version?.ToString();
-            this.BackgroundImage = ImageFromBytes(par.SplashImage());
+            this.BackgroundImage = ImageFromBytes(Resources.SplashImage());
 
             // Show the traced messages on the splash screen.
             System.Diagnostics.Trace.Listeners.Add(_traceListener = new LabelTraceListener(statusLabel));

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.ServiceProcess;
 using App.Text;
 
-using par = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
+using Resources = Icon.Elements.Waves.RawWaveProcessingService.Properties.Resources;
 
 namespace RawWaveHost
 {
@@ -27,7 +27,7 @@ namespace RawWaveHost
             processInstaller.Password = null;
 
             //set the information about the service during installation
-            serviceInstaller.DisplayName = par.ServiceShownName();
+            serviceInstaller.DisplayName = Resources.ServiceShownName();
             // With an ID, the display name gets it as a suffix so several installed instances can
             // be told apart.
             if (clOptions.ServiceId != null)
