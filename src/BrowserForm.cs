@@ -124,14 +124,14 @@ namespace RawWaveHost
             // window's handle.
             if (TraceWindow != null)
             {
-                TraceWindow.Invoke(new MethodInvoker(NicelyShowingWindow));
+                TraceWindow.Invoke(new MethodInvoker(ShowTraceWindowInFront));
             }
         }
 
         /// <summary>
         /// Show the trace window and bring it to the front.
         /// </summary>
-        private void NicelyShowingWindow()
+        private void ShowTraceWindowInFront()
         {
             TraceWindow.Show();
             TraceWindow.BringToFront();
