@@ -21,7 +21,7 @@ namespace RawWaveHost
         #region Constructor(s)
 
         /// <summary>
-        /// The ServiceHost is created before any start request, so OnStart and console mode both
+        /// The host is created before any start request, so OnStart and console mode both
         /// use the same instance.
         /// </summary>
         public RawWaveService(TunnelOptions configuration)
