@@ -25,25 +25,25 @@ public class TcpTransport : IPointTarget<FileEntry>
 
     private TcpConnectConfiguration _configuration;
 
-    private volatile bool _noMorePublishers;
-    private readonly SemaphoreSlim _publisherSemaphore = new SemaphoreSlim(0);
+    private volatile bool _senderCompleted;
+    private readonly SemaphoreSlim _reconnectSignal = new SemaphoreSlim(0);
     private NetworkStream _tcpWriter = null;
     private CancellationTokenSource _abortAllAttempts = new CancellationTokenSource();
     private object _writerLock = new object();
 
-    public TcpTransport(TcpConnectConfiguration subscriberFarmConfiguration)
+    public TcpTransport(TcpConnectConfiguration configuration)
     {
-        _configuration = subscriberFarmConfiguration;
+        _configuration = configuration;
 
-        var sendFailedTransmission = new ActionBlock<Point<FileEntry>>(ManageSubscriberFarm);
+        var sender = new ActionBlock<Point<FileEntry>>(SendFrame);
 
         // Once the sender completes, the reconnect loop is stopped: the flag ends the loop, cancel
         // aborts a pending connect, and Release wakes any wait.
-        sendFailedTransmission.Completion.ContinueWith(_ =>
+        sender.Completion.ContinueWith(_ =>
         {
-            _noMorePublishers = true;
+            _senderCompleted = true;
             _abortAllAttempts.Cancel();
-            _publisherSemaphore.Release();
+            _reconnectSignal.Release();
         });
         // The broadcast block hands each frame straight on to the sender, which queues every frame
         // and writes them in order, so producers never wait for a slow peer.
@@ -52,7 +52,7 @@ public class TcpTransport : IPointTarget<FileEntry>
             BoundedCapacity = 1,
         });
 
-        frameBroadcastBlock.LinkTo(sendFailedTransmission, new DataflowLinkOptions { PropagateCompletion = true });
+        frameBroadcastBlock.LinkTo(sender, new DataflowLinkOptions { PropagateCompletion = true });
 
         _target = frameBroadcastBlock;
 
@@ -61,7 +61,7 @@ public class TcpTransport : IPointTarget<FileEntry>
 
     private async Task Reconnect()
     {
-        while (!_noMorePublishers)
+        while (!_senderCompleted)
         {
             using var tcpClient = new TcpClient();
             try
@@ -71,7 +71,7 @@ public class TcpTransport : IPointTarget<FileEntry>
 
                 // Completion may have arrived while the connect was in flight; the loop stops here
                 // rather than publish a fresh stream.
-                if (_noMorePublishers) break;
+                if (_senderCompleted) break;
 
                 lock (_writerLock)
                     _tcpWriter = tcpClient.GetStream();
@@ -79,19 +79,19 @@ public class TcpTransport : IPointTarget<FileEntry>
 
                 // The connection is held until a write fails or the sender completes; either one
                 // releases the semaphore.
-                await _publisherSemaphore.WaitAsync();
+                await _reconnectSignal.WaitAsync();
             }
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.TraceError($"{Resources2.StringTable.GetText77()}{_configuration.Host}{Resources2.StringTable.GetText76()}{_configuration.Port}{Resources2.StringTable.GetText78()}{_configuration.ReconnectInterval_Seconds}{Resources2.StringTable.GetText79()}" + ex.Message);
                 // The wait ends early if a release arrives, so shutdown does not sit out the retry
                 // interval.
-                await _publisherSemaphore.WaitAsync(TimeSpan.FromSeconds(_configuration.ReconnectInterval_Seconds));
+                await _reconnectSignal.WaitAsync(TimeSpan.FromSeconds(_configuration.ReconnectInterval_Seconds));
             }
         }
     }
 
-    private async Task ManageSubscriberFarm(Point<FileEntry> nextPoint)
+    private async Task SendFrame(Point<FileEntry> nextPoint)
     {
         if (nextPoint.Type == Switch.Off)
         {
@@ -113,7 +113,7 @@ public class TcpTransport : IPointTarget<FileEntry>
                     _tcpWriter = null;
                     // The release wakes Reconnect, which disposes the failed client and connects
                     // again; frames sent before then are skipped because the stream is null.
-                    _publisherSemaphore.Release();
+                    _reconnectSignal.Release();
                 }
             }
         }
