@@ -11,11 +11,11 @@ namespace App.Acquisition
     public class FileInput : ReaderSourceBase
     {
         private FileConfiguration Configuration;
-        private StreamReaderWorker workerStream;
+        private StreamReaderWorker reader;
         private FileStream fileStream;
 
-        public FileInput( FileConfiguration configuration, SourceRegistry registry, string deviceHash )
-        : base( registry, deviceHash ) => Configuration = configuration;
+        public FileInput( FileConfiguration configuration, SourceRegistry registry, string topic )
+        : base( registry, topic ) => Configuration = configuration;
 
         public override void Start()
         {
@@ -24,12 +24,12 @@ namespace App.Acquisition
             // Throws if the file cannot be opened, and then Stop has no reader to stop.
             fileStream = File.OpenRead( Configuration.Path );
 
-            workerStream = CreateReader( Path.GetFileName( Configuration.Path ), fileStream );
+            reader = CreateReader( Path.GetFileName( Configuration.Path ), fileStream );
         }
 
         public override void Stop()
         {
-            workerStream?.Stop();
+            reader?.Stop();
             fileStream?.Dispose();
             base.Stop();
         }

@@ -14,15 +14,15 @@ namespace App.Acquisition
     {
         private SerialPortConfiguration Configuration;
         private SerialPort serialPort;
-        private StreamReaderWorker workerStream;
+        private StreamReaderWorker reader;
 
         /// <summary>
         /// The serial reader sends an empty entry when its stream ends.
         /// </summary>
         protected override bool SendsEmptyOnEnd => true;
 
-        public SerialInput( SerialPortConfiguration configuration, SourceRegistry registry, string hash )
-        : base( registry, hash ) => Configuration = configuration;
+        public SerialInput( SerialPortConfiguration configuration, SourceRegistry registry, string topic )
+        : base( registry, topic ) => Configuration = configuration;
 
         public override void Start()
         {
@@ -50,7 +50,7 @@ namespace App.Acquisition
                 return;
             }
 
-            workerStream = CreateReader( Configuration.PortName, serialPort.BaseStream );
+            reader = CreateReader( Configuration.PortName, serialPort.BaseStream );
         }
 
         public override void Stop()
@@ -58,7 +58,7 @@ namespace App.Acquisition
             // A null port means Start failed, so there is no reader to stop either.
             if( serialPort != null )
             {
-                workerStream.Stop();
+                reader.Stop();
                 try
                 {
                     serialPort.Close();

@@ -20,13 +20,13 @@ namespace App.Acquisition
         private TcpConnectConfiguration Configuration;
         private Task task;
         private TcpClient tcpClient;
-        private StreamReaderWorker workerStream;
+        private StreamReaderWorker reader;
         private object tcpClientLock = new object();
         private object workerTaskLock = new object();
         private bool stop = false;
 
-        public TcpConnectInput( TcpConnectConfiguration configuration, SourceRegistry registry, string hash )
-        : base( registry, hash ) => Configuration = configuration;
+        public TcpConnectInput( TcpConnectConfiguration configuration, SourceRegistry registry, string topic )
+        : base( registry, topic ) => Configuration = configuration;
 
         public override void Start()
         {
@@ -43,7 +43,7 @@ namespace App.Acquisition
             lock( workerTaskLock )
             lock( tcpClientLock )
             {
-                if( workerStream != null ) workerStream.Stop();
+                if( reader != null ) reader.Stop();
                 if( tcpClient != null ) tcpClient.Dispose();
                 stop = true;
             }
@@ -58,13 +58,13 @@ namespace App.Acquisition
         {
             // Used both as the entry name for backup data and as the reader name, so it must stay
             // stable across reconnects.
-            var _Hash = $"{Configuration.Host}{Resources2.StringTable.GetText76()}{Configuration.Port}";
+            var sourceId = $"{Configuration.Host}{Resources2.StringTable.GetText76()}{Configuration.Port}";
 
             while( true )
             {
                 // An empty entry is pushed before every attempt; the backup writer ignores empty
                 // content, so this only marks the time of the attempt.
-                var blank = new Point< FileEntry >( Clock.UtcNow(), new FileEntry { Name = _Hash, Content = Array.Empty< byte >() } );
+                var blank = new Point< FileEntry >( Clock.UtcNow(), new FileEntry { Name = sourceId, Content = Array.Empty< byte >() } );
                 DataflowBlock.SendAsync( buffer, blank ).Wait();
 
                 try
@@ -90,7 +90,7 @@ namespace App.Acquisition
                         // Stop may have run while connecting; the reader is only created if it has
                         // not.
                         if( stop ) return;
-                        workerStream = CreateReader( _Hash, tcpClient.GetStream() );
+                        reader = CreateReader( sourceId, tcpClient.GetStream() );
                     }
 
                     Trace.TraceInformation( $"{Resources2.StringTable.GetText113()}{Configuration.Host}{Resources2.StringTable.GetText76()}{Configuration.Port}" );

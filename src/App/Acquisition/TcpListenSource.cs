@@ -77,22 +77,22 @@ namespace App.Acquisition {
 
                         Trace.TraceInformation(Resources2.StringTable.GetText111() + client.Client.RemoteEndPoint + Resources2.StringTable.GetText103() +
                                                listener.LocalEndpoint);
-                        string item;
+                        string sourceId;
                         // The id chosen here names every chunk from this connection; with
                         // address-only ids, several connections from one host share the same name.
                         switch (this.configuration.SourceIdType) {
                             case Priority.High:
-                                item = client.Client.LocalEndPoint.ToString();
+                                sourceId = client.Client.LocalEndPoint.ToString();
                                 break;
                             case Priority.Normal:
-                                item = client.Client.RemoteEndPoint.ToString();
+                                sourceId = client.Client.RemoteEndPoint.ToString();
                                 break;
                             default:
-                                item = ((IPEndPoint)client.Client.RemoteEndPoint).Address.ToString();
+                                sourceId = ((IPEndPoint)client.Client.RemoteEndPoint).Address.ToString();
                                 break;
                         }
 
-                        var reader = this.CreateReader(item, client.GetStream());
+                        var reader = this.CreateReader(sourceId, client.GetStream());
                         this.connections[reader] = new ConnectionEntry
                         {
                             Client = client, Reader = reader
