@@ -12,12 +12,12 @@ namespace App.Recording
     {
         public IPropagatorBlock<Point<FileEntry>, Point<T>> Propagator { get; private set; }
 
-        private INotifier entry_log;
+        private INotifier skipped_log;
         private INotifier parsing_error_log;
-        private INotifier exit_log;
+        private INotifier frame_log;
         private LinkedList<Point<FileEntry>> pending;
 
-        string last_data;
+        string pending_text;
 
         protected abstract TimeSpan GetTimeout();
         protected abstract LineSpan FindFrame(string data);
@@ -27,34 +27,34 @@ namespace App.Recording
         public BufferedDecoder()
         {
             this.pending = new LinkedList<Point<FileEntry>>();
-            // last_data mirrors the bytes held in pending as one char per byte, so both must
+            // pending_text mirrors the bytes held in pending as one char per byte, so both must
             // always be trimmed by the same count.
-            this.last_data = Resources2.StringTable.GetText2();
+            this.pending_text = Resources2.StringTable.GetText2();
 
             // BoundedCapacity 1 makes upstream wait while a point is decoded, keeping pending and
-            // last_data consistent.
+            // pending_text consistent.
             this.Propagator = new TransformManyBlock<Point<FileEntry>, Point<T>>(OnPoint, new ExecutionDataflowBlockOptions
             {
                 BoundedCapacity = 1,
             });
         }
 
-        public virtual void Attach(SourceRegistry host, string portId, string sslId)
+        public virtual void Attach(SourceRegistry host, string portId, string groupName)
         {
             // Each Register call gets a predicate on the reported count; skipped bytes and errors
-            // are flagged when non-zero, exit when zero.
-            entry_log = host.Register(sslId, portId, Resources2.StringTable.GetText56(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
-            parsing_error_log = host.Register(sslId, portId, Resources2.StringTable.GetText57(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
-            exit_log = host.Register(sslId, portId, Resources2.StringTable.GetText58(), value => value == 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            // are flagged when non-zero, frame bytes when zero.
+            skipped_log = host.Register(groupName, portId, Resources2.StringTable.GetText56(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            parsing_error_log = host.Register(groupName, portId, Resources2.StringTable.GetText57(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            frame_log = host.Register(groupName, portId, Resources2.StringTable.GetText58(), value => value == 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
         }
 
         /// <summary>
-        /// Drops count chars from last_data and the same number of bytes from the front of pending,
-        /// removing whole entries and trimming a partial one in place.
+        /// Drops count chars from pending_text and the same number of bytes from the front of
+        /// pending, removing whole entries and trimming a partial one in place.
         /// </summary>
         private void Consume(int count)
         {
-            last_data = last_data.Substring(count);
+            pending_text = pending_text.Substring(count);
             // Relies on pending holding at least count bytes; otherwise First becomes null and
             // this throws.
             while (count != 0 && count >= pending.First.Value.Value.Content.Length)
@@ -77,20 +77,20 @@ namespace App.Recording
         private async Task Drain(LinkedList<Point<T>> target)
         {
             LineSpan result;
-            while ((result = FindFrame(last_data)) != null)
+            while ((result = FindFrame(pending_text)) != null)
             {
                 // Bytes before the frame start are reported and thrown away first, so that
                 // pending.First then holds the frame's own entry.
-                entry_log?.Notify(result.Start);
+                skipped_log?.Notify(result.Start);
                 Consume(result.Start);
 
                 // The arrival time of the entry holding the frame's first byte becomes the frame
                 // time.
                 DateTimeOffset now = pending.First.Value.Timestamp;
-                // The frame text is copied before Consume removes it from last_data.
-                string input = last_data.Substring(0, result.Length);
+                // The frame text is copied before Consume removes it from pending_text.
+                string input = pending_text.Substring(0, result.Length);
 
-                exit_log?.Notify(result.Length);
+                frame_log?.Notify(result.Length);
                 Consume(result.Length);
 
                 try
@@ -116,13 +116,13 @@ namespace App.Recording
             while (pending.First != null && point.Timestamp - pending.First.Value.Timestamp > GetTimeout())
             {
                 parsing_error_log?.Notify(pending.First.Value.Value.Content.Length);
-                last_data = last_data.Substring(pending.First.Value.Value.Content.Length);
+                pending_text = pending_text.Substring(pending.First.Value.Value.Content.Length);
                 pending.RemoveFirst();
             }
             if (point.Type == Switch.Off && point.Value.Content.Length != 0)
             {
                 pending.AddLast(new Point<FileEntry>(point.Timestamp, point.Value.Copy()));
-                last_data += ToText(point.Value.Content);
+                pending_text += ToText(point.Value.Content);
                 await Drain(target);
             }
             if (TryParseTimestamp(point.Timestamp, out var decoded))
@@ -130,9 +130,9 @@ namespace App.Recording
             return target;
         }
 
-        protected void AddPoint(LinkedList<Point<T>> target, DateTimeOffset entry)
+        protected void AddPoint(LinkedList<Point<T>> target, DateTimeOffset timestamp)
         {
-            target.AddLast(new Point<T>(entry));
+            target.AddLast(new Point<T>(timestamp));
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace App.Recording
 
         public void Start( SourceRegistry registry, string source ) => this.Attach( registry, source, Resources2.StringTable.GetText51() );
 
-        protected override async Task ParseAsync( LinkedList< Point< FileEntry > > output, string line, DateTimeOffset updateCondition )
+        protected override async Task ParseAsync( LinkedList< Point< FileEntry > > output, string line, DateTimeOffset now )
         {
             // Splitting at the first comma only keeps any later commas in the data part.
             var timeAndData = line.Split( new[]{ ',' }, 2 );

@@ -62,12 +62,12 @@ namespace App.Recording
         /// Overrides the base Attach so the three extra counters are registered along with the base
         /// ones, also where the decoder is held as its base type.
         /// </summary>
-        public override void Attach(SourceRegistry host, string portId, string sslId)
+        public override void Attach(SourceRegistry host, string portId, string groupName)
         {
-            base.Attach(host, portId, sslId);
-            discard_log = host.Register(sslId, portId, Resources2.StringTable.GetText59(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
-            success_log = host.Register(sslId, portId, Resources2.StringTable.GetText60(), value => value == 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
-            error_log = host.Register(sslId, portId, Resources2.StringTable.GetText61(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            base.Attach(host, portId, groupName);
+            discard_log = host.Register(groupName, portId, Resources2.StringTable.GetText59(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            success_log = host.Register(groupName, portId, Resources2.StringTable.GetText60(), value => value == 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
+            error_log = host.Register(groupName, portId, Resources2.StringTable.GetText61(), value => value != 0, Resources2.StringTable.GetText3(), Resources2.StringTable.GetText3());
         }
 
         protected ParsedRecordDecoder()
