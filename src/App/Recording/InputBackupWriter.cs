@@ -20,7 +20,7 @@ namespace App.Recording
 
         private readonly InputBackupConfiguration Configuration;
         private readonly byte[] Header;
-        private Task Task;
+        private Task completion;
         private string currentFileName;
         private FileStream fileStream;
         private BinaryWriter timingFile;
@@ -33,12 +33,10 @@ namespace App.Recording
             // Capacity 1 makes senders wait while a write is in progress, so writes happen one at
             // a time in order.
             Input = new ActionBlock< Point< FileEntry > >( Store, new ExecutionDataflowBlockOptions { BoundedCapacity = 1 } );
-            this.WithTask( Input.Completion.ContinueWith( CleanUp ) );
+            completion = Input.Completion.ContinueWith( CleanUp );
         }
 
-        public Task Completion => Task;
-
-        private void WithTask( Task task ) => Task = task;
+        public Task Completion => completion;
 
         private void Store( Point< FileEntry > value )
         {
