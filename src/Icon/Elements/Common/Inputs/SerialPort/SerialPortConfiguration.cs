@@ -26,7 +26,7 @@ namespace Icon.Elements.Common.Inputs.SerialPort
         public bool? Iridium9602Sbd { get; set; }
 
         [XmlIgnore]
-        public Parity SpsParity => (Parity)Enum.Parse( typeof( Parity ), Parity.ToString() );
+        public Parity SpsParity => Parity;
 
         [XmlIgnore]
         public System.IO.Ports.StopBits SpsStopBits
