@@ -13,9 +13,9 @@ namespace App.Recording
     /// </summary>
     public class CsvHexDecoder : BufferedDecoder< FileEntry >
     {
-        private static readonly Regex RegEx = new Regex( Resources2.StringTable.GetText53(), RegexOptions.Compiled | RegexOptions.Singleline );
+        private static readonly Regex HexDataRegex = new Regex( Resources2.StringTable.GetText53(), RegexOptions.Compiled | RegexOptions.Singleline );
 
-        public void Start( SourceRegistry registry, string source ) => this.Attach( registry, source, Resources2.StringTable.GetText51() );
+        public void Attach( SourceRegistry registry, string source ) => this.Attach( registry, source, Resources2.StringTable.GetText51() );
 
         protected override async Task ParseAsync( LinkedList< Point< FileEntry > > output, string line, DateTimeOffset now )
         {
@@ -23,7 +23,7 @@ namespace App.Recording
             var timeAndData = line.Split( new[]{ ',' }, 2 );
 
             // A line without a comma has a single part, so indexing the data part throws.
-            if( DateTimeOffset.TryParseExact( timeAndData[ 0 ], Resources2.StringTable.GetText84(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var timestamp ) && RegEx.IsMatch( timeAndData[ 1 ] ) )
+            if( DateTimeOffset.TryParseExact( timeAndData[ 0 ], Resources2.StringTable.GetText84(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var timestamp ) && HexDataRegex.IsMatch( timeAndData[ 1 ] ) )
                 output.AddLast( new Point< FileEntry >( timestamp, new FileEntry { Content = HexToBytes( timeAndData[ 1 ] ), Name = null } ) );
         }
 

@@ -11,7 +11,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.InputEncodings {
     public class ConfCsvHex : ConfInputEncoding {
         public override IPropagatorBlock<Point<FileEntry>, Point<FileEntry>> GetDecoder(SourceRegistry registry, string name) {
             var decoder = new CsvHexDecoder();
-            decoder.Start(registry, name);
+            decoder.Attach(registry, name);
             return decoder.Propagator;
         }
     }
