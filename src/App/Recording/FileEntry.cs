@@ -32,18 +32,18 @@ namespace App.Recording
             var invalidChars = Path.GetInvalidFileNameChars();
             // Invalid characters become "_" and runs of them merge, e.g. "a<>b." gives "a_b";
             // trailing dots are dropped.
-            var sanitizedN = String.Join(sepChar, name.Split(invalidChars, StringSplitOptions.RemoveEmptyEntries)).TrimEnd('.');
+            var sanitized = String.Join(sepChar, name.Split(invalidChars, StringSplitOptions.RemoveEmptyEntries)).TrimEnd('.');
 
             // A prefix match, not an exact one, so "CONFIG" also gets a leading "_"; since only
             // COM1 to COM9 are listed, COM10 is prefixed as well.
             foreach (var invalidFileName in invalidFileNames)
             {
-                if (sanitizedN.ToUpperInvariant().StartsWith(invalidFileName))
+                if (sanitized.ToUpperInvariant().StartsWith(invalidFileName))
                 {
-                    sanitizedN = sepChar + sanitizedN;
+                    sanitized = sepChar + sanitized;
                 }
             }
-            return sanitizedN;
+            return sanitized;
         }
 
         static HashSet<string> invalidFileNames = new HashSet<string>

@@ -37,8 +37,8 @@ namespace App.Recording
             // Assumes the frame is at least TIMESTAMP_LENGTH long; a shorter string makes
             // Substring throw.
             var bytes = BufferedDecoder<FileEntry>.ToBytes(data.Substring(0, data.Length - TIMESTAMP_LENGTH));
-            var timestampString = regex_ts09.Match(data.Substring(data.Length - TIMESTAMP_LENGTH));
-            var timestampBytes = BufferedDecoder<FileEntry>.ToBytes(timestampString.Groups[2].Value);
+            var timestampMatch = regex_ts09.Match(data.Substring(data.Length - TIMESTAMP_LENGTH));
+            var timestampBytes = BufferedDecoder<FileEntry>.ToBytes(timestampMatch.Groups[2].Value);
             // The timestamp bytes are treated as big-endian, so they are reversed on little-endian
             // hosts before BitConverter reads them.
             if (BitConverter.IsLittleEndian)

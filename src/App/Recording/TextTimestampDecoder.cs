@@ -34,10 +34,10 @@ namespace App.Recording
         protected override async Task ParseAsync(LinkedList<Point<FileEntry>> target, string data, DateTimeOffset now)
         {
             var bytes = BufferedDecoder<FileEntry>.ToBytes(data.Substring(0, data.Length - TIMESTAMP_LENGTH));
-            var timestampString = regex_ts18.Match(data.Substring(data.Length - TIMESTAMP_LENGTH));
+            var timestampMatch = regex_ts18.Match(data.Substring(data.Length - TIMESTAMP_LENGTH));
             // The timestamp is parsed exactly with invariant culture; a format mismatch throws and
             // no point is added.
-            DateTimeOffset timestamp = DateTimeOffset.ParseExact(timestampString.Groups[1].Value, Resources2.StringTable.GetText89(), System.Globalization.CultureInfo.InvariantCulture);
+            DateTimeOffset timestamp = DateTimeOffset.ParseExact(timestampMatch.Groups[1].Value, Resources2.StringTable.GetText89(), System.Globalization.CultureInfo.InvariantCulture);
             target.AddLast(new Point<FileEntry>(timestamp, new FileEntry { Content = bytes, Name = null }));
         }
 
