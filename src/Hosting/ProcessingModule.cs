@@ -9,19 +9,19 @@ namespace Hosting
     /// </summary>
     public class ProcessingModule : ISource
     {
-        public readonly ConfProcessingModule di;
+        public readonly ConfProcessingModule Config;
         private readonly ProcessingHost host;
         private readonly Dictionary<string, WaveSourcePipeline> sources = new Dictionary<string, WaveSourcePipeline>();
 
         public ProcessingModuleStatus Status { get; private set; }
 
-        public string Label { get { return this.di.id; } }
+        public string Label { get { return this.Config.id; } }
 
         public ILicenseHandler Handler { get { return this.host; } }
 
         public ProcessingModule(ConfProcessingModule config, ProcessingHost host)
         {
-            this.di = config;
+            this.Config = config;
             this.host = host;
             this.Status = new ProcessingModuleStatus { ModuleId = config.id, Sources = new List<SourceStatus>() };
         }
@@ -29,7 +29,7 @@ namespace Hosting
         /// <summary>
         /// Callers lock the returned dictionary while they read it.
         /// </summary>
-        public Dictionary<string, WaveSourcePipeline> b()
+        public Dictionary<string, WaveSourcePipeline> GetSources()
         {
             return this.sources;
         }
@@ -40,18 +40,18 @@ namespace Hosting
         /// </summary>
         public void StartModule()
         {
-            foreach (var inputConfig in this.di.Inputs)
+            foreach (var inputConfig in this.Config.Inputs)
             {
                 var input = inputConfig.GetInput(this);
                 this.host.Bind(input);
-                var pipeline = new WaveSourcePipeline(this.di, this, inputConfig.id);
+                var pipeline = new WaveSourcePipeline(this.Config, this, inputConfig.id);
                 pipeline.Start(input);
                 lock (this.sources)
                 {
                     this.sources[inputConfig.id] = pipeline;
                 }
                 this.Status.Sources.Add(pipeline.Status);
-                this.host.AddSensor(this.di.id + '/' + inputConfig.id, pipeline);
+                this.host.AddSensor(this.Config.id + '/' + inputConfig.id, pipeline);
             }
         }
     }

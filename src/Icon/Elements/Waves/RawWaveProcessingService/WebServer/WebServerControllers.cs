@@ -27,7 +27,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         [Route("api/setup")]
         public async Task<GetSetupResponse> Get()
         {
-            bool directional = this.service.Modules[this.service.Modules.Keys.First()].di.Drivers[0].IsDirectional();
+            bool directional = this.service.Modules[this.service.Modules.Keys.First()].Config.Drivers[0].IsDirectional();
             string webviewConfJsonPath = Path.Combine(Path.GetDirectoryName(typeof(SetupController).Assembly.Location), StringTable.GetString98());
             string webviewConfJson;
             if (System.IO.File.Exists(webviewConfJsonPath))
@@ -114,11 +114,11 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         {
             GetSourcesResponse response;
             if (!this.service.Modules.ContainsKey(moduleId)) return null;
-            lock (this.service.Modules[moduleId].b())
+            lock (this.service.Modules[moduleId].GetSources())
             {
                 response = new GetSourcesResponse
                 {
-                    sources = this.service.Modules[moduleId].b().Select(kvp => new SourceReference 
+                    sources = this.service.Modules[moduleId].GetSources().Select(kvp => new SourceReference 
                         {
                             id = kvp.Key
                         }).ToList()
