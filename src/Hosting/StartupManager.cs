@@ -337,7 +337,7 @@ namespace Hosting
         /// <summary>
         /// The licence file's counterpart of WriteConfigText.
         /// </summary>
-        public void A(string licenseXml)
+        public void WriteLicenseText(string licenseXml)
         {
             File.WriteAllText(LicenseFile, licenseXml);
         }

@@ -221,7 +221,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.SetupUi
             }
             if (req.LicenseXml != null)
             {
-                this.service.A(req.LicenseXml);
+                this.service.WriteLicenseText(req.LicenseXml);
             }
             this.service.Reload();
         }
