@@ -50,7 +50,7 @@ namespace Hosting
             this.process.ErrorDataReceived += new DataReceivedEventHandler(this.OnErrorData);
 
             this.process.Start();
-            ProcessJobGuard.A(this.process);
+            ProcessJobGuard.AssignProcess(this.process);
 
             this.process.BeginOutputReadLine();
             this.process.BeginErrorReadLine();

@@ -61,7 +61,7 @@ public static class ProcessJobGuard
     /// Puts the process into this program's job, so it ends with the program; without a job
     /// (not Windows 6.2 or later) nothing is done.
     /// </summary>
-    public static void A(global::System.Diagnostics.Process process)
+    public static void AssignProcess(global::System.Diagnostics.Process process)
     {
         if (jobHandle != global::System.IntPtr.Zero)
         {
