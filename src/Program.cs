@@ -67,7 +67,7 @@ namespace RawWaveHost
 
             
             TunnelOptions hostConfig = new TunnelOptions();
-            hostConfig.SetAuthToken(clOptions.ConfigFilePath);
+            hostConfig.SetConfigFilePath(clOptions.ConfigFilePath);
             hostConfig.SetPort(clOptions.SetupUiPort);
 
             ServiceBase[] servicesToRun = new ServiceBase[] 

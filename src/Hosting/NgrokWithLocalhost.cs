@@ -119,17 +119,17 @@ namespace Hosting
     {
         private int port = 32886;
 
-        public string GetAuthToken()
+        public string GetConfigFilePath()
         {
-            return this.authToken;
+            return this.configFilePath;
         }
 
-        public void SetAuthToken(string s)
+        public void SetConfigFilePath(string s)
         {
-            this.authToken = s;
+            this.configFilePath = s;
         }
 
-        private string authToken;
+        private string configFilePath;
         
         public int GetPort()
         {

@@ -215,10 +215,10 @@ namespace Hosting
         }
 
         /// <summary>
-        /// If the auth-token setting is set, it is used as the setup file path. Otherwise Setup.xml
+        /// If a configuration file path is set, it is used as the setup file. Otherwise Setup.xml
         /// next to the assembly is used.
         /// </summary>
-        private string SetupFile => GetSettings().GetAuthToken() ??
+        private string SetupFile => GetSettings().GetConfigFilePath() ??
                                     Path.Combine(Path.GetDirectoryName(typeof(StartupManager).Assembly.Location),
                                         "Setup.xml");
 

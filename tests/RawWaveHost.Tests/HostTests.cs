@@ -48,7 +48,7 @@ namespace RawWaveHost.Tests
         {
             var options = new TunnelOptions();
             options.SetPort(port);
-            options.SetAuthToken(Path.Combine(dir, "Setup.xml"));
+            options.SetConfigFilePath(Path.Combine(dir, "Setup.xml"));
             var manager = new StartupManager(options);
             manager.Start();
             return manager;

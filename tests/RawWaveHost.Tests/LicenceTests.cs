@@ -42,7 +42,7 @@ namespace RawWaveHost.Tests
             File.WriteAllText(Path.Combine(dir, "Setup.xml"), "<WaveProcessingService><Inputs /><Outputs /><Modules /></WaveProcessingService>");
             var options = new TunnelOptions();
             options.SetPort(0);
-            options.SetAuthToken(Path.Combine(dir, "Setup.xml"));
+            options.SetConfigFilePath(Path.Combine(dir, "Setup.xml"));
             var manager = new StartupManager(options);
 
             manager.Start();
@@ -55,7 +55,7 @@ namespace RawWaveHost.Tests
             manager.Stop();
 
             // A setup file in a folder that does not exist has no licence beside it either.
-            options.SetAuthToken(Path.Combine(dir, "missing", "Setup.xml"));
+            options.SetConfigFilePath(Path.Combine(dir, "missing", "Setup.xml"));
             manager = new StartupManager(options);
             manager.Start();
             Assert.Equal(Polarity.Negative, manager.GetSystemStatus().LicenseFileStatus);
