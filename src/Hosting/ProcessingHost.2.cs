@@ -19,8 +19,8 @@ namespace Hosting
             StopUi();
             StopTimerTasks();
             StopUsageTracker();
-            StopOutputModules();
-            StopInputModuleWebServers();
+            StopBoundSources();
+            StopSensors();
             WaitForTasks();
             StopStatusServer();
         }
@@ -46,15 +46,15 @@ namespace Hosting
             }
         }
 
-        private void StartOutputModules()
+        private void StartBoundSources()
         {
-            foreach (var ft in _fastCastTransceivers)
+            foreach (var source in _boundSources)
             {
-                ft.Start();
+                source.Start();
             }
         }
 
-        private void StopInputModuleWebServers()
+        private void StopSensors()
         {
             foreach (var source in _sensors.Values)
             {
@@ -62,13 +62,13 @@ namespace Hosting
             }
         }
 
-        private void StopOutputModules()
+        private void StopBoundSources()
         {
-            foreach (var ft in _fastCastTransceivers)
+            foreach (var source in _boundSources)
             {
-                ft.Stop();
+                source.Stop();
             }
-            _fastCastTransceivers.Clear();
+            _boundSources.Clear();
         }
 
         private void StopTimerTasks()
@@ -89,15 +89,15 @@ namespace Hosting
                 WebViewHost.Stop();
             }
         }
-        public void Bind(ITargetRegistry ft)
+        public void Bind(ITargetRegistry source)
         {
-            _fastCastTransceivers.Add(ft);
+            _boundSources.Add(source);
         }
         public bool TryFind(string id, out ITargetRegistry source)
         {
             return _sources.TryGetValue(id, out source);
         }
-        public bool TryGetStage(string id, out WaveSourcePipeline source)
+        public bool TryGetSensor(string id, out WaveSourcePipeline source)
         {
             return _sensors.TryGetValue(id, out source);
         }

@@ -25,7 +25,7 @@ namespace Hosting
         private ConfWaveProcessingService _config;
         private SystemStatus _systemStatus;
 
-        private HashSet<ITargetRegistry> _fastCastTransceivers = new HashSet<ITargetRegistry>();
+        private HashSet<ITargetRegistry> _boundSources = new HashSet<ITargetRegistry>();
         internal Dictionary<string, ProcessingModule> Modules;
         private Timer _lastSourceTimeCheckTimer;
         internal WebViewHost WebViewHost;
@@ -69,7 +69,7 @@ namespace Hosting
 
         /// <summary>
         /// Setup runs in a fixed order: outputs, inputs and sensors are read before modules start,
-        /// so modules can look up sources through TryFind and TryGetStage. The minute timer starts
+        /// so modules can look up sources through TryFind and TryGetSensor. The minute timer starts
         /// last.
         /// </summary>
         public void Start()
@@ -79,7 +79,7 @@ namespace Hosting
             ReadSensorSetups();
 
             StartModules();
-            StartOutputModules();
+            StartBoundSources();
             StartGui();
 
             StartTimerTasks();
@@ -227,9 +227,8 @@ namespace Hosting
 
         private void ReadInputModules()
         {
-            var inputContext = new ConfigSource();
-            inputContext.Initialize(this);
-            var context = inputContext;
+            var context = new ConfigSource();
+            context.Initialize(this);
 
             foreach (var inputConfig in _config.Inputs)
             {

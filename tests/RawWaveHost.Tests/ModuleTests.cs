@@ -153,7 +153,7 @@ namespace RawWaveHost.Tests
         {
             for (var i = 0; i < 100; i++)
             {
-                if (host.TryGetStage(id, out var sensor) && sensor.Latest.Item1?.Value.H4rm0_m != null) return (sensor.Latest.Item1, sensor.GetAll().Item1);
+                if (host.TryGetSensor(id, out var sensor) && sensor.Latest.Item1?.Value.H4rm0_m != null) return (sensor.Latest.Item1, sensor.GetAll().Item1);
                 Thread.Sleep(100);
             }
             return (null, null);

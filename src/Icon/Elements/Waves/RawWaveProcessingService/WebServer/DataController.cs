@@ -25,7 +25,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         [Route("api/modules/{moduleId}/sources/{sourceId}/data/latest")]
         public async Task<GetLatestDataResponse> GetLatest(string moduleId, string sourceId)
         {
-            if (service.TryGetStage(moduleId + '/' + sourceId, out var source))
+            if (service.TryGetSensor(moduleId + '/' + sourceId, out var source))
             {
                 var latest = source.Latest;
                 return new GetLatestDataResponse()
@@ -43,7 +43,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         [Route("api/modules/{moduleId}/sources/{sourceId}/data/since/{timeStamp}")]
         public async Task<GetRangeDataResponse> GetRange(string moduleId, string sourceId, DateTimeOffset timeStamp)
         {
-            if (service.TryGetStage(moduleId + '/' + sourceId, out var processingModule))
+            if (service.TryGetSensor(moduleId + '/' + sourceId, out var processingModule))
             {
                 // At most 500 points are returned per call. A client pages forward by asking again
                 // from the last timestamp.
@@ -65,7 +65,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         [Route("api/modules/{moduleId}/sources/{sourceId}/data/all")]
         public async Task<GetRangeDataResponse> GetRange(string moduleId, string sourceId)
         {
-            if (service.TryGetStage(moduleId + '/' + sourceId, out var source))
+            if (service.TryGetSensor(moduleId + '/' + sourceId, out var source))
             {
                 // This returns the whole history with no limit, unlike the since route.
                 var (points, currentpoint, status) = source.GetAll();
