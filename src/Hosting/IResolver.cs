@@ -7,10 +7,10 @@ namespace Hosting
     {
         ISource Source { get; }
 
-        string Text { get; }
+        string SourceId { get; }
 
         /// <summary>
-        /// Maps a given string to another; Text and Source are exposed alongside.
+        /// Maps a given string to another; SourceId and Source are exposed alongside.
         /// </summary>
         string Resolve(string value);
     }

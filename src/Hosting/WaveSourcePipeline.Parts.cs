@@ -15,12 +15,12 @@ public partial class WaveSourcePipeline : IResolver, INamed
 {
     public ParameterBuffer<StandardWaveParameters> CurrentBatch { get; set; }
     public ISource Source { get; private set; }
-    public string Text { get; private set; }
+    public string SourceId { get; private set; }
     /// <summary>
     /// Name is built from the source label, a separator string and the source id, so Source has to
     /// be set before Name is read.
     /// </summary>
-    public string Name { get { return this.Source.Label + StringTable.GetString92() + this.Text; } }
+    public string Name { get { return this.Source.Label + StringTable.GetString92() + this.SourceId; } }
     public Icon.Elements.Waves.RawWaveProcessingService.SourceStatus Status { get; private set; }
     private readonly Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module;
     private LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>> parameterOutputs = new LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>>();
@@ -32,7 +32,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
     {
         this.module = module;
         this.Source = source;
-        this.Text = sourceId;
+        this.SourceId = sourceId;
         this.Status = new Icon.Elements.Waves.RawWaveProcessingService.SourceStatus
         {
             SourceId = sourceId,
@@ -46,7 +46,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
     private void InitializeBatch()
     {
         this.CurrentBatch = new ParameterBuffer<Icon.Elements.Waves.StandardWaveParameters>();
-        this.parameterOutputs.AddLast((DriverSetup<StandardWaveParameters>)this.CurrentBatch);
+        this.parameterOutputs.AddLast(this.CurrentBatch);
         this.Source.Handler.Bind(this.CurrentBatch.InputSource());
     }
     /// <summary>

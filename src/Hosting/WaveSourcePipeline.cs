@@ -18,7 +18,7 @@ public partial class WaveSourcePipeline
 {
     private Pipeline.WaveMotionCorrector motionCompensator;
     /// <summary>
-    /// Placeholders in value are filled from this pipeline, so "{Text}" gives the source id and
+    /// Placeholders in value are filled from this pipeline, so "{SourceId}" gives the source id and
     /// "{Source.Label}" the module id.
     /// </summary>
     public string Resolve(string value)
@@ -30,7 +30,7 @@ public partial class WaveSourcePipeline
         this.InitializeBatch();
         this.CreateOutputs();
         var driver = this.GetDriver(this);
-        driver.Attach(this.Source.Handler.Context(), this.Text, this.Name);
+        driver.Attach(this.Source.Handler.Context(), this.SourceId, this.Name);
         this.Status.Parameters.AddRange(driver.Statuses);
         var parameterSink = this.CreateParameterSink();
         var rawSink = this.CreateRawSink();
