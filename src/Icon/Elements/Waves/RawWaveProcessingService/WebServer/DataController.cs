@@ -43,11 +43,11 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         [Route("api/modules/{moduleId}/sources/{sourceId}/data/since/{timeStamp}")]
         public async Task<GetRangeDataResponse> GetRange(string moduleId, string sourceId, DateTimeOffset timeStamp)
         {
-            if (service.TryGetSensor(moduleId + '/' + sourceId, out var processingModule))
+            if (service.TryGetSensor(moduleId + '/' + sourceId, out var source))
             {
                 // At most 500 points are returned per call. A client pages forward by asking again
                 // from the last timestamp.
-                var (points, currentpoint, status) = processingModule.GetSince(timeStamp, 500);
+                var (points, currentpoint, status) = source.GetSince(timeStamp, 500);
                 return new GetRangeDataResponse()
                 {
                     points = points,

@@ -22,7 +22,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
         public async Task<GetModulesResponse> Get()
         {
             // Only module ids are listed, in the dictionary's enumeration order.
-            var response = new GetModulesResponse()
+            return new GetModulesResponse()
             {
                 modules = service.Modules.Select(
                     kvp =>
@@ -31,7 +31,6 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.WebServer
                             id = kvp.Key
                         }).ToList()
             };
-            return response;
         }
     }
 
