@@ -9,7 +9,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     public class ConfFile : ConfInput {
         public FileConfiguration Configuration { get; set; } = null!;
         /// <summary>
-        /// Each call creates a new file source, passing the handler's license and the context
+        /// Each call creates a new file source, passing the handler's registry and the context
         /// label.
         /// </summary>
         public override ITargetRegistry GetInput(ISource ctx) => new FileInput(Configuration, ctx.Handler.Context(), ctx.Label);

@@ -10,7 +10,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     public class ConfSerialDotNet : ConfInput {
         public SerialPortConfiguration Configuration { get; set; } = null!;
         /// <summary>
-        /// Each call creates a new serial source, passing the handler's license and the context
+        /// Each call creates a new serial source, passing the handler's registry and the context
         /// label.
         /// </summary>
         public override ITargetRegistry GetInput(ISource ctx) => new SerialInput(Configuration, ctx.Handler.Context(), ctx.Label);

@@ -10,7 +10,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     public class ConfTcp : ConfInput {
         public TcpListenConfiguration Configuration { get; set; } = null!;
         /// <summary>
-        /// Each call creates a new TCP listening source, passing the handler's license and the
+        /// Each call creates a new TCP listening source, passing the handler's registry and the
         /// context label.
         /// </summary>
         public override ITargetRegistry GetInput(ISource ctx) => new TcpListenSource(Configuration, ctx.Handler.Context(), ctx.Label);

@@ -10,7 +10,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     public class ConfTcpConnect : ConfInput {
         public TcpConnectConfiguration Configuration { get; set; } = null!;
         /// <summary>
-        /// Each call creates a new outgoing TCP connection source, passing the handler's license
+        /// Each call creates a new outgoing TCP connection source, passing the handler's registry
         /// and the context label.
         /// </summary>
         public override ITargetRegistry GetInput(ISource ctx) => new TcpConnectInput(Configuration, ctx.Handler.Context(), ctx.Label);

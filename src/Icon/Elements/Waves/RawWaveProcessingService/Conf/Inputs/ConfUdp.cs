@@ -10,7 +10,7 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs {
     public class ConfUdp : ConfInput {
         public UdpConfiguration Configuration { get; set; } = null!;
         /// <summary>
-        /// Each call creates a new UDP source, passing the handler's license and the context label.
+        /// Each call creates a new UDP source, passing the handler's registry and the context label.
         /// </summary>
         public override ITargetRegistry GetInput(ISource ctx) => new UdpSource(Configuration, ctx.Handler.Context(), ctx.Label);
     }
