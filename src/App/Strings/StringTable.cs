@@ -1,7 +1,7 @@
 namespace App.Strings
 {
     /// <summary>
-    /// Texts of the service (004), one accessor per text.
+    /// Texts of the service, one accessor per text.
     /// </summary>
     internal static class StringTable
     {
