@@ -1,8 +1,15 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using App.Strings;
+using Icon.Elements.Common;
 using Icon.Elements.Waves;
+using Icon.Elements.Waves.RawWaveProcessingService;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers;
 namespace Hosting;
 /// <summary>
 /// A minimal INamed that carries only a name.
@@ -21,22 +28,22 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// be set before Name is read.
     /// </summary>
     public string Name { get { return this.Source.Label + StringTable.GetString92() + this.SourceId; } }
-    public Icon.Elements.Waves.RawWaveProcessingService.SourceStatus Status { get; private set; }
-    private readonly Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module;
-    private LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>> parameterOutputs = new LinkedList<DriverSetup<Icon.Elements.Waves.StandardWaveParameters>>();
-    private LinkedList<DriverSetup<Icon.Elements.Waves.SeaSurfaceElevationValue>> rawOutputs = new LinkedList<DriverSetup<Icon.Elements.Waves.SeaSurfaceElevationValue>>();
+    public SourceStatus Status { get; private set; }
+    private readonly ConfProcessingModule module;
+    private LinkedList<DriverSetup<StandardWaveParameters>> parameterOutputs = new LinkedList<DriverSetup<StandardWaveParameters>>();
+    private LinkedList<DriverSetup<SeaSurfaceElevationValue>> rawOutputs = new LinkedList<DriverSetup<SeaSurfaceElevationValue>>();
     /// <summary>
     /// Status starts with an empty parameter list, so a reader never sees null Parameters.
     /// </summary>
-    public WaveSourcePipeline(Icon.Elements.Waves.RawWaveProcessingService.Conf.ConfProcessingModule module, ISource source, string sourceId)
+    public WaveSourcePipeline(ConfProcessingModule module, ISource source, string sourceId)
     {
         this.module = module;
         this.Source = source;
         this.SourceId = sourceId;
-        this.Status = new Icon.Elements.Waves.RawWaveProcessingService.SourceStatus
+        this.Status = new SourceStatus
         {
             SourceId = sourceId,
-            Parameters = new List<Icon.Elements.Common.StatusParameter>()
+            Parameters = new List<StatusParameter>()
         };
     }
     /// <summary>
@@ -45,7 +52,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// </summary>
     private void InitializeBatch()
     {
-        this.CurrentBatch = new ParameterBuffer<Icon.Elements.Waves.StandardWaveParameters>();
+        this.CurrentBatch = new ParameterBuffer<StandardWaveParameters>();
         this.parameterOutputs.AddLast(this.CurrentBatch);
         this.Source.Handler.Bind(this.CurrentBatch.InputSource());
     }
@@ -53,7 +60,7 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// Motion compensation is inserted in front of target and returns the new entry block; when no
     /// MotionCompensation is configured, target is returned unchanged.
     /// </summary>
-    private global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> AddMotionCompensation(global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> target)
+    private ITargetBlock<Point<SeaSurfaceElevationValue>> AddMotionCompensation(ITargetBlock<Point<SeaSurfaceElevationValue>> target)
     {
         if (this.module.MotionCompensation == null)
         {
@@ -70,12 +77,12 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// Resampling is added only when an input frequency is configured. For example, 4 Hz gives a
     /// step of 10,000,000 / 4 = 2,500,000 ticks, which is 250 ms.
     /// </summary>
-    private global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> AddResampling(global::System.Threading.Tasks.Dataflow.ITargetBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> target)
+    private ITargetBlock<Point<SeaSurfaceElevationValue>> AddResampling(ITargetBlock<Point<SeaSurfaceElevationValue>> target)
     {
         if (this.module.WaveProcessingConfiguration.InputDataFrequency_Hz != null)
         {
             // The tick count is computed in double and truncated by the long cast.
-            var resampler = new App.Recording.Resampler<Icon.Elements.Waves.SeaSurfaceElevationValue>(global::System.TimeSpan.FromTicks((long)(global::System.TimeSpan.FromSeconds(1).Ticks / this.module.WaveProcessingConfiguration.InputDataFrequency_Hz.Value)));
+            var resampler = new App.Recording.Resampler<SeaSurfaceElevationValue>(TimeSpan.FromTicks((long)(TimeSpan.FromSeconds(1).Ticks / this.module.WaveProcessingConfiguration.InputDataFrequency_Hz.Value)));
             resampler.Block.LinkTo(target, new DataflowLinkOptions { PropagateCompletion = true });
             target = resampler.Block;
         }
@@ -85,22 +92,22 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// Only the first configured driver is used; when the list is empty, an exception naming the
     /// source label is thrown.
     /// </summary>
-    private IWaveDriver<Icon.Elements.Waves.SeaSurfaceElevationValue> GetDriver(IResolver resolver)
+    private IWaveDriver<SeaSurfaceElevationValue> GetDriver(IResolver resolver)
     {
-        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.WaveDrivers.ConfWaveDriver driver in this.module.Drivers)
+        foreach (ConfWaveDriver driver in this.module.Drivers)
         {
             return driver.GetDriver(resolver);
         }
-        throw new global::System.Exception(StringTable.GetString117() + resolver.Source.Label);
+        throw new Exception(StringTable.GetString117() + resolver.Source.Label);
     }
     /// <summary>
     /// When the sink completes, for any reason including a fault, every parameter output that has a
     /// target is completed.
     /// </summary>
-    private global::System.Threading.Tasks.Dataflow.ActionBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters>> CreateParameterSink()
+    private ActionBlock<Point<StandardWaveParameters>> CreateParameterSink()
     {
-        var sink = new ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters>>(this.SendParametersAsync);
-        sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
+        var sink = new ActionBlock<Point<StandardWaveParameters>>(this.SendParametersAsync);
+        sink.Completion.ContinueWith(delegate (Task task)
         {
             foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Block != null))
             {
@@ -112,10 +119,10 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// <summary>
     /// This mirrors CreateParameterSink for the raw elevation outputs.
     /// </summary>
-    private global::System.Threading.Tasks.Dataflow.ActionBlock<global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>> CreateRawSink()
+    private ActionBlock<Point<SeaSurfaceElevationValue>> CreateRawSink()
     {
-        var sink = new global::System.Threading.Tasks.Dataflow.ActionBlock<Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue>>(this.SendRawAsync);
-        sink.Completion.ContinueWith(delegate (System.Threading.Tasks.Task task)
+        var sink = new ActionBlock<Point<SeaSurfaceElevationValue>>(this.SendRawAsync);
+        sink.Completion.ContinueWith(delegate (Task task)
         {
             foreach (var output in this.rawOutputs.Where((candidate) => candidate.Block != null))
             {
@@ -130,13 +137,13 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// </summary>
     private void CreateOutputs()
     {
-        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<Icon.Elements.Waves.StandardWaveParameters> config in this.module.Outputs)
+        foreach (ConfOutput<StandardWaveParameters> config in this.module.Outputs)
         {
             var output = config.GetOutput(this);
             this.parameterOutputs.AddLast(output);
             this.Source.Handler.Bind(output.InputSource());
         }
-        foreach (Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs.ConfOutput<Icon.Elements.Waves.SeaSurfaceElevationValue> config in this.module.RawWaveOutputs)
+        foreach (ConfOutput<SeaSurfaceElevationValue> config in this.module.RawWaveOutputs)
         {
             var output = config.GetOutput(this);
             this.rawOutputs.AddLast(output);
@@ -147,23 +154,23 @@ public partial class WaveSourcePipeline : IResolver, INamed
     /// The point goes to every output that has a target at the same moment; the sink waits for all
     /// of them, so one slow output holds back the next point.
     /// </summary>
-    private async global::System.Threading.Tasks.Task SendParametersAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.StandardWaveParameters> point)
+    private async Task SendParametersAsync(Point<StandardWaveParameters> point)
     {
-        var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
+        var sends = new List<Task>();
         foreach (var output in this.parameterOutputs.Where((candidate) => candidate.Block != null))
         {
             sends.Add(output.Block.SendAsync(point));
         }
-        await global::System.Threading.Tasks.Task.WhenAll(sends);
+        await Task.WhenAll(sends);
     }
-    private async global::System.Threading.Tasks.Task SendRawAsync(global::Icon.Elements.Common.Point<Icon.Elements.Waves.SeaSurfaceElevationValue> point)
+    private async Task SendRawAsync(Point<SeaSurfaceElevationValue> point)
     {
-        var sends = new global::System.Collections.Generic.List<global::System.Threading.Tasks.Task>();
+        var sends = new List<Task>();
         foreach (var output in this.rawOutputs.Where((candidate) => candidate.Block != null))
         {
             sends.Add(output.Block.SendAsync(point));
         }
-        await global::System.Threading.Tasks.Task.WhenAll(sends);
+        await Task.WhenAll(sends);
     }
 }
 public class ConfigSource : ISource
@@ -181,6 +188,6 @@ public class ConfigSource : ISource
 /// </summary>
 public class ParameterBuffer<T> : App.Recording.ThrottledHistoryBuffer<T>, DriverSetup<T>
 {
-    public ITargetBlock<Icon.Elements.Common.Point<T>> Block => this.Target;
+    public ITargetBlock<Point<T>> Block => this.Target;
     public App.Recording.ITargetRegistry InputSource() => new DriverSetup(new Icon.Elements.Common.InputBackup.InputBackupConfigurationV2(), null, null);
 }
