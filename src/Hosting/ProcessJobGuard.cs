@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using App.Strings;
 namespace Hosting;
@@ -7,28 +10,28 @@ namespace Hosting;
 /// </summary>
 public static class ProcessJobGuard
 {
-    [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "CreateJobObject", CharSet=global::System.Runtime.InteropServices.CharSet.Unicode)]
-    private static extern global::System.IntPtr CreateJobObject(global::System.IntPtr attributes, string name);
-    [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "SetInformationJobObject", SetLastError = true)]
-    private static extern bool SetInformationJobObject(global::System.IntPtr job, RunState infoClass, global::System.IntPtr info, uint length);
-    [global::System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "AssignProcessToJobObject", SetLastError = true)]
-    private static extern bool AssignProcessToJobObject(global::System.IntPtr job, global::System.IntPtr process);
-    private static readonly global::System.IntPtr jobHandle;
+    [DllImport("kernel32.dll", EntryPoint = "CreateJobObject", CharSet=CharSet.Unicode)]
+    private static extern IntPtr CreateJobObject(IntPtr attributes, string name);
+    [DllImport("kernel32.dll", EntryPoint = "SetInformationJobObject", SetLastError = true)]
+    private static extern bool SetInformationJobObject(IntPtr job, RunState infoClass, IntPtr info, uint length);
+    [DllImport("kernel32.dll", EntryPoint = "AssignProcessToJobObject", SetLastError = true)]
+    private static extern bool AssignProcessToJobObject(IntPtr job, IntPtr process);
+    private static readonly IntPtr jobHandle;
     static ProcessJobGuard()
     {
-        if (!global::System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(global::System.Runtime.InteropServices.OSPlatform.Windows))
+        if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
         {
             return;
         }
         // Version 6.2 is the minimum here; on older Windows the guard does nothing and jobHandle
         // stays zero.
-        if (global::System.Environment.OSVersion.Version < new global::System.Version(6, 2))
+        if (Environment.OSVersion.Version < new Version(6, 2))
         {
             return;
         }
         // Adding the process id to the name gives each running instance its own job object.
-        var jobName = StringTable.GetString0() + global::System.Diagnostics.Process.GetCurrentProcess().Id;
-        jobHandle = CreateJobObject(global::System.IntPtr.Zero, jobName);
+        var jobName = StringTable.GetString0() + Process.GetCurrentProcess().Id;
+        jobHandle = CreateJobObject(IntPtr.Zero, jobName);
         var info = new StreamInfo();
         info.Options = OptionFlags.Extended;
         var snapshot = new Snapshot
@@ -37,33 +40,33 @@ public static class ProcessJobGuard
         };
         // The buffer size comes from the marshalled Snapshot layout, and the same size is passed
         // as the length argument, so the two always agree.
-        var size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(Snapshot));
-        var buffer = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+        var size = Marshal.SizeOf(typeof(Snapshot));
+        var buffer = Marshal.AllocHGlobal(size);
         try
         {
-            global::System.Runtime.InteropServices.Marshal.StructureToPtr(snapshot, buffer, false);
+            Marshal.StructureToPtr(snapshot, buffer, false);
             // A false return becomes a Win32Exception built from the last error; because it is
             // thrown from the static constructor, it reaches callers as a
             // TypeInitializationException.
             if (!SetInformationJobObject(jobHandle, RunState.Limited, buffer, (uint)size))
             {
-                throw new global::System.ComponentModel.Win32Exception();
+                throw new Win32Exception();
             }
         }
         finally
         {
             // The job has already copied the data by the time the call returns, so the unmanaged
             // buffer is freed on every path.
-            global::System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            Marshal.FreeHGlobal(buffer);
         }
     }
     /// <summary>
     /// Puts the process into this program's job, so it ends with the program; without a job
     /// (not Windows 6.2 or later) nothing is done.
     /// </summary>
-    public static void AssignProcess(global::System.Diagnostics.Process process)
+    public static void AssignProcess(Process process)
     {
-        if (jobHandle != global::System.IntPtr.Zero)
+        if (jobHandle != IntPtr.Zero)
         {
             AssignProcessToJobObject(jobHandle, process.Handle);
         }
