@@ -1,8 +1,8 @@
-using global::App.Recording;
-using global::Icon.Elements.Common;
-using global::Icon.Elements.Common.InputBackup;
-using global::Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
-using global::Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
+using App.Recording;
+using Icon.Elements.Common;
+using Icon.Elements.Common.InputBackup;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Inputs;
+using Icon.Elements.Waves.RawWaveProcessingService.Conf.Outputs;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -13,7 +13,7 @@ namespace Hosting;
 /// </summary>
 public class DriverSetup : ITargetRegistry
 {
-    private global::Icon.Elements.Common.InputBackup.InputBackupConfigurationV2 configuration;
+    private InputBackupConfigurationV2 configuration;
     private byte[] header;
     private readonly List<IPointTarget<FileEntry>> drivers = new List<IPointTarget<FileEntry>>();
     /// <summary>
