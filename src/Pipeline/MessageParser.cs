@@ -70,7 +70,7 @@ internal class MessageParser(byte[] data)
         // messages are rejected before HeaderRecord is built.
         if(message.GetRecordType() == 0xF)
         {
-            if(data.Length < 2)
+            if(data.Length < HeaderRecord.HeaderLength)
             {
                 return null;
             }
@@ -80,106 +80,106 @@ internal class MessageParser(byte[] data)
         // creates.
         switch(message.GetRecordType())
         {
-            case 0xF20:
+            case SpectrumRecord.SpectrumTypeId:
             {
-                if(data.Length < 161)
+                if(data.Length < SpectrumRecord.SpectrumLength)
                 {
                     return null;
                 }
                 return new SpectrumRecord(data);
             }
-            case 0xF21:
+            case DirectionalRecord.DirectionalTypeId:
             {
-                if(data.Length < 309)
+                if(data.Length < DirectionalRecord.DirectionalLength)
                 {
                     return null;
                 }
                 return new DirectionalRecord(data);
             }
-            case 0xF22:
-            case 0xF28:
+            case CurrentProfileRecord.RecordType:
+            case CurrentProfileRecord.AlternateRecordType:
             {
-                if(data.Length < 459)
+                if(data.Length < CurrentProfileRecord.MinimumLength)
                 {
                     return null;
                 }
                 return new CurrentProfileRecord(data);
             }
-            case 0xF23:
+            case StatusRecord.RecordType:
             {
-                if(data.Length < 22)
+                if(data.Length < StatusRecord.MinimumLength)
                 {
                     return null;
                 }
                 return new StatusRecord(data);
             }
-            case 0xF25:
+            case ParametricRecord.ParametricTypeId:
             {
-                if(data.Length < 27)
+                if(data.Length < ParametricRecord.ParametricLength)
                 {
                     return null;
                 }
                 return new ParametricRecord(data);
             }
-            case 0xF26:
+            case SummaryRecord.SummaryTypeId:
             {
-                if(data.Length < 25)
+                if(data.Length < SummaryRecord.SummaryLength)
                 {
                     return null;
                 }
                 return new SummaryRecord(data);
             }
-            case 0xF80:
+            case PositionRecord.PositionTypeId:
             {
-                if(data.Length < 14)
+                if(data.Length < PositionRecord.PositionLength)
                 {
                     return null;
                 }
                 return new PositionRecord(data);
             }
-            case 0xF81:
+            case WaterTemperatureRecord.RecordType:
             {
-                if(data.Length < 10)
+                if(data.Length < WaterTemperatureRecord.MinimumLength)
                 {
                     return null;
                 }
                 return new WaterTemperatureRecord(data);
             }
-            case 0xF82:
+            case CurrentRecord.CurrentTypeId:
             {
-                if(data.Length < 29)
+                if(data.Length < CurrentRecord.CurrentLength)
                 {
                     return null;
                 }
                 return new CurrentRecord(data);
             }
-            case 0xFB0:
+            case SensorRecord.RecordType:
             {
-                if(data.Length < 30)
+                if(data.Length < SensorRecord.MinimumLength)
                 {
                     return null;
                 }
                 return new SensorRecord(data);
             }
-            case 0xFC0:
+            case CalibrationRecord.CalibrationTypeId:
             {
-                if(data.Length < 63)
+                if(data.Length < CalibrationRecord.CalibrationLength)
                 {
                     return null;
                 }
                 return new CalibrationRecord(data);
             }
-            case 0xFC1:
+            case SpectralMomentRecord.SpectralTypeId:
             {
-                if(data.Length < 67)
+                if(data.Length < SpectralMomentRecord.SpectralLength)
                 {
                     return null;
                 }
                 return new SpectralMomentRecord(data);
             }
-            case 0xFC3:
+            case BatteryRecord.BatteryTypeId:
             {
-                if(data.Length < 9)
+                if(data.Length < BatteryRecord.BatteryLength)
                 {
                     return null;
                 }

@@ -38,7 +38,7 @@ internal class CurrentProfileRecord : TimestampedRecord
         {
             // The sign of the north component depends on the record type: 3874 negates it and 3880
             // keeps it.
-            return (owner.GetRecordType() == 3874 ? -1 : 1) * MessageParser.ScaleWithSentinel(owner.ReadBits(72 + (36 * cellIndex) + 12, 12, true), 1.0 / 2047, 0, 12);
+            return (owner.GetRecordType() == RecordType ? -1 : 1) * MessageParser.ScaleWithSentinel(owner.ReadBits(72 + (36 * cellIndex) + 12, 12, true), 1.0 / 2047, 0, 12);
         }
 
         public double GetEchoIntensity()
