@@ -21,10 +21,10 @@ internal class MessageParser(byte[] data)
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public byte GetRecordVersion()
+    public byte GetChecksum()
     {
-        // The low nibble of the first byte holds the version, and Parse compares it with the 4-bit
-        // checksum.
+        // The low nibble of the first byte holds the checksum, and Parse compares it with the 4-bit
+        // checksum it computes.
         return (byte)(Data[0] & 0xf);
     }
 
@@ -62,7 +62,7 @@ internal class MessageParser(byte[] data)
         {
             return null;
         }
-        if(message.GetRecordVersion() != message.ComputeChecksum())
+        if(message.GetChecksum() != message.ComputeChecksum())
         {
             return null;
         }

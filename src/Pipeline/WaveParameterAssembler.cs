@@ -21,13 +21,12 @@ namespace Pipeline
             Point<StandardWaveParameters> result = null;
             // A new timestamp closes the group in progress, so a partial set is emitted for the
             // old time before the new record is stored.
-            if ( time.HasValue && time.Value != ( ( TimestampedRecord )record ).GetRecordVersion() )
+            if ( time.HasValue && time.Value != ( ( TimestampedRecord )record ).GetTimestamp() )
             {
                 result = Assemble();
             }
-            // The cast selects the base Unix-time field, because subclasses hide GetRecordVersion
-            // with members of other types.
-            time = ( ( TimestampedRecord )record ).GetRecordVersion();
+            // Every accepted kind is a TimestampedRecord, and its Unix time keys the group.
+            time = ( ( TimestampedRecord )record ).GetTimestamp();
             if ( record is SpectrumRecord )
             {
                 spectrum = ( SpectrumRecord )record;
@@ -64,7 +63,7 @@ namespace Pipeline
             // fields at their defaults.
             if ( parametric != null )
             {
-                standardWaveParameters.H4rm0_m = parametric.ComputeChecksum();
+                standardWaveParameters.H4rm0_m = parametric.H4rm0();
                 // Angles arrive in radians, so the factor 180/PI turns 3.14159 into 180.
                 standardWaveParameters.PeakDir_deg = parametric.PeakDirection() * 180 / Math.PI;
                 standardWaveParameters.PeakSpread_deg = parametric.PeakSpread() * 180 / Math.PI;
@@ -81,7 +80,7 @@ namespace Pipeline
             if ( summary != null )
             {
                 standardWaveParameters.H4rms_m = summary.H4rms();
-                standardWaveParameters.Hmax_m = summary.GetRecordVersion();
+                standardWaveParameters.Hmax_m = summary.Hmax();
                 standardWaveParameters.Tz_s = summary.Tz();
             }
             if ( spectrum != null )
@@ -118,12 +117,12 @@ namespace Pipeline
             {
                 CentralFrequency_Hz = CentralFrequency( index ),
                 Width_Hz = BandWidth( index ),
-                SpectralDensity_M2pHz = spectrum.ReadUInt16( index ) * spectrum.ComputeChecksum(),
-                DirectionFrom_deg = directional?.ReadUInt16( index ).MeanDirection() * 180 / Math.PI,
-                Spread_deg = directional?.ReadUInt16( index ).DirectionalSpread() * 180 / Math.PI,
-                SecondNormalizedMoment = currentProfile?.ReadUInt16( index ).GetNorthVelocity(),
-                SecondMoment = currentProfile?.ReadUInt16( index ).GetEastVelocity(),
-                ShapeFactor = currentProfile?.ReadUInt16( index ).GetEchoIntensity()
+                SpectralDensity_M2pHz = spectrum.RelativeDensity( index ) * spectrum.DensityScale(),
+                DirectionFrom_deg = directional?.Bin( index ).MeanDirection() * 180 / Math.PI,
+                Spread_deg = directional?.Bin( index ).DirectionalSpread() * 180 / Math.PI,
+                SecondNormalizedMoment = currentProfile?.Cell( index ).GetSecondNormalizedMoment(),
+                SecondMoment = currentProfile?.Cell( index ).GetSecondMoment(),
+                ShapeFactor = currentProfile?.Cell( index ).GetShapeFactor()
             };
         }
 

@@ -16,7 +16,7 @@ namespace TelemetryRecords
         /// <summary>
         /// Raw units are weeks, so raw 3 gives 1,814,400 seconds.
         /// </summary>
-        public new TimeSpan GetRecordVersion()
+        public TimeSpan GetOperationalLife()
         {
             double num = MessageParser.ScaleLinear( ReadBits( 64, 8, false ), 604800, 0, 8 );
             if ( !double.IsNaN( num ) )
@@ -29,10 +29,10 @@ namespace TelemetryRecords
 
         public override void Apply( StandardWaveParameters parameters )
         {
-            if ( GetRecordVersion() != TimeSpan.MinValue )
+            if ( GetOperationalLife() != TimeSpan.MinValue )
             {
                 // Dividing TotalDays by 7 gives back the raw week count.
-                parameters.Battery_OperationalLife_weeks = GetRecordVersion().TotalDays / 7;
+                parameters.Battery_OperationalLife_weeks = GetOperationalLife().TotalDays / 7;
             }
         }
     }

@@ -12,11 +12,11 @@ internal class CurrentProfileRecord : TimestampedRecord
     {
         // Constructing the record reads the first cell, so a message with too few bits makes the
         // constructor throw.
-        var northVelocity = ReadUInt16(0).GetNorthVelocity();
+        var secondNormalizedMoment = Cell(0).GetSecondNormalizedMoment();
 
     }
 
-    public ProfileCell ReadUInt16(int index)
+    public ProfileCell Cell(int index)
     {
         return new ProfileCell(this, index);
     }
@@ -26,24 +26,24 @@ internal class CurrentProfileRecord : TimestampedRecord
         readonly CurrentProfileRecord owner = record;
         readonly int cellIndex = index;
 
-        public double GetEastVelocity()
+        public double GetSecondMoment()
         {
-            // Each profile cell is 36 bits after a 72-bit header: east, north and echo, 12 bits
-            // each. Cell 2 starts at bit 144.
+            // Each profile cell is 36 bits after a 72-bit header: second moment, second normalised
+            // moment and shape factor, 12 bits each. Cell 2 starts at bit 144.
             return MessageParser.ScaleWithSentinel(owner.ReadBits(72 + (36 * cellIndex), 12, true), 1.0 / 2047, 0, 12);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public double GetNorthVelocity()
+        public double GetSecondNormalizedMoment()
         {
-            // The sign of the north component depends on the record type: 3874 negates it and 3880
-            // keeps it.
+            // The sign of the second normalised moment depends on the record type: 3874 negates it
+            // and 3880 keeps it.
             return (owner.GetRecordType() == RecordType ? -1 : 1) * MessageParser.ScaleWithSentinel(owner.ReadBits(72 + (36 * cellIndex) + 12, 12, true), 1.0 / 2047, 0, 12);
         }
 
-        public double GetEchoIntensity()
+        public double GetShapeFactor()
         {
-            // Echo runs from 0 for raw 0 to 25 for raw 4093; raw 4095 gives NaN.
+            // The shape factor runs from 0 for raw 0 to 25 for raw 4093; raw 4095 gives NaN.
             return MessageParser.ScaleExponential(owner.ReadBits(72 + (36 * cellIndex) + 24, 12, false), 25, 2121.5841, 12);
         }
     }

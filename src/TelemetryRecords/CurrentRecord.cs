@@ -17,14 +17,14 @@ namespace TelemetryRecords
         }
 
         /// <summary>
-        /// Bytes 8 to 15 are read as text and hide the base timestamp.
+        /// Bytes 8 to 15 are read as text.
         /// </summary>
-        public new string GetRecordVersion()
+        public string GetRecordVersion()
         {
             return ReadString( 8, 8 );
         }
 
-        public new double ComputeChecksum()
+        public double CurrentSpeed()
         {
             return MessageParser.ScaleLinear(
                 ReadBits( 128, 12, false ),
@@ -137,9 +137,9 @@ namespace TelemetryRecords
         /// </summary>
         public override void Apply( StandardWaveParameters parameters )
         {
-            if ( !double.IsNaN( ComputeChecksum() ) )
+            if ( !double.IsNaN( CurrentSpeed() ) )
             {
-                parameters.Current_Speed_mps = ComputeChecksum();
+                parameters.Current_Speed_mps = CurrentSpeed();
             }
             if ( !double.IsNaN( CurrentDirection() ) )
             {

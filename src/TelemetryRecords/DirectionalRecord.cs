@@ -22,7 +22,7 @@ namespace TelemetryRecords
         /// <summary>
         /// Returns a view over one bin rather than a number; the index must be 0 to 99.
         /// </summary>
-        public DirectionBin ReadUInt16( int index )
+        public DirectionBin Bin( int index )
         {
             return new DirectionBin( this, index );
         }

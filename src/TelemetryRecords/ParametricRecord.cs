@@ -19,9 +19,9 @@ namespace TelemetryRecords
             return MessageParser.ScaleLinear( ReadBits( 64, 8, false ), 1, 0, 8 );
         }
 
-        public double ComputeChecksum()
+        public double H4rm0()
         {
-            // 12 bits at a 0.01 step give 0 to 40.95; the assembler uses this value as H4rm0.
+            // 12 bits at a 0.01 step give 0 to 40.95.
             return MessageParser.ScaleLinear( ReadBits( 72, 12, false ), 0.01, 0, 12 );
         }
 

@@ -16,7 +16,7 @@ namespace TelemetryRecords
         {
         }
 
-        public double GetRecordVersion()
+        public double GetLatitude()
         {
             // Radians per count; the degree conversion happens in Apply.
             return MessageParser.ScaleWithSentinel(
@@ -26,7 +26,7 @@ namespace TelemetryRecords
                 24 );
         }
 
-        public double ComputeChecksum()
+        public double GetLongitude()
         {
             return MessageParser.ScaleWithSentinel(
                 ReadInt24( 11 ),
@@ -40,13 +40,13 @@ namespace TelemetryRecords
         /// </summary>
         public override void Apply( StandardWaveParameters parameters )
         {
-            if ( !double.IsNaN( GetRecordVersion() ) )
+            if ( !double.IsNaN( GetLatitude() ) )
             {
-                parameters.SensorLatitude_degN = GetRecordVersion() * 180 / Math.PI;
+                parameters.SensorLatitude_degN = GetLatitude() * 180 / Math.PI;
             }
-            if ( !double.IsNaN( ComputeChecksum() ) )
+            if ( !double.IsNaN( GetLongitude() ) )
             {
-                parameters.SensorLongitude_degE = ComputeChecksum() * 180 / Math.PI;
+                parameters.SensorLongitude_degE = GetLongitude() * 180 / Math.PI;
             }
         }
     }

@@ -14,18 +14,18 @@ namespace TelemetryRecords
         {
         }
 
-        public new double GetRecordVersion()
+        public double GetRecordVersion()
         {
             return MessageParser.ScaleLinear( ReadBits( 64, 8, false ), 1, 0, 8 );
         }
 
-        public new double ComputeChecksum()
+        public double DensityScale()
         {
             // This scale factor multiplies every bin's density in the assembler.
             return MessageParser.ScaleExponential( ReadBits( 72, 12, false ), 5000, 200, 12 );
         }
 
-        public double ReadUInt16( int index )
+        public double RelativeDensity( int index )
         {
             // Bin index must be 0 to 99; larger indexes read past the 161-byte record.
             return MessageParser.ScaleExponential( ReadBits( 88 + ( 12*index ),

@@ -14,9 +14,9 @@ namespace TelemetryRecords
         {
         }
 
-        public double GetRecordVersion()
+        public double Hmax()
         {
-            // The assembler uses this field as Hmax; 12 bits at a 0.01 step give up to 40.95.
+            // 12 bits at a 0.01 step give up to 40.95.
             return MessageParser.ScaleLinear( ReadBits( 64, 12, false ), 0.01, 0, 12 );
         }
 

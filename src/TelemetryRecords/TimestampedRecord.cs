@@ -12,7 +12,7 @@ namespace TelemetryRecords
         {
         }
 
-        public DateTimeOffset GetRecordVersion()
+        public DateTimeOffset GetTimestamp()
         {
             // This timestamp is the key that groups records into one parameter set.
             return DateTimeOffset.FromUnixTimeSeconds( ReadUInt32( 2 ) );

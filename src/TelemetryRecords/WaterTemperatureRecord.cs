@@ -14,19 +14,19 @@ internal class WaterTemperatureRecord : TimestampedRecord
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public double GetRecordVersion()
+    public double GetTemperature()
     {
         // Raw hundredths of a kelvin; 29315 gives 293.15 K, which Apply turns into 20 degC.
-        return MessageParser.ScaleLinear((long)ReadUInt16(8), 1.0/100, 0, 16);
+        return MessageParser.ScaleLinear(ReadUInt16(8), 1.0/100, 0, 16);
 
     }
 
     public override void Apply(Icon.Elements.Waves.StandardWaveParameters parameters)
     {
         // A NaN no-data value leaves the existing water temperature unchanged.
-        if (!Double.IsNaN(GetRecordVersion()))
+        if (!Double.IsNaN(GetTemperature()))
         {
-            parameters.WaterTemperature_degC = (GetRecordVersion() - 273.15); 
+            parameters.WaterTemperature_degC = (GetTemperature() - 273.15); 
         }
     }
 }
