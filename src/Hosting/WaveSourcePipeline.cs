@@ -45,10 +45,10 @@ public partial class WaveSourcePipeline
         {
             var processor = new Pipeline.SeriesProcessor(this.module.WaveProcessingConfiguration);
             processor.Attach(this.Source.Handler.Context(), this.Name);
-            this.AddStatus("Skewness", () => processor.Current.InitStatus());
-            this.AddStatus("Data portion", () => processor.Current.RateStatus());
-            this.AddStatus("Gaps", () => processor.Current.CompleteStatus());
-            this.AddStatus("Data frequency", () => processor.Current.SkipStatus());
+            this.AddStatus("Skewness", () => processor.Current.SkewnessStatus());
+            this.AddStatus("Data portion", () => processor.Current.DataPortionStatus());
+            this.AddStatus("Gaps", () => processor.Current.GapsStatus());
+            this.AddStatus("Data frequency", () => processor.Current.DataFrequencyStatus());
             processor.Output.LinkTo(parameterSink, link);
             ITargetBlock<Point<SeaSurfaceElevationValue>> target = processor.Output;
             if (this.module.SpikeFilter != null)

@@ -9,7 +9,7 @@ using MathNet.Numerics.IntegralTransforms;
 
 namespace Pipeline
 {
-    public class SeriesProcessor : App.Recording.SampledAggregator<SeaSurfaceElevationValue, StandardWaveParameters>, App.Recording.IEventSource<SeriesProcessor.StatusCallbacks2>
+    public class SeriesProcessor : App.Recording.SampledAggregator<SeaSurfaceElevationValue, StandardWaveParameters>, App.Recording.IEventSource<SeriesProcessor.StatusCallbacks>
     {
         private readonly WaveProcessingConfiguration configuration;
 
@@ -18,7 +18,7 @@ namespace Pipeline
             this.configuration = configuration;
             // These are the initial statuses before any data is seen. Each later step replaces its
             // own callback and raises ProcessingCompleted.
-            GetFirstValue = new StatusCallbacks2() { InitStatus = () => StatusValues.SkewnessCriteriaUnknown, RateStatus = () => StatusValues.SufficientDataRequired(configuration.MinDataPortion), CompleteStatus = () => StatusValues.GapsUnknown, SkipStatus = () => StatusValues.DataFrequencyUnknown };
+            Status = new StatusCallbacks() { SkewnessStatus = () => StatusValues.SkewnessCriteriaUnknown, DataPortionStatus = () => StatusValues.SufficientDataRequired(configuration.MinDataPortion), GapsStatus = () => StatusValues.GapsUnknown, DataFrequencyStatus = () => StatusValues.DataFrequencyUnknown };
         }
 
         protected override TimeSpan Interval { get { return TimeSpan.FromSeconds(configuration.OutputInterval_Seconds); } }
@@ -35,7 +35,7 @@ namespace Pipeline
                 // One second is 10,000,000 ticks, and the division truncates toward zero. For
                 // example, 4 Hz gives 2,500,000 ticks (0.25 s), and 3 Hz gives 3,333,333 ticks.
                 dataPeriod = TimeSpan.FromTicks((long)(TimeSpan.FromSeconds(1).Ticks / configuration.InputDataFrequency_Hz.Value));
-                GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyConfigured(configuration.InputDataFrequency_Hz.Value);
+                Status.DataFrequencyStatus = () => StatusValues.DataFrequencyConfigured(configuration.InputDataFrequency_Hz.Value);
                 OnProcessingCompleted(this, EventArgs.Empty);
                 return true;
             }
@@ -52,8 +52,8 @@ namespace Pipeline
             // spacing. Fewer points leave the rate undetected.
             if (intervals.Count < 50)
             {
-                PointsBadlyIdentified?.Notify(1);
-                GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyReason;
+                DataFrequencyNotIdentified?.Notify(1);
+                Status.DataFrequencyStatus = () => StatusValues.DataFrequencyTooFewValues;
                 OnProcessingCompleted(this, EventArgs.Empty);
                 return false;
             }
@@ -81,14 +81,14 @@ namespace Pipeline
                 dataPeriod = TimeSpan.FromSeconds(2);
             else
             {
-                PointsBadlyIdentified?.Notify(1);
-                GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyUnsupported(dataFrequency);
+                DataFrequencyNotIdentified?.Notify(1);
+                Status.DataFrequencyStatus = () => StatusValues.DataFrequencyUnsupported(dataFrequency);
                 OnProcessingCompleted(this, EventArgs.Empty);
                 return false;
             }
 
             var sampleInterval = dataPeriod;
-            GetFirstValue.SkipStatus = () => StatusValues.DataFrequencyDetected(dataFrequency, sampleInterval);
+            Status.DataFrequencyStatus = () => StatusValues.DataFrequencyDetected(dataFrequency, sampleInterval);
             OnProcessingCompleted(this, EventArgs.Empty);
 
             return true;
@@ -97,7 +97,7 @@ namespace Pipeline
         // output quality control eligible and process into a new spectrum packet
         protected override void Emit(DateTimeOffset outputPeriodStart, TimeSpan dataPeriod, Point<SeaSurfaceElevationValue>[] points, LinkedList<Point<StandardWaveParameters>> filteredPoints)
         {
-            PointVolume?.Notify(1);
+            WindowsProcessed?.Notify(1);
 
             // Missing points become NaN. All later steps treat NaN as a gap.
             var preFilterSSE = Array.ConvertAll(points, p => p?.Value.SurfaceElevation_m ?? double.NaN);
@@ -113,7 +113,7 @@ namespace Pipeline
 
             var dataPortion = (double)countSSE / points.Length;
             var timeSpanSufficient = dataPortion >= configuration.MinDataPortion;
-            GetFirstValue.RateStatus = () =>
+            Status.DataPortionStatus = () =>
                 StatusValues.SufficientDataNow(timeSpanSufficient, $"{dataPortion * 100:N}% valid values, {(1 - dataPortion) * 100:N}% missing");
             OnProcessingCompleted(this, EventArgs.Empty);
 
@@ -121,7 +121,7 @@ namespace Pipeline
             // blank-record decision, so the status always reflects the current window.
             var skewness = Skewness(sseWithoutSkips);
             var skewnessCriteria = skewness >= configuration.MinSkewness && skewness <= configuration.MaxSkewness;
-            GetFirstValue.InitStatus = () => StatusValues.SkewnessCriteria(skewnessCriteria);
+            Status.SkewnessStatus = () => StatusValues.SkewnessCriteria(skewnessCriteria);
             OnProcessingCompleted(this, EventArgs.Empty);
 
             // When a criterion fails and blank records are enabled, the record still goes out,
@@ -262,46 +262,44 @@ namespace Pipeline
 
         private bool SpectrumGapsAreFilled(TimeSpan interval, double[] data, bool countGapsAfterNormalization)
         {
-            // Despite the names, previousValueIndex ends up holding the first valid index and
-            // firstValueIndex the last valid index seen.
-            var previousValueIndex = -1;
-            var firstValueIndex = -1;
+            var firstValidIndex = -1;
+            var lastValidIndex = -1;
             for (int i = 0; i < data.Length; i++)
             {
                 if (double.IsNaN(data[i])) continue;
-                if (previousValueIndex == -1) previousValueIndex = i;
-                // For the first valid sample, firstValueIndex is still −1, so the leading gap is
+                if (firstValidIndex == -1) firstValidIndex = i;
+                // For the first valid sample, lastValidIndex is still −1, so the leading gap is
                 // counted too. For example, at 0.5 s with the first value at index 3, the gap is
                 // 0.5 × 4 = 2 s.
-                var gapLength = interval.TotalSeconds * (i - firstValueIndex);
+                var gapLength = interval.TotalSeconds * (i - lastValidIndex);
 
                 if (gapLength > configuration.SpectralMaxInfillGap_Seconds)
                 {
                     if (countGapsAfterNormalization)
                     {
-                        GetFirstValue.CompleteStatus = () => StatusValues.GapLongerThanMax(gapLength, configuration.SpectralMaxInfillGap_Seconds);
+                        Status.GapsStatus = () => StatusValues.GapLongerThanMax(gapLength, configuration.SpectralMaxInfillGap_Seconds);
                         OnProcessingCompleted(this, EventArgs.Empty);
                     }
                     return false;
                 }
 
-                if (firstValueIndex != -1)
+                if (lastValidIndex != -1)
                 {
-                    for (int j = firstValueIndex + 1; j < i; j++)
+                    for (int j = lastValidIndex + 1; j < i; j++)
                     {
                         // This is linear interpolation across the interior gap, written into the
                         // caller's array.
-                        data[j] = data[firstValueIndex] + (data[i] - data[firstValueIndex]) * (j - firstValueIndex) / (i - firstValueIndex);
+                        data[j] = data[lastValidIndex] + (data[i] - data[lastValidIndex]) * (j - lastValidIndex) / (i - lastValidIndex);
                     }
                 }
-                firstValueIndex = i;
+                lastValidIndex = i;
             }
 
-            if (previousValueIndex == -1)
+            if (firstValidIndex == -1)
             {
                 if (countGapsAfterNormalization)
                 {
-                    GetFirstValue.CompleteStatus = () => StatusValues.InputDataNo8HzValues;
+                    Status.GapsStatus = () => StatusValues.InputDataNo8HzValues;
                     OnProcessingCompleted(this, EventArgs.Empty);
                 }
                 return false;
@@ -309,11 +307,11 @@ namespace Pipeline
 
             // This rejects a single valid value, because the end extrapolation below needs two
             // neighbouring values.
-            if (previousValueIndex == firstValueIndex && (previousValueIndex != 0 || firstValueIndex != data.Length - 1))
+            if (firstValidIndex == lastValidIndex && (firstValidIndex != 0 || lastValidIndex != data.Length - 1))
             {
                 if (countGapsAfterNormalization)
                 {
-                    GetFirstValue.CompleteStatus = () => StatusValues.InputDataInsufficient;
+                    Status.GapsStatus = () => StatusValues.InputDataInsufficient;
                     OnProcessingCompleted(this, EventArgs.Empty);
                 }
                 return false;
@@ -321,34 +319,34 @@ namespace Pipeline
 
             // This counts the samples from the last valid one to the end. For example, at 0.5 s
             // with 1024 samples and the last value at 1020, the result is 2 s.
-            var endGapLength = interval.TotalSeconds * (data.Length - firstValueIndex);
+            var endGapLength = interval.TotalSeconds * (data.Length - lastValidIndex);
 
             if (endGapLength > configuration.SpectralMaxInfillGap_Seconds)
             {
                 if (countGapsAfterNormalization)
                 {
-                    GetFirstValue.CompleteStatus = () => StatusValues.GapLongerThanMax(endGapLength, configuration.SpectralMaxInfillGap_Seconds);
+                    Status.GapsStatus = () => StatusValues.GapLongerThanMax(endGapLength, configuration.SpectralMaxInfillGap_Seconds);
                     OnProcessingCompleted(this, EventArgs.Empty);
                 }
                 return false;
             }
 
-            for (int j = 0; j < previousValueIndex; j++)
+            for (int j = 0; j < firstValidIndex; j++)
             {
                 // This extends the slope between the first two values backward to the start. Index
-                // previousValueIndex + 1 is valid here because interior gaps are already filled.
-                data[j] = data[previousValueIndex] - (previousValueIndex - j) * (data[previousValueIndex + 1] - data[previousValueIndex]);
+                // firstValidIndex + 1 is valid here because interior gaps are already filled.
+                data[j] = data[firstValidIndex] - (firstValidIndex - j) * (data[firstValidIndex + 1] - data[firstValidIndex]);
             }
 
-            for (int i = firstValueIndex + 1; i < data.Length; i++)
+            for (int i = lastValidIndex + 1; i < data.Length; i++)
             {
                 // This extends the slope of the last two values forward to the end.
-                data[i] = data[firstValueIndex] + (i - firstValueIndex) * (data[firstValueIndex] - data[firstValueIndex - 1]);
+                data[i] = data[lastValidIndex] + (i - lastValidIndex) * (data[lastValidIndex] - data[lastValidIndex - 1]);
             }
 
             if (countGapsAfterNormalization)
             {
-                GetFirstValue.CompleteStatus = () => StatusValues.NoGaps;
+                Status.GapsStatus = () => StatusValues.NoGaps;
                 OnProcessingCompleted(this, EventArgs.Empty);
             }
             return true;
@@ -363,12 +361,12 @@ namespace Pipeline
         private double Window(Complex[] data)
         {
             var rawEnergy = data.Sum(d => d.Real * d.Real);
-            var normFactorSSE = configuration.WindowFunctionPortion * data.Length;
+            var taperLength = configuration.WindowFunctionPortion * data.Length;
 
-            for (int i = 0; i < normFactorSSE; i++)
+            for (int i = 0; i < taperLength; i++)
             {
-                // The factor rises from 0 at i = 0 and would reach 1 at i = normFactorSSE.
-                var component = (1 - Math.Cos(i * Math.PI / 2 / normFactorSSE));
+                // The factor rises from 0 at i = 0 and would reach 1 at i = taperLength.
+                var component = (1 - Math.Cos(i * Math.PI / 2 / taperLength));
                 data[i] *= component;
                 data[data.Length - 1 - i] *= component;
             }
@@ -379,21 +377,21 @@ namespace Pipeline
 
         private WaveSpectrum ToSpectrum(TimeSpan interval, SeaSurfaceElevationValue[] data, bool directionalSpectrum)
         {
-            // This is the FFT bin spacing 1 / (N·dt), not a sample rate. For example, with dt =
-            // 0.5 s and N = 2048 it is 1/1024 Hz.
-            var sampleRate = 1 / interval.TotalSeconds / data.Length;
+            // This is the FFT bin spacing 1 / (N·dt). For example, with dt = 0.5 s and N = 2048 it
+            // is 1/1024 Hz.
+            var binSpacing = 1 / interval.TotalSeconds / data.Length;
 
-            var sseSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.SurfaceElevation_m, SpectrumKind.CoSpectrum), sampleRate);
+            var sseSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.SurfaceElevation_m, SpectrumKind.CoSpectrum), binSpacing);
 
 
             double[] eastEastSpectrum, northNorthSpectrum, eastNorthSpectrum, eastSSESpectrum, northSSESpectrum;
             if (directionalSpectrum)
             {
-                eastEastSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.East, v => v.East, SpectrumKind.CoSpectrum), sampleRate);
-                northNorthSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.North, v => v.North, SpectrumKind.CoSpectrum), sampleRate);
-                eastNorthSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.East, v => v.North, SpectrumKind.CoSpectrum), sampleRate);
-                eastSSESpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.East, SpectrumKind.QuadSpectrum), sampleRate);
-                northSSESpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.North, SpectrumKind.QuadSpectrum), sampleRate);
+                eastEastSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.East, v => v.East, SpectrumKind.CoSpectrum), binSpacing);
+                northNorthSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.North, v => v.North, SpectrumKind.CoSpectrum), binSpacing);
+                eastNorthSpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.East, v => v.North, SpectrumKind.CoSpectrum), binSpacing);
+                eastSSESpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.East, SpectrumKind.QuadSpectrum), binSpacing);
+                northSSESpectrum = NarrowSpectrum(CrossSpectrum(data, v => v.SurfaceElevation_m, v => v.North, SpectrumKind.QuadSpectrum), binSpacing);
             }
             else
             {
@@ -428,12 +426,12 @@ namespace Pipeline
                     component.FourierCosine2 = (eastEastSpectrum[i] - northNorthSpectrum[i]) / (component.ShapeFactor * component.ShapeFactor * rawDensity);
                     component.FourierSine2 = 2 * eastNorthSpectrum[i] / (component.ShapeFactor * component.ShapeFactor * rawDensity);
 
-                    var A1 = -component.FourierCosine1.Value;
-                    var A2 = -component.FourierSine1.Value;
+                    var minusA1 = -component.FourierCosine1.Value;
+                    var minusB1 = -component.FourierSine1.Value;
                     // The arguments are passed as (−a1, −b1). The result is therefore rotated and
                     // reversed relative to plain atan2(b1, a1), and DirectionFrom_deg wraps it
                     // into [0, 360).
-                    var angle = Math.Atan2(A1, A2);
+                    var angle = Math.Atan2(minusA1, minusB1);
                     component.FirstMoment = Math.Sqrt(component.FourierCosine1.Value * component.FourierCosine1.Value + component.FourierSine1.Value * component.FourierSine1.Value);
                     component.SecondMoment = component.FourierCosine2 * Math.Cos(2 * angle) + component.FourierSine2 * Math.Sin(2 * angle);
                     component.FirstNormalizedMoment = component.FourierSine1 * Math.Cos(angle) - component.FourierCosine1 * Math.Sin(angle);
@@ -448,25 +446,25 @@ namespace Pipeline
             return spectrum;
         }
 
-        private double[] NarrowSpectrum(double[] spectrum, double interval)
+        private double[] NarrowSpectrum(double[] spectrum, double binSpacing)
         {
             var result = new List<double>();
 
             // Output bins are centred at k·SpectrumBinWidth_Hz and start at one width, which
             // leaves out the DC bin. The loop stops at SpectrumMaxFrequency_Hz or when a bin
             // starts past the last FFT bin.
-            for (double currentFrequency = configuration.SpectrumBinWidth_Hz; currentFrequency - 0.5 * configuration.SpectrumBinWidth_Hz < interval * (spectrum.Length - 0.5) && currentFrequency <= configuration.SpectrumMaxFrequency_Hz; currentFrequency += configuration.SpectrumBinWidth_Hz)
+            for (double currentFrequency = configuration.SpectrumBinWidth_Hz; currentFrequency - 0.5 * configuration.SpectrumBinWidth_Hz < binSpacing * (spectrum.Length - 0.5) && currentFrequency <= configuration.SpectrumMaxFrequency_Hz; currentFrequency += configuration.SpectrumBinWidth_Hz)
             {
                 var value = 0.0;
                 for (int i = 0; i < spectrum.Length; i++)
                 {
-                    var leftBound = interval * (i - 0.5);
-                    var rightBound = interval * (i + 0.5);
+                    var leftBound = binSpacing * (i - 0.5);
+                    var rightBound = binSpacing * (i + 0.5);
 
                     // Each FFT bin is spread evenly over its ±half-spacing range. Only the
                     // overlapping share of that range is added, so total energy is kept when bins
                     // are regrouped.
-                    value += spectrum[i] / interval * Math.Max(0, Math.Min(currentFrequency + 0.5 * configuration.SpectrumBinWidth_Hz, rightBound) - Math.Max(currentFrequency - 0.5 * configuration.SpectrumBinWidth_Hz, leftBound));
+                    value += spectrum[i] / binSpacing * Math.Max(0, Math.Min(currentFrequency + 0.5 * configuration.SpectrumBinWidth_Hz, rightBound) - Math.Max(currentFrequency - 0.5 * configuration.SpectrumBinWidth_Hz, leftBound));
                 }
                 result.Add(value);
             }
@@ -570,14 +568,14 @@ namespace Pipeline
             ProcessingCompleted?.Invoke(sender, args);
         }
 
-        private StatusCallbacks2 vmStatus;
-        public StatusCallbacks2 GetFirstValue { get => vmStatus; private set => vmStatus = value; }
+        private StatusCallbacks status;
+        public StatusCallbacks Status { get => status; private set => status = value; }
 
-        public StatusCallbacks2 Current => GetFirstValue;
+        public StatusCallbacks Current => Status;
         public void Subscribe(EventHandler handler) => ProcessingCompleted += handler;
         public void Unsubscribe(EventHandler handler) => ProcessingCompleted -= handler;
 
-        private App.Recording.INotifier PointVolume, PointsBadlyIdentified, DataSufficiencyCriteriaNotMet, QualityControlCriteriaNotMet, NonSpectralRecords;
+        private App.Recording.INotifier WindowsProcessed, DataFrequencyNotIdentified, DataSufficiencyCriteriaNotMet, QualityControlCriteriaNotMet, NonSpectralRecords;
 
         /// <summary>
         /// Registers the processing counters; the rule flags a nonzero count, except for the
@@ -585,8 +583,8 @@ namespace Pipeline
         /// </summary>
         public void Attach(App.Recording.SourceRegistry registry, string name)
         {
-            PointVolume = registry.Register(name, "Processing", "Windows processed", v => v == 0);
-            PointsBadlyIdentified = registry.Register(name, "Processing", "Data frequency not identified", v => v != 0);
+            WindowsProcessed = registry.Register(name, "Processing", "Windows processed", v => v == 0);
+            DataFrequencyNotIdentified = registry.Register(name, "Processing", "Data frequency not identified", v => v != 0);
             DataSufficiencyCriteriaNotMet = registry.Register(name, "Processing", "Data portion too low", v => v != 0);
             QualityControlCriteriaNotMet = registry.Register(name, "Processing", "Skewness out of range", v => v != 0);
             NonSpectralRecords = registry.Register(name, "Processing", "Gaps too long for a spectrum", v => v != 0);
@@ -601,12 +599,12 @@ namespace Pipeline
             public double Period { get; set; }
         }
 
-        public class StatusCallbacks2
+        public class StatusCallbacks
         {
-            public Func<StatusValue> InitStatus { get; set; }
-            public Func<StatusValue> RateStatus { get; set; }
-            public Func<StatusValue> CompleteStatus { get; set; }
-            public Func<StatusValue> SkipStatus { get; set; }
+            public Func<StatusValue> SkewnessStatus { get; set; }
+            public Func<StatusValue> DataPortionStatus { get; set; }
+            public Func<StatusValue> GapsStatus { get; set; }
+            public Func<StatusValue> DataFrequencyStatus { get; set; }
         }
 
         private enum SpectrumKind

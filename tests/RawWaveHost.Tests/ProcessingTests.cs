@@ -54,7 +54,7 @@ namespace RawWaveHost.Tests
         {
             var (records, processor) = Process(new WaveProcessingConfiguration(), fromDeg: 225);
             var last = records.Last();
-            Assert.StartsWith("100.00% valid values", processor.Current.RateStatus().Value);
+            Assert.StartsWith("100.00% valid values", processor.Current.DataPortionStatus().Value);
             // A sine of height H has Hm0 = 4·sqrt(H²/8) = 2.83 m for H = 2 m.
             Assert.Equal(2 * Math.Sqrt(2), last.H4rm0_m.Value, 2);
             Assert.Equal(10, last.Tp_s.Value, 1);
@@ -74,7 +74,7 @@ namespace RawWaveHost.Tests
             var configuration = new WaveProcessingConfiguration { MinSkewness = minSkewness, OutputBlankRecords = blank };
             var (records, processor) = Process(configuration, dt, 120, gapSeconds);
             var callbacks = processor.Current;
-            var value = (status == "rate" ? callbacks.RateStatus : status == "init" ? callbacks.InitStatus : callbacks.SkipStatus)();
+            var value = (status == "rate" ? callbacks.DataPortionStatus : status == "init" ? callbacks.SkewnessStatus : callbacks.DataFrequencyStatus)();
             Assert.Equal(Stage.Suspended, value.Level);
             if (blankRecord)
                 Assert.True(records.Last().Duration_s == 1200 && records.Last().H4rm0_m == null);
@@ -89,7 +89,7 @@ namespace RawWaveHost.Tests
         {
             var (records, processor) = Process(new WaveProcessingConfiguration(), gapStart: 600, gapSeconds: gapSeconds);
             Assert.Equal(spectrum, records.Last().H4rm0_m.HasValue);
-            Assert.Equal(spectrum ? Stage.Active : Stage.Suspended, processor.Current.CompleteStatus().Level);
+            Assert.Equal(spectrum ? Stage.Active : Stage.Suspended, processor.Current.GapsStatus().Level);
         }
 
         [Theory]

@@ -25,7 +25,7 @@ public static class StatusValues
     public static StatusValue InputDataInsufficient => Make(Stage.Suspended, "Too few valid values", "Insufficient");
 
     public static StatusValue DataFrequencyUnknown => Make(Stage.Created, "Data frequency not known yet", "Unknown");
-    public static StatusValue DataFrequencyReason => Make(Stage.Suspended, "Too few values to detect the data frequency", "Unknown");
+    public static StatusValue DataFrequencyTooFewValues => Make(Stage.Suspended, "Too few values to detect the data frequency", "Unknown");
     public static StatusValue DataFrequencyConfigured(double frequency_Hz) => Make(Stage.Active, $"Data frequency configured: {frequency_Hz} Hz", $"{frequency_Hz} Hz");
     public static StatusValue DataFrequencyDetected(double frequency_Hz, TimeSpan interval) => Make(Stage.Active, $"Data frequency detected: {frequency_Hz:0.##} Hz, sample interval {interval.TotalSeconds} s", $"{1 / interval.TotalSeconds:0.##} Hz");
     public static StatusValue DataFrequencyUnsupported(double frequency_Hz) => Make(Stage.Suspended, $"Data frequency {frequency_Hz:0.##} Hz is not supported", "Unsupported");
