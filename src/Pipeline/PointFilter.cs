@@ -4,16 +4,16 @@ using Icon.Elements.Common;
 namespace Pipeline
 {
   /// <summary>
-  /// Passes samples whose second and third values fall inside the two configured ranges; the first
-  /// value only counts for repeats.
+  /// Passes samples whose pitch and roll fall inside the two configured ranges; the heave only
+  /// counts for repeats.
   /// </summary>
   public class PointFilter : App.Recording.StableValueFilter<SpectralSample>
   {
-    private readonly RangeBounds _narrower;
+    private readonly RangeBounds _bounds;
 
-    public PointFilter(RangeBounds narrower)
+    public PointFilter(RangeBounds bounds)
     {
-      _narrower = narrower;
+      _bounds = bounds;
     }
 
     protected override TimeSpan? Tolerance
@@ -22,13 +22,13 @@ namespace Pipeline
       {
         // Infinity in either direction disables the time parameter instead of throwing in
         // FromSeconds.
-        if (double.IsInfinity(_narrower.Reference))
+        if (double.IsInfinity(_bounds.Tolerance_Seconds))
         {
           return null;
         }
         else
         {
-          return TimeSpan.FromSeconds(_narrower.Reference);
+          return TimeSpan.FromSeconds(_bounds.Tolerance_Seconds);
         }
       }
     }
@@ -38,18 +38,18 @@ namespace Pipeline
       return new Point<SpectralSample>(timestamp);
     }
 
-    protected override bool IsValid(SpectralSample convertedPoint)
+    protected override bool IsValid(SpectralSample sample)
     {
-      // A null SecondValue or ThirdValue makes every comparison false, so such samples are out of
+      // A null Pitch or Roll makes every comparison false, so such samples are out of
       // range.
-      return convertedPoint.SecondValue >= _narrower.LowerFirst && convertedPoint.SecondValue <= _narrower.UpperFirst && convertedPoint.ThirdValue >= _narrower.LowerSecond && convertedPoint.ThirdValue <= _narrower.UpperSecond;
+      return sample.Pitch >= _bounds.MinPitch && sample.Pitch <= _bounds.MaxPitch && sample.Roll >= _bounds.MinRoll && sample.Roll <= _bounds.MaxRoll;
     }
 
-    protected override bool AreEquivalent(SpectralSample convertedPoint, SpectralSample prevConvertedPoint)
+    protected override bool AreEquivalent(SpectralSample first, SpectralSample sample)
     {
       // Two nulls in the same field compare equal, so samples missing the same values count as
       // repeats.
-      return convertedPoint.SecondValue == prevConvertedPoint.SecondValue && convertedPoint.ThirdValue == prevConvertedPoint.ThirdValue && convertedPoint.FirstValue == prevConvertedPoint.FirstValue;
+      return first.Pitch == sample.Pitch && first.Roll == sample.Roll && first.Heave == sample.Heave;
     }
   }
 }

@@ -1,22 +1,22 @@
 namespace Pipeline
 {
   /// <summary>
-  /// Default bounds are unbounded, so a default instance passes every value and leaves Reference
-  /// infinite.
+  /// Default bounds are unbounded, so a default instance passes every value and leaves
+  /// Tolerance_Seconds infinite.
   /// </summary>
   public class RangeBounds
   {
     /// <summary>
-    /// An infinite Reference means no time parameter; any finite value is read as seconds.
+    /// An infinite Tolerance_Seconds means no time parameter; any finite value is read as seconds.
     /// </summary>
-    public double Reference { get; set; } = double.PositiveInfinity;
+    public double Tolerance_Seconds { get; set; } = double.PositiveInfinity;
 
-    public double LowerFirst { get; set; } = double.NegativeInfinity;
+    public double MinPitch { get; set; } = double.NegativeInfinity;
 
-    public double UpperFirst { get; set; } = double.PositiveInfinity;
+    public double MaxPitch { get; set; } = double.PositiveInfinity;
 
-    public double LowerSecond { get; set; } = double.NegativeInfinity;
+    public double MinRoll { get; set; } = double.NegativeInfinity;
 
-    public double UpperSecond { get; set; } = double.PositiveInfinity;
+    public double MaxRoll { get; set; } = double.PositiveInfinity;
   }
 }

@@ -5,45 +5,45 @@ namespace Pipeline
   /// </summary>
   public class SpectralSample
   {
-    private double? _firstValue;
+    private double? _heave;
 
-    private double? _secondValue;
+    private double? _pitch;
 
-    private double? _thirdValue;
+    private double? _roll;
 
-    public double? FirstValue
+    public double? Heave
     {
       get
       {
-        return _firstValue;
+        return _heave;
       }
       set
       {
-        _firstValue = value;
+        _heave = value;
       }
     }
 
-    public double? SecondValue
+    public double? Pitch
     {
       get
       {
-        return _secondValue;
+        return _pitch;
       }
       set
       {
-        _secondValue = value;
+        _pitch = value;
       }
     }
 
-    public double? ThirdValue
+    public double? Roll
     {
       get
       {
-        return _thirdValue;
+        return _roll;
       }
       set
       {
-        _thirdValue = value;
+        _roll = value;
       }
     }
   }

@@ -141,12 +141,12 @@ namespace Pipeline
 
             // Missing heave counts as zero, but missing pitch or roll produces a gap point
             // instead.
-            if (interpolatedOrientation.FirstValue == null)
+            if (interpolatedOrientation.Heave == null)
             {
-                interpolatedOrientation.FirstValue = 0;
+                interpolatedOrientation.Heave = 0;
             }
 
-            if (interpolatedOrientation.SecondValue == null || interpolatedOrientation.ThirdValue == null)
+            if (interpolatedOrientation.Pitch == null || interpolatedOrientation.Roll == null)
             {
                 await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp));
             }
@@ -194,9 +194,9 @@ namespace Pipeline
 
         SeaSurfaceElevationValue CorrectElevation(DateTimeOffset timestamp, SeaSurfaceElevationValue value, SpectralSample sensorMotion)
         {
-            var cIvalueCorHeave = sensorMotion.FirstValue.Value * (_mcConfiguration.InvertHeave ? -1 : 1);
-            var cIvaluePitch = sensorMotion.SecondValue.Value * (_mcConfiguration.InvertPitch ? -1 : 1);
-            var cIvalueRoll = sensorMotion.ThirdValue.Value * (_mcConfiguration.InvertRoll ? -1 : 1);
+            var cIvalueCorHeave = sensorMotion.Heave.Value * (_mcConfiguration.InvertHeave ? -1 : 1);
+            var cIvaluePitch = sensorMotion.Pitch.Value * (_mcConfiguration.InvertPitch ? -1 : 1);
+            var cIvalueRoll = sensorMotion.Roll.Value * (_mcConfiguration.InvertRoll ? -1 : 1);
             // Cosine of pitch times cosine of roll. For example, 10 degrees of both gives about
             // 0.970.
             var tilt = Math.Cos(cIvaluePitch * Math.PI / 180.0) * Math.Cos(cIvalueRoll * Math.PI / 180.0);
@@ -268,28 +268,28 @@ namespace Pipeline
         {
             SpectralSample interpolatedOrientation = new SpectralSample();
             
-            interpolatedOrientation.ThirdValue =
+            interpolatedOrientation.Roll =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.ThirdValue,
+                    first.Value.Roll,
                     second.Timestamp,
-                    second.Value.ThirdValue,
+                    second.Value.Roll,
                     when);
             
-            interpolatedOrientation.SecondValue =
+            interpolatedOrientation.Pitch =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.SecondValue,
+                    first.Value.Pitch,
                     second.Timestamp,
-                    second.Value.SecondValue,
+                    second.Value.Pitch,
                     when);
             
-            interpolatedOrientation.FirstValue =
+            interpolatedOrientation.Heave =
                 InterpolateLinear(
                     first.Timestamp,
-                    first.Value.FirstValue,
+                    first.Value.Heave,
                     second.Timestamp ,
-                    second.Value.FirstValue,
+                    second.Value.Heave,
                     when);
             
             return interpolatedOrientation;

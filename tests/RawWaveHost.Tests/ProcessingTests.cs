@@ -187,7 +187,7 @@ namespace RawWaveHost.Tests
         [Fact]
         public void MotionFilter_PitchOutOfRange_LeavesGap()
         {
-            Assert.Empty(Compensate(new ConfPSMCCDriver(), Bytes(Nmea("PSMCC,20.00,10.00,0.50")), new RangeBounds { LowerFirst = -5, UpperFirst = 5 }));
+            Assert.Empty(Compensate(new ConfPSMCCDriver(), Bytes(Nmea("PSMCC,20.00,10.00,0.50")), new RangeBounds { MinPitch = -5, MaxPitch = 5 }));
         }
 
         private class Inputs : ITargetRegistry, Hosting.ILicenseHandler, Hosting.ISource

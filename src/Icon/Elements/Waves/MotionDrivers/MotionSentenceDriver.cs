@@ -6,9 +6,8 @@ using Pipeline;
 namespace Icon.Elements.Waves.MotionDrivers;
 
 /// <summary>
-/// Decodes one kind of checksummed motion sentence into a motion sample: heave in metres
-/// (FirstValue), pitch (SecondValue) and roll (ThirdValue) in degrees. Other sentences and
-/// fields that do not parse count as errors.
+/// Decodes one kind of checksummed motion sentence into a motion sample: heave in metres, pitch
+/// and roll in degrees. Other sentences and fields that do not parse count as errors.
 /// </summary>
 public class MotionSentenceDriver : ParsedRecordDecoder<SpectralSample>
 {

@@ -28,9 +28,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             {
                 // Roll, pitch and heave follow the two header bytes as little-endian 16-bit
                 // values in 0.01 degree and centimetre steps.
-                ThirdValue = MotionFrameDriver.Int16(d, 2, 0.01),
-                SecondValue = MotionFrameDriver.Int16(d, 4, 0.01),
-                FirstValue = MotionFrameDriver.Int16(d, 6, 0.01)
+                Roll = MotionFrameDriver.Int16(d, 2, 0.01),
+                Pitch = MotionFrameDriver.Int16(d, 4, 0.01),
+                Heave = MotionFrameDriver.Int16(d, 6, 0.01)
             });
         }
     }

@@ -29,9 +29,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             {
                 // Header, length and token, then roll, pitch, yaw (radians) and heave (metres) as
                 // big-endian floats, then a checksum byte.
-                ThirdValue = MotionFrameDriver.Single(d, 3) * 180 / Math.PI,
-                SecondValue = MotionFrameDriver.Single(d, 7) * 180 / Math.PI,
-                FirstValue = MotionFrameDriver.Single(d, 15)
+                Roll = MotionFrameDriver.Single(d, 3) * 180 / Math.PI,
+                Pitch = MotionFrameDriver.Single(d, 7) * 180 / Math.PI,
+                Heave = MotionFrameDriver.Single(d, 15)
             });
         }
     }

@@ -26,9 +26,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PASHR", f => new SpectralSample
             {
                 // time, heading, T, roll, pitch, heave, ...
-                ThirdValue = MotionSentenceDriver.Number(f[3]),
-                SecondValue = MotionSentenceDriver.Number(f[4]),
-                FirstValue = MotionSentenceDriver.Number(f[5])
+                Roll = MotionSentenceDriver.Number(f[3]),
+                Pitch = MotionSentenceDriver.Number(f[4]),
+                Heave = MotionSentenceDriver.Number(f[5])
             });
         }
     }

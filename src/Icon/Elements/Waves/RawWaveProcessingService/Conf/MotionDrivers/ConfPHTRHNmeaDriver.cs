@@ -24,9 +24,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PHTRH", f => new SpectralSample
             {
                 // Each value is followed by its sense: M bow up, T port up, U heave up.
-                SecondValue = MotionSentenceDriver.Number(f[0]) * (f[1] == "M" ? 1 : -1),
-                ThirdValue = MotionSentenceDriver.Number(f[2]) * (f[3] == "T" ? 1 : -1),
-                FirstValue = MotionSentenceDriver.Number(f[4]) * (f[5] == "U" ? 1 : -1)
+                Pitch = MotionSentenceDriver.Number(f[0]) * (f[1] == "M" ? 1 : -1),
+                Roll = MotionSentenceDriver.Number(f[2]) * (f[3] == "T" ? 1 : -1),
+                Heave = MotionSentenceDriver.Number(f[4]) * (f[5] == "U" ? 1 : -1)
             });
         }
     }

@@ -26,8 +26,8 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PRDID", f => new SpectralSample
             {
                 // pitch, roll, heading; no heave.
-                SecondValue = MotionSentenceDriver.Number(f[0]),
-                ThirdValue = MotionSentenceDriver.Number(f[1])
+                Pitch = MotionSentenceDriver.Number(f[0]),
+                Roll = MotionSentenceDriver.Number(f[1])
             });
         }
     }

@@ -26,9 +26,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PSIMSNS", f => new SpectralSample
             {
                 // time, unused, transceiver, transducer, roll, pitch, heave, heading
-                ThirdValue = MotionSentenceDriver.Number(f[4]),
-                SecondValue = MotionSentenceDriver.Number(f[5]),
-                FirstValue = MotionSentenceDriver.Number(f[6])
+                Roll = MotionSentenceDriver.Number(f[4]),
+                Pitch = MotionSentenceDriver.Number(f[5]),
+                Heave = MotionSentenceDriver.Number(f[6])
             });
         }
     }

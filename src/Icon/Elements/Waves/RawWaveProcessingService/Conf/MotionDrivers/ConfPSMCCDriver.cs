@@ -26,9 +26,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PSMCC", f => new SpectralSample
             {
                 // roll, pitch, heave
-                ThirdValue = MotionSentenceDriver.Number(f[0]),
-                SecondValue = MotionSentenceDriver.Number(f[1]),
-                FirstValue = MotionSentenceDriver.Number(f[2])
+                Roll = MotionSentenceDriver.Number(f[0]),
+                Pitch = MotionSentenceDriver.Number(f[1]),
+                Heave = MotionSentenceDriver.Number(f[2])
             });
         }
     }

@@ -28,9 +28,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionSentenceDriver("PSXN", f => new SpectralSample
             {
                 // Columns count from the sentence name as column 0.
-                ThirdValue = MotionSentenceDriver.Number(f[Configuration.RollColumn - 1]),
-                SecondValue = MotionSentenceDriver.Number(f[Configuration.PitchColumn - 1]),
-                FirstValue = MotionSentenceDriver.Number(f[Configuration.HeaveColumn - 1])
+                Roll = MotionSentenceDriver.Number(f[Configuration.RollColumn - 1]),
+                Pitch = MotionSentenceDriver.Number(f[Configuration.PitchColumn - 1]),
+                Heave = MotionSentenceDriver.Number(f[Configuration.HeaveColumn - 1])
             });
         }
     }

@@ -29,9 +29,9 @@ namespace Icon.Elements.Waves.RawWaveProcessingService.Conf.MotionDrivers
             return new MotionFrameDriver("TSS1", @":[0-9A-Fa-f]{6} [ -]\d{4}\w[ -]\d{4} [ -]\d{4}", d => new SpectralSample
             {
                 // Signed heave in centimetres, roll and pitch in 0.01 degree steps.
-                FirstValue = double.Parse(d.Substring(8, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
-                ThirdValue = double.Parse(d.Substring(14, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
-                SecondValue = double.Parse(d.Substring(20, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100
+                Heave = double.Parse(d.Substring(8, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
+                Roll = double.Parse(d.Substring(14, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100,
+                Pitch = double.Parse(d.Substring(20, 5).Replace(" ", ""), CultureInfo.InvariantCulture) / 100
             });
         }
     }
