@@ -38,7 +38,7 @@ namespace Pipeline
         /// <summary>
         /// Counts completed input blocks; the output completes only after both are done.
         /// </summary>
-        int doComplete = 0;
+        int completedInputs = 0;
         LinkedList<Point<SpectralSample>> inputOrientation = new LinkedList<Point<SpectralSample>>();
         LinkedList<Point<SeaSurfaceElevationValue>> inputElevations = new LinkedList<Point<SeaSurfaceElevationValue>>();
         readonly MotionCorrectionConfiguration _mcConfiguration;
@@ -66,14 +66,14 @@ namespace Pipeline
 
             outputBlock = new BufferBlock<Point<SeaSurfaceElevationValue>>(new DataflowBlockOptions() { BoundedCapacity = 1 });
 
-            elevationBlock.Completion.ContinueWith(PreparableTaskComplete);
-            motionBlock.Completion.ContinueWith(PreparableTaskComplete);
+            elevationBlock.Completion.ContinueWith(InputCompleted);
+            motionBlock.Completion.ContinueWith(InputCompleted);
         }
 
-        void PreparableTaskComplete(Task oneOfTwo)
+        void InputCompleted(Task input)
         {
             // Interlocked, because the two completion continuations may run concurrently.
-            if (Interlocked.Increment(ref doComplete) == 2)
+            if (Interlocked.Increment(ref completedInputs) == 2)
             {
                 outputBlock.Complete();
             }
@@ -153,21 +153,21 @@ namespace Pipeline
             else
             {
                 var correctedElevation = this.CorrectElevation(datum.Timestamp, datum.Value, interpolatedOrientation);
-                counters?.Notify(1);
+                elevationsCorrected?.Notify(1);
                 await outputBlock.SendAsync(new Point<SeaSurfaceElevationValue>(datum.Timestamp, correctedElevation));
             }
         }
 
         DateTimeOffset latestMissingDataSent = DateTimeOffset.MinValue;
 
-        App.Recording.INotifier counters;
+        App.Recording.INotifier elevationsCorrected;
 
         /// <summary>
         /// Registers the counter of corrected elevations, flagged when none are corrected.
         /// </summary>
         public void Attach(App.Recording.SourceRegistry registry, string name)
         {
-            counters = registry.Register(name, "Motion compensation", "Elevations corrected", v => v == 0);
+            elevationsCorrected = registry.Register(name, "Motion compensation", "Elevations corrected", v => v == 0);
         }
 
         /// <summary>
@@ -194,12 +194,12 @@ namespace Pipeline
 
         SeaSurfaceElevationValue CorrectElevation(DateTimeOffset timestamp, SeaSurfaceElevationValue value, SpectralSample sensorMotion)
         {
-            var cIvalueCorHeave = sensorMotion.Heave.Value * (_mcConfiguration.InvertHeave ? -1 : 1);
-            var cIvaluePitch = sensorMotion.Pitch.Value * (_mcConfiguration.InvertPitch ? -1 : 1);
-            var cIvalueRoll = sensorMotion.Roll.Value * (_mcConfiguration.InvertRoll ? -1 : 1);
+            var heave = sensorMotion.Heave.Value * (_mcConfiguration.InvertHeave ? -1 : 1);
+            var pitch = sensorMotion.Pitch.Value * (_mcConfiguration.InvertPitch ? -1 : 1);
+            var roll = sensorMotion.Roll.Value * (_mcConfiguration.InvertRoll ? -1 : 1);
             // Cosine of pitch times cosine of roll. For example, 10 degrees of both gives about
             // 0.970.
-            var tilt = Math.Cos(cIvaluePitch * Math.PI / 180.0) * Math.Cos(cIvalueRoll * Math.PI / 180.0);
+            var tilt = Math.Cos(pitch * Math.PI / 180.0) * Math.Cos(roll * Math.PI / 180.0);
             // Applied left to right on row vectors: shift to the motion sensor, undo yaw, rotate
             // by roll and pitch, restore yaw, shift back, then lift by heave.
             var transformation =
@@ -207,14 +207,14 @@ namespace Pipeline
                 Matrix4x4.CreateTranslation(-_mcConfiguration.MotionSensorPosition_m.AsVector3) *
 
                 Matrix4x4.CreateRotationZ((float)(_mcConfiguration.MotionSensorYawOffset_deg * Math.PI / 180.0)) *
-                Matrix4x4.CreateRotationY((float)(cIvalueRoll * Math.PI / 180.0)) *
-                Matrix4x4.CreateRotationX((float)(cIvaluePitch * Math.PI / 180.0)) *
+                Matrix4x4.CreateRotationY((float)(roll * Math.PI / 180.0)) *
+                Matrix4x4.CreateRotationX((float)(pitch * Math.PI / 180.0)) *
                 Matrix4x4.CreateRotationZ((float)(-_mcConfiguration.MotionSensorYawOffset_deg * Math.PI / 180.0)) *
 
                 Matrix4x4.CreateTranslation(_mcConfiguration.MotionSensorPosition_m.AsVector3) *
-                Matrix4x4.CreateTranslation(0.0f, 0.0f, (float)cIvalueCorHeave);
+                Matrix4x4.CreateTranslation(0.0f, 0.0f, (float)heave);
 
-            var waveSensorCoodinates = Vector3.Transform(_mcConfiguration.WaveSensorPosition_m.AsVector3, transformation);
+            var waveSensorCoordinates = Vector3.Transform(_mcConfiguration.WaveSensorPosition_m.AsVector3, transformation);
 
             Action<StandardWaveParameters> action = value.Augment;
 
@@ -224,7 +224,7 @@ namespace Pipeline
 
                 // Keel-to-sensor height plus the tilted elevation, giving the waterline depth
                 // below the sensor.
-                var currentDraught = waveSensorCoodinates.Z - draughtKeelCoordinates.Z + value.SurfaceElevation_m * tilt;
+                var currentDraught = waveSensorCoordinates.Z - draughtKeelCoordinates.Z + value.SurfaceElevation_m * tilt;
 
                 _draughtReal.AddLast(new Point<double>(timestamp, currentDraught));
 
@@ -238,22 +238,22 @@ namespace Pipeline
             if (_draughtReal.First != null
                 && (_draughtReal.Last.Value.Timestamp - _draughtReal.First.Value.Timestamp) >= TimeSpan.FromMinutes(_draughtInterpolationIncrementMinutes * _draughtInterpolationMinutes))
             {
-                var Draught_m = _draughtReal.Average(o => o.Value);
+                var draught = _draughtReal.Average(o => o.Value);
                 // Captured so the draught is added after the original augmentation runs.
                 var previousAugment = action;
 
                 void ProvideDraught(StandardWaveParameters toAugment)
                 {
                     previousAugment?.Invoke(toAugment);
-                    toAugment.Draught_m = Draught_m;
+                    toAugment.Draught_m = draught;
                 }
 
-                action = ((Action<StandardWaveParameters>)ProvideDraught);
+                action = ProvideDraught;
             }
 
             var sea_surface_abovewave_sensor_elevation_m = !_mcConfiguration.InvertCompensation
-                ? value.SurfaceElevation_m * tilt + waveSensorCoodinates.Z
-                : (value.SurfaceElevation_m - waveSensorCoodinates.Z) / tilt;
+                ? value.SurfaceElevation_m * tilt + waveSensorCoordinates.Z
+                : (value.SurfaceElevation_m - waveSensorCoordinates.Z) / tilt;
 
             return new SeaSurfaceElevationValue()
             {
