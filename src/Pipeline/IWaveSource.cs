@@ -1,15 +1,15 @@
 namespace Pipeline
 {
     /// <summary>
-    /// A frequency-by-direction grid: Values are the frequencies with their widths in
-    /// ValuesSnapshot, Weights the directions in degrees with their widths in WeightsSnapshot.
+    /// A frequency-by-direction grid: the frequencies with their widths, and the directions in
+    /// degrees with their widths.
     /// </summary>
     public interface IWaveSource
     {
-        double[] Values { get; }
-        double[] ValuesSnapshot { get; }
-        double[] Weights { get; }
-        double[] WeightsSnapshot { get; }
-        double Sample(int valueIndex, int weightIndex);
+        double[] Frequencies { get; }
+        double[] FrequencyWidths { get; }
+        double[] Directions { get; }
+        double[] DirectionWidths { get; }
+        double Sample(int frequencyIndex, int directionIndex);
     }
 }

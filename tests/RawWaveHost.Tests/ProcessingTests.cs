@@ -294,7 +294,7 @@ namespace RawWaveHost.Tests
             Assert.True(header);
             var spectrum = DirectionalWaveSpectrum.ReadSpectrum(reader);
             Assert.Equal((new DateTime(2025, 6, 1, 12, 0, 0), -8.2, 43.5), (date, longitude, latitude));
-            Assert.Equal(new[] { 0.1, 0.11 }, spectrum.Values);
+            Assert.Equal(new[] { 0.1, 0.11 }, spectrum.Frequencies);
             Assert.Equal(7 * Math.PI / 180, spectrum.Sample(1, 2), 9);
         }
     }
