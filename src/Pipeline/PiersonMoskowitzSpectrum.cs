@@ -57,27 +57,26 @@ namespace Pipeline
     public static PiersonMoskowitzSpectrum FromFrequencyAndHeight(double Hmo, double Tp)
     {
       // Beta = 1.25·(2π/Tp)⁴ = 20π⁴/Tp⁴, so the spectrum peaks at the Tp passed in.
-      double hmofted = 20 * Math.Pow(Math.PI, 4)/Math.Pow(Tp, 4);
-      return FromFrequencyAndBeta(Hmo, hmofted);
+      double beta = 20 * Math.Pow(Math.PI, 4)/Math.Pow(Tp, 4);
+      return FromFrequencyAndBeta(Hmo, beta);
     }
 
     public static PiersonMoskowitzSpectrum FromFrequencyAndPeriod(double Hmo, double Tp)
     {
-      double Hmofted = 20 * Math.Pow(Math.PI, 4) / Math.Pow(Tp, 4);
-      return FromFrequencyAndBeta(Hmo, Hmofted);
+      double beta = 20 * Math.Pow(Math.PI, 4) / Math.Pow(Tp, 4);
+      return FromFrequencyAndBeta(Hmo, beta);
     }
 
-    public static PiersonMoskowitzSpectrum FromFrequencyAndBeta(double Has, double TpSquared)
+    public static PiersonMoskowitzSpectrum FromFrequencyAndBeta(double Hmo, double beta)
     {
       // Alpha is chosen so that SignificantHeight returns the Hs passed in.
-      double Aval = (TpSquared * Has * Has) / 4;
-      PiersonMoskowitzSpectrum pmCUrve = new PiersonMoskowitzSpectrum
+      double alpha = (beta * Hmo * Hmo) / 4;
+      return new PiersonMoskowitzSpectrum
       (new PiersonMoskowitzParameters()
       {
-        Alpha = Aval,
-        Beta = TpSquared
+        Alpha = alpha,
+        Beta = beta
       });
-      return pmCUrve;
     }
   }
 }
@@ -92,12 +91,12 @@ namespace Pipeline
   {
     private System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> _target;
 
-    public System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> GetPeakPeriod()
+    public System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> GetTarget()
     {
       return _target;
     }
 
-    protected void SetPeakPeriod(System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> value)
+    protected void SetTarget(System.Threading.Tasks.Dataflow.ITargetBlock<Icon.Elements.Common.Point<T>> value)
     {
       _target = value;
     }

@@ -21,7 +21,7 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
         this.header = "$YXXDR";
         this.label = label;
         this.block = FileEntryBlock.Create<Icon.Elements.Waves.StandardWaveParameters>(name, ToSentence);
-        this.SetPeakPeriod(this.block);
+        this.SetTarget(this.block);
     }
 
     public IPropagatorBlock<Point<Icon.Elements.Waves.StandardWaveParameters>, Point<App.Recording.FileEntry>> GetBlock()
@@ -49,10 +49,10 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
     [System.Runtime.CompilerServices.SpecialName]
     public ITargetBlock<Point<Icon.Elements.Waves.StandardWaveParameters>> GetParameters()
     {
-        return this.GetPeakPeriod();
+        return this.GetTarget();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public Task GetSignificantHeight()
+    public Task GetCompletion()
     {
         // Completes when the target block from GetParameters completes.
         return GetParameters().Completion;
