@@ -4,9 +4,9 @@ using Pipeline;
 
 internal class CurrentProfileRecord : TimestampedRecord
 {
-    public new const int AlternateRecordType = 3880;
-    public new const int RecordType = 3874;
-    public new const int MinimumLength =459;
+    public const int AlternateRecordType = 3880;
+    public const int RecordType = 3874;
+    public const int MinimumLength =459;
 
     public CurrentProfileRecord(byte[] data) : base(data)
     {

@@ -6,8 +6,8 @@ using Pipeline;
 
 internal class SensorRecord(byte[] data) : TimestampedRecord(data)
 {
-    public new const int RecordType = 0xFB0;
-    public new const int MinimumLength = 30;
+    public const int RecordType = 0xFB0;
+    public const int MinimumLength = 30;
 
     [System.Runtime.CompilerServices.SpecialName]
     public double GetRecordVersion()

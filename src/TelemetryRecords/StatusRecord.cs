@@ -9,8 +9,8 @@ using Pipeline;
 /// </summary>
 internal class StatusRecord(byte[] data) : TimestampedRecord(data)
 {
-    public new const int RecordType = 0xF23;
-    public new const int MinimumLength = 22;
+    public const int RecordType = 0xF23;
+    public const int MinimumLength = 22;
 
     [System.Runtime.CompilerServices.SpecialName]
     public int GetRecordVersion()

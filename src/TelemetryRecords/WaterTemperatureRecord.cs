@@ -5,8 +5,8 @@ using Pipeline;
 
 internal class WaterTemperatureRecord : TimestampedRecord
 {
-    public new const int RecordType = 0xF81;
-    public new const int MinimumLength = 10;
+    public const int RecordType = 0xF81;
+    public const int MinimumLength = 10;
 
     public WaterTemperatureRecord(byte[] data) : base(data)
     {
