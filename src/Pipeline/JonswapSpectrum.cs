@@ -36,8 +36,8 @@ namespace Pipeline
       double sigma = (frequency <= Parameters.Fm) ? Parameters.SigmaA : Parameters.SigmaB;
       // Width is relative to Fm, so sigma 0.07 with Fm 0.1 Hz spreads the peak enhancement over
       // about 0.007 Hz.
-      double intermediate = Math.Exp(-Math.Pow((frequency-Parameters.Fm), 2)/(2*sigma*sigma*Parameters.Fm*Parameters.Fm));
-      return Parameters.Alpha * _gravity * _gravity * Math.Pow(2*Math.PI, -4) * Math.Pow(frequency, -5) * Math.Exp(-1.25*Math.Pow(frequency/Parameters.Fm, -4)) * Math.Pow(Parameters.Gamma, intermediate);
+      double peakExponent = Math.Exp(-Math.Pow((frequency-Parameters.Fm), 2)/(2*sigma*sigma*Parameters.Fm*Parameters.Fm));
+      return Parameters.Alpha * _gravity * _gravity * Math.Pow(2*Math.PI, -4) * Math.Pow(frequency, -5) * Math.Exp(-1.25*Math.Pow(frequency/Parameters.Fm, -4)) * Math.Pow(Parameters.Gamma, peakExponent);
     }
   }
 }

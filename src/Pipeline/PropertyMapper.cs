@@ -5,7 +5,7 @@ using System.Threading.Tasks.Dataflow;
 using Icon.Elements.Waves;
 
 /// <summary>
-/// Holds a format name and version only; it has no members that use TValue.
+/// The block of the custom text output: each point is written as text through a format.
 /// </summary>
 public class PropertyMapper<TValue>
 {

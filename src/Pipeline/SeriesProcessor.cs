@@ -484,16 +484,16 @@ namespace Pipeline
             Fourier.Forward(in2, FourierOptions.Matlab);
 
             var squaredLength = (double)data.Length * data.Length;
-            var SSE = new double[(data.Length / 2) + 1];
+            var spectrum = new double[(data.Length / 2) + 1];
             for (int i = 0; i < (data.Length / 2) + 1; i++)
             {
                 switch (kind)
                 {
                     case SpectrumKind.CoSpectrum:
-                        SSE[i] = (in1[i].Real * in2[i].Real + in1[i].Imaginary * in2[i].Imaginary) / squaredLength;
+                        spectrum[i] = (in1[i].Real * in2[i].Real + in1[i].Imaginary * in2[i].Imaginary) / squaredLength;
                         break;
                     case SpectrumKind.QuadSpectrum:
-                        SSE[i] = (in1[i].Imaginary * in2[i].Real - in1[i].Real * in2[i].Imaginary) / squaredLength;
+                        spectrum[i] = (in1[i].Imaginary * in2[i].Real - in1[i].Real * in2[i].Imaginary) / squaredLength;
                         break;
                 }
 
@@ -502,15 +502,15 @@ namespace Pipeline
                 if (i != 0)
                 {
                     if (data.Length % 2 != 0 || i != data.Length / 2)
-                        SSE[i] *= 2;
+                        spectrum[i] *= 2;
                 }
                 // The geometric mean of the two window gains restores energy for a cross term
                 // taken from two separately tapered series.
-                SSE[i] *= Math.Sqrt(window * window2);
+                spectrum[i] *= Math.Sqrt(window * window2);
 
             }
 
-            return SSE;
+            return spectrum;
         }
 
         /// <summary>
