@@ -112,9 +112,9 @@ namespace Pipeline
             var result = new StandardWaveParameters() { Duration_s = points.Length * dataPeriod.TotalSeconds };
 
             var dataPortion = (double)countSSE / points.Length;
-            var timeSpanSufficient = dataPortion >= configuration.MinDataPortion;
+            var dataPortionSufficient = dataPortion >= configuration.MinDataPortion;
             Status.DataPortionStatus = () =>
-                StatusValues.SufficientDataNow(timeSpanSufficient, $"{dataPortion * 100:N}% valid values, {(1 - dataPortion) * 100:N}% missing");
+                StatusValues.SufficientDataNow(dataPortionSufficient, $"{dataPortion * 100:N}% valid values, {(1 - dataPortion) * 100:N}% missing");
             OnProcessingCompleted(this, EventArgs.Empty);
 
             // Skewness is taken on the raw, un-detrended elevations. This happens before any
@@ -126,7 +126,7 @@ namespace Pipeline
 
             // When a criterion fails and blank records are enabled, the record still goes out,
             // holding only Duration_s and anything Augment adds.
-            if (!timeSpanSufficient)
+            if (!dataPortionSufficient)
             {
                 DataSufficiencyCriteriaNotMet?.Notify(1);
                 if (!configuration.OutputBlankRecords) return;
@@ -260,7 +260,7 @@ namespace Pipeline
             }
         }
 
-        private bool SpectrumGapsAreFilled(TimeSpan interval, double[] data, bool countGapsAfterNormalization)
+        private bool SpectrumGapsAreFilled(TimeSpan interval, double[] data, bool reportStatus)
         {
             var firstValidIndex = -1;
             var lastValidIndex = -1;
@@ -275,7 +275,7 @@ namespace Pipeline
 
                 if (gapLength > configuration.SpectralMaxInfillGap_Seconds)
                 {
-                    if (countGapsAfterNormalization)
+                    if (reportStatus)
                     {
                         Status.GapsStatus = () => StatusValues.GapLongerThanMax(gapLength, configuration.SpectralMaxInfillGap_Seconds);
                         OnProcessingCompleted(this, EventArgs.Empty);
@@ -297,9 +297,9 @@ namespace Pipeline
 
             if (firstValidIndex == -1)
             {
-                if (countGapsAfterNormalization)
+                if (reportStatus)
                 {
-                    Status.GapsStatus = () => StatusValues.InputDataNo8HzValues;
+                    Status.GapsStatus = () => StatusValues.InputDataNoValues;
                     OnProcessingCompleted(this, EventArgs.Empty);
                 }
                 return false;
@@ -309,7 +309,7 @@ namespace Pipeline
             // neighbouring values.
             if (firstValidIndex == lastValidIndex && (firstValidIndex != 0 || lastValidIndex != data.Length - 1))
             {
-                if (countGapsAfterNormalization)
+                if (reportStatus)
                 {
                     Status.GapsStatus = () => StatusValues.InputDataInsufficient;
                     OnProcessingCompleted(this, EventArgs.Empty);
@@ -323,7 +323,7 @@ namespace Pipeline
 
             if (endGapLength > configuration.SpectralMaxInfillGap_Seconds)
             {
-                if (countGapsAfterNormalization)
+                if (reportStatus)
                 {
                     Status.GapsStatus = () => StatusValues.GapLongerThanMax(endGapLength, configuration.SpectralMaxInfillGap_Seconds);
                     OnProcessingCompleted(this, EventArgs.Empty);
@@ -344,7 +344,7 @@ namespace Pipeline
                 data[i] = data[lastValidIndex] + (i - lastValidIndex) * (data[lastValidIndex] - data[lastValidIndex - 1]);
             }
 
-            if (countGapsAfterNormalization)
+            if (reportStatus)
             {
                 Status.GapsStatus = () => StatusValues.NoGaps;
                 OnProcessingCompleted(this, EventArgs.Empty);

@@ -21,7 +21,7 @@ public static class StatusValues
     public static StatusValue GapsUnknown => Make(Stage.Created, "Gaps not checked yet", "Unknown");
     public static StatusValue NoGaps => Make(Stage.Active, "Gaps filled", "OK");
     public static StatusValue GapLongerThanMax(double gap_s, double max_s) => Make(Stage.Suspended, $"Gap of {gap_s} s is longer than {max_s} s", "Gap");
-    public static StatusValue InputDataNo8HzValues => Make(Stage.Suspended, "No valid values", "No data");
+    public static StatusValue InputDataNoValues => Make(Stage.Suspended, "No valid values", "No data");
     public static StatusValue InputDataInsufficient => Make(Stage.Suspended, "Too few valid values", "Insufficient");
 
     public static StatusValue DataFrequencyUnknown => Make(Stage.Created, "Data frequency not known yet", "Unknown");
