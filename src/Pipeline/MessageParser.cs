@@ -12,7 +12,6 @@ internal class MessageParser(byte[] data)
     public const int SupportedVersion = 1;
     protected byte[] Data = data;
 
-    [System.Runtime.CompilerServices.SpecialName]
     public virtual int GetRecordType()
     {
         // The record type is the high nibble of the first byte, so on this base class it is always
@@ -20,7 +19,6 @@ internal class MessageParser(byte[] data)
         return Data[0] >> 4;
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public byte GetChecksum()
     {
         // The low nibble of the first byte holds the checksum, and Parse compares it with the 4-bit

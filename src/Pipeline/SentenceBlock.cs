@@ -46,12 +46,10 @@ public class SentenceBlock : PiersonMoskowitzSpectrum<Icon.Elements.Waves.Standa
         return Encoding.ASCII.GetBytes(builder.ToString());
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public ITargetBlock<Point<Icon.Elements.Waves.StandardWaveParameters>> GetParameters()
     {
         return this.GetTarget();
     }
-    [System.Runtime.CompilerServices.SpecialName]
     public Task GetCompletion()
     {
         // Completes when the target block from GetParameters completes.

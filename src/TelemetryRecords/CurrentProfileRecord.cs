@@ -33,7 +33,6 @@ internal class CurrentProfileRecord : TimestampedRecord
             return MessageParser.ScaleWithSentinel(owner.ReadBits(72 + (36 * cellIndex), 12, true), 1.0 / 2047, 0, 12);
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetSecondNormalizedMoment()
         {
             // The sign of the second normalised moment depends on the record type: 3874 negates it
@@ -48,7 +47,6 @@ internal class CurrentProfileRecord : TimestampedRecord
         }
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetRecordVersion()
     {
         // Byte 8 read as a plain count; 255 gives NaN.

@@ -5,27 +5,23 @@ using Pipeline;
 
 internal class IdentityRecord(byte[] data) : TimestampedRecord(data)
 {
-    [System.Runtime.CompilerServices.SpecialName]
     public string GetRecordVersion()
     {
         // Bytes 8 and 9 only, so at most two characters, shorter if a zero byte comes first.
         return ReadString(8, 10);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public Int64 ComputeChecksum()
     {
         // Raw 48-bit values with no scaling and no no-data check.
         return ReadBits(144, 48, false);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public Int64 GetEndTime()
     {
         return ReadBits(192, 48, false);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public TimeSpan GetDuration()
     {
         // A 32-bit all-ones value, 4294967295, means no data.
@@ -37,45 +33,38 @@ internal class IdentityRecord(byte[] data) : TimestampedRecord(data)
         return TimeSpan.MinValue;
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetSignificantPeriod()
     {
         return MessageParser.ScaleLinear( ReadBits(272, 32, false), 1, 0, 32);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetPeakPeriod()
     {
         return MessageParser.ScaleLinear(ReadBits(304, 32, false), 1, 0, 32); 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetQualityIndex()
     {
         // Offset 200: raw 0 gives 200 and raw 255 gives NaN.
         return MessageParser.ScaleLinear(ReadBits(336, 8, false), 1, 200, 8);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetConfidence()
     {
         // Raw 10 gives 7.0; raw 255 is no data.
         return MessageParser.ScaleLinear(ReadBits(344, 8, false), 1.0/10, 6, 8);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetStatusFlags()
     {
         return MessageParser.ScaleLinear(ReadBits(352, 8, false), 1, 0, 8);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetErrorCount()
     {
         return MessageParser.ScaleLinear(ReadBits(360, 8, false), 1, 0, 8);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetRecordingHours()
     {
         // Raw 1 gives 3600 seconds.

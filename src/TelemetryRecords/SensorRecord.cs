@@ -9,53 +9,45 @@ internal class SensorRecord(byte[] data) : TimestampedRecord(data)
     public const int RecordType = 0xFB0;
     public const int MinimumLength = 30;
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetRecordVersion()
     {
         // 12-bit fields with 1/100 scaling cover 0 to 40.94; raw 4095 gives NaN.
         return MessageParser.ScaleLinear( ReadBits(64, 12, false), 1.0/100, 0, 12 );
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double ComputeChecksum()
     {
         return MessageParser.ScaleLinear(ReadBits(76, 12, false), 1.0/100, 0, 12 );
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetHeightSignificant()
     {
         return MessageParser.ScaleLinear(ReadBits(88, 12, false), 1.0 / 100, 0, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetHeightAverage()
     {
         return MessageParser.ScaleLinear(ReadBits(100, 12, false), 1.0 / 100, 0, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetPeriodMean()
     {
         // Raw 4095 would span 2*pi, but it is also the no-data value and gives NaN.
         return MessageParser.ScaleLinear(ReadBits(112, 12, false), 2.0 * Math.PI / 4095, 0, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetPeriodPeak()
     {
         return MessageParser.ScaleLinear(ReadBits(124, 12, false), Math.PI / 8190, 0, 12);
     }
 
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetDirection()
     {
         // With an offset of 1.14, raw 0 gives 1.14 and raw 254 gives 3.68.
         return MessageParser.ScaleLinear(ReadBits(140, 8, false), 1.0 / 100, 1.14, 8);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetLatitude()
     {
         // Signed 24-bit angle in radians: 2^24 raw steps span pi, so ±8388607 reach just under
@@ -64,14 +56,12 @@ internal class SensorRecord(byte[] data) : TimestampedRecord(data)
 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetLongitude()
     {
         // Twice the latitude's step, so the raw range spans ±pi.
         return MessageParser.ScaleWithSentinel(ReadInt24(21), Math.PI / 8388608, 0, 24);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public TimeSpan GetBatteryLife()
     {
         // Each raw unit is one week of 604800 seconds; raw 255 is treated as no data.
@@ -84,20 +74,17 @@ internal class SensorRecord(byte[] data) : TimestampedRecord(data)
         return TimeSpan.MinValue;
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetWaterTemperature()
     {
         // Bytes 25 and 26, in hundredths of a kelvin; Apply subtracts 273.15.
         return MessageParser.ScaleLinear(ReadUInt16(25), 1.0 / 100, 0, 16);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetCurrentSpeed()
     {
         return MessageParser.ScaleLinear(ReadBits(216, 12, false), 1.0/1000, 0, 12); 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetCurrentDirection()
     {
         return MessageParser.ScaleLinear(ReadBits(228, 12, false), 2.0 * Math.PI / 4095, 0, 12); 

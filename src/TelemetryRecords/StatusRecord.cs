@@ -12,20 +12,17 @@ internal class StatusRecord(byte[] data) : TimestampedRecord(data)
     public const int RecordType = 0xF23;
     public const int MinimumLength = 22;
 
-    [System.Runtime.CompilerServices.SpecialName]
     public int GetRecordVersion()
     {
         // A 24-bit unsigned value has no no-data check, so every raw value is returned.
         return (Int32)ReadBits( 64, 24, false );
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double ComputeChecksum()
     {
         return MessageParser.ScaleLinear(ReadBits(88, 16, false), 1, 0, 16);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel1Value()
     {
         // The six channels are consecutive 12-bit fields 12 bits apart; a raw value of 2048 gives
@@ -33,31 +30,26 @@ internal class StatusRecord(byte[] data) : TimestampedRecord(data)
         return MessageParser.ScaleSinh(ReadBits(104, 12, false), 1.0 / 1000, 457, 12); 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel2Value()
     {
         return MessageParser.ScaleSinh(ReadBits(116, 12, false), 1.0 / 1000, 457, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel3Value()
     {
         return MessageParser.ScaleSinh(ReadBits(128, 12, false), 1.0 / 1000, 457, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel4Value()
     {
         return MessageParser.ScaleSinh(ReadBits(140, 12, false), 1.0 / 1000, 457, 12); 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel5Value()
     {
         return MessageParser.ScaleSinh(ReadBits(152, 12, false), 1.0 / 1000, 457, 12);
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetChannel6Value()
     { 
         return MessageParser.ScaleSinh(ReadBits(164, 12, false), 1.0 / 1000, 457, 12); 

@@ -13,7 +13,6 @@ internal class WaterTemperatureRecord : TimestampedRecord
 
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
     public double GetTemperature()
     {
         // Raw hundredths of a kelvin; 29315 gives 293.15 K, which Apply turns into 20 degC.
